@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ストアキットのリスナーのスクリプト.
+/// </summary>
+public class StoreKitEventListenerCustomScript : MonoBehaviour {
+
+}
