@@ -40,6 +40,10 @@ public class Scene_TitleLogoScript : BaseClass.Scene_BaseScript<Scene_TitleLogoS
 		// 初期化
 		tweenAlphaWork	= tweenAlphaLogoEldaTra;
 
+		// フェード終了時の処理を登録
+		EventDelegate.Add( tweenAlphaLogoEldaTra.onFinished, EndFadeOutEldaTra );
+		EventDelegate.Add( tweenAlphaLogoLive2D.onFinished, EndFadeOutLive2D );
+
 		routineWorck = FadeIn( tweenAlphaWork );
 		StartCoroutine( routineWorck );
 	}

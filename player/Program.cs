@@ -1,0 +1,99 @@
+// ホスト (player): Unity 本体の代わりにシーンを読み込み、フレームを回し、標準入力のコマンドを入力として渡す
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args) {
+		Scenes.Register();
+		EngineHost.SceneLoaded += name => Console.WriteLine("scene: " + name);
+		EngineHost.Logged += text => Console.Error.WriteLine(text);
+		EngineHost.LoadFirstScene(args.Length > 0 ? args[0] : "Scene_TitleLogo");
+		EngineHost.Frame();
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null) {
+			if (!Command(line.Trim(), Console.Out)) break;
+		}
+		return 0;
+	}
+
+	// コマンドを1つ実行する。quit なら false
+	public static bool Command(string line, TextWriter output) {
+		string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) return true;
+		switch (words[0]) {
+		case "wait":
+			EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+			break;
+		case "click":
+			float x = words.Length > 2 ? float.Parse(words[1], CultureInfo.InvariantCulture) : Screen.width / 2;
+			float y = words.Length > 2 ? float.Parse(words[2], CultureInfo.InvariantCulture) : Screen.height / 2;
+			EngineHost.MouseDown(new Vector3(x, y, 0));
+			EngineHost.Frame();
+			EngineHost.MouseUp();
+			EngineHost.Frame();
+			break;
+		case "key":
+			EngineHost.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+			EngineHost.Frame();
+			break;
+		case "send":
+			GameObject target = Find(words[1]);
+			string[] rest = words[2].Split(new[] { ' ' }, 2);
+			if (target == null) output.WriteLine("not found: " + words[1]);
+			else target.SendMessage(rest[0], rest.Length > 1 ? rest[1] : null, SendMessageOptions.DontRequireReceiver);
+			EngineHost.Frame();
+			break;
+		case "type":
+			GameObject field = Find(words[1]);
+			if (field == null) output.WriteLine("not found: " + words[1]);
+			else field.GetComponent<UIInput>().value = words.Length > 2 ? words[2] : "";
+			EngineHost.Frame();
+			break;
+		case "dump":
+			foreach (GameObject root in words.Length > 1 ? new[] { Find(words[1]) } : EngineHost.RootObjects.ToArray())
+				if (root != null) Dump(root, "", output);
+			break;
+		case "scene":
+			output.WriteLine("scene: " + Application.loadedLevelName);
+			break;
+		case "quit":
+			return false;
+		default:
+			output.WriteLine("unknown command: " + words[0]);
+			break;
+		}
+		return true;
+	}
+
+	// パス (シーン名/子/孫) で探す。先頭はルートの名前
+	public static GameObject Find(string path) {
+		string[] parts = path.Split('/');
+		GameObject go = EngineHost.RootObjects.FirstOrDefault(r => r.name == parts[0]);
+		for (int i = 1; go != null && i < parts.Length; i++) {
+			Transform child = null;
+			foreach (Transform c in go.transform) if (c.name == parts[i]) { child = c; break; }
+			go = child?.gameObject;
+		}
+		return go;
+	}
+
+	// アクティブなオブジェクトと、ラベル・スプライト・トグル・入力の値
+	static void Dump(GameObject go, string indent, TextWriter output) {
+		if (!go.activeInHierarchy) return;
+		string info = "";
+		UILabel label = go.GetComponents<UILabel>().FirstOrDefault();
+		UISprite sprite = go.GetComponents<UISprite>().FirstOrDefault();
+		UIToggle toggle = go.GetComponents<UIToggle>().FirstOrDefault();
+		UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
+		if (label != null) info += " text=\"" + label.text + "\"";
+		if (sprite != null) info += " sprite=" + sprite.spriteName;
+		if (toggle != null) info += " toggle=" + toggle.value;
+		if (input != null) info += " input=\"" + input.value + "\"";
+		output.WriteLine(indent + go.name + info);
+		foreach (Transform c in go.transform) Dump(c.gameObject, indent + "  ", output);
+	}
+}

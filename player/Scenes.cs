@@ -1,0 +1,27 @@
+// ホスト (player): シーン名からルートスクリプトを探す
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+	// ルートスクリプトの名前がシーン名と違うもの
+	static readonly Dictionary<string, string> otherNames = new Dictionary<string, string> {
+		{ "Scene_EventLocMove", "Event_LocMoveScript" },
+	};
+
+	public static void Register() {
+		EngineHost.SceneScript = Find;
+	}
+
+	// シーン X のスクリプトは XScript か X (無ければ空のシーン)
+	public static Type Find(string scene) {
+		var assembly = typeof(GameManager.SceneManagerScript).Assembly;
+		string other;
+		if (otherNames.TryGetValue(scene, out other)) {
+			return assembly.GetType(other);
+		}
+		Type type = assembly.GetType(scene + "Script") ?? assembly.GetType(scene);
+		return type != null && typeof(MonoBehaviour).IsAssignableFrom(type) ? type : null;
+	}
+}

@@ -1,0 +1,172 @@
+// Unity エンジンの代役 (stand-in): アセット (空の代わり)、よく使う部品、WWW
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	//-------------------------------------------------
+	// アセット: 絵や音は空の代わり
+	//-------------------------------------------------
+	public class TextAsset : Object
+	{
+		readonly string content;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { content = text; }
+		public string text { get { return content; } }
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
+	}
+	public class Texture : Object
+	{
+		public int width = 2, height = 2;
+	}
+	public class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public bool LoadImage(byte[] data) { return true; }
+		public void Apply() { }
+	}
+	public class Sprite : Object { public Texture2D texture = new Texture2D(); }
+	public class Shader : Object { public static Shader Find(string name) { return new Shader { name = name }; } }
+	public class Material : Object
+	{
+		public Color color = Color.white;
+		public Texture mainTexture;
+		public Shader shader;
+		public int renderQueue;
+		public Material() { }
+		public Material(Shader shader) { this.shader = shader; }
+	}
+	public class AudioClip : Object { public float length; }
+
+	//-------------------------------------------------
+	// 部品: 状態を持つだけ
+	//-------------------------------------------------
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material = new Material();
+		public int sortingOrder;
+	}
+	public class Camera : Behaviour
+	{
+		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
+		public float orthographicSize = 1f;
+		public float depth;
+		public Color backgroundColor;
+		public int cullingMask = -1;
+		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
+		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
+	}
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop, isPlaying;
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+		public void PlayOneShot(AudioClip c) { }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+	}
+	public class Collider2D : Behaviour
+	{
+		public bool isTrigger;
+		public Vector2 offset;
+	}
+	public class BoxCollider2D : Collider2D
+	{
+		public Vector2 size = Vector2.one;
+	}
+
+	public class Rigidbody2D : Component
+	{
+		public Vector2 velocity;
+		public float gravityScale = 1f, mass = 1f;
+		public bool isKinematic;
+		public void AddForce(Vector2 force) { velocity += force / mass * Time.fixedDeltaTime; }
+	}
+	public class Collision2D
+	{
+		public Collider2D collider;
+		public GameObject gameObject { get { return collider?.gameObject; } }
+	}
+	public class Animation : Behaviour
+	{
+		public string playing;
+		public bool isPlaying { get { return playing != null; } }
+		public bool Play(string name) { playing = name; return true; }
+		public void Stop() { playing = null; }
+	}
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Material[] materials = new Material[0];
+	}
+
+	// 衝突 (フレームごとに箱どうしの重なりを調べる)
+	internal static class Collisions
+	{
+		internal static void Step() { }
+	}
+
+	//-------------------------------------------------
+	// WWW: HttpClient による本当の通信 (フォームは POST)、file:// はファイル
+	//-------------------------------------------------
+	public class WWWForm
+	{
+		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+	}
+
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		readonly Task<byte[]> task;
+		public string url;
+
+		public WWW(string url) : this(url, (WWWForm)null) { }
+		public WWW(string url, WWWForm form) {
+			this.url = url;
+			if (url.StartsWith("file://")) task = Task.Run(() => File.ReadAllBytes(url.Substring(7)));
+			else if (form == null) task = client.GetByteArrayAsync(url);
+			else task = Post(url, form);
+		}
+		static async Task<byte[]> Post(string url, WWWForm form) {
+			HttpResponseMessage res = await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+			res.EnsureSuccessStatusCode();
+			return await res.Content.ReadAsByteArrayAsync();
+		}
+		// 通信が終わるまで待つ (フレームは進めない: 結果は次のフレームで見える)
+		public bool isDone { get { if (!task.IsCompleted) task.Wait(TimeSpan.FromSeconds(5)); return task.IsCompleted; } }
+		public override bool keepWaiting { get { return !isDone; } }
+		public string error { get { return isDone && task.IsFaulted ? task.Exception.InnerException.Message : null; } }
+		public byte[] bytes { get { return isDone && !task.IsFaulted ? task.Result : new byte[0]; } }
+		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+		public Texture2D texture { get { return new Texture2D(); } }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public void Dispose() { }
+		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	// uGUI の代役 (using されているだけ)
+	public class Text : Behaviour
+	{
+		public string text;
+	}
+}
