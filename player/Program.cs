@@ -11,6 +11,7 @@ public static class Program
 		Scenes.Register();
 		EngineHost.SceneLoaded += name => Console.WriteLine("scene: " + name);
 		EngineHost.Logged += text => Console.Error.WriteLine(text);
+		EngineHost.FrameEnded += () => WatchSystemWindow(Console.Out);
 		EngineHost.LoadFirstScene(args.Length > 0 ? args[0] : "Scene_TitleLogo");
 		EngineHost.Frame();
 		string line;
@@ -67,6 +68,17 @@ public static class Program
 			break;
 		}
 		return true;
+	}
+
+	// システムウィンドウが開いたら出す
+	static bool windowOpen;
+	public static void WatchSystemWindow(TextWriter output) {
+		var manager = UnityEngine.Object.FindObjectOfType<GameManager.SystemWindowManagerScript>();
+		bool open = manager != null && GameManager.SystemWindowManagerScript.IsOpenWindow;
+		if (open && !windowOpen) {
+			output.WriteLine("window: " + manager.SystemWindow.TitleText.text + " / " + manager.SystemWindow.MessageText.text.Replace("\n", " "));
+		}
+		windowOpen = open;
 	}
 
 	// パス (シーン名/子/孫) で探す。先頭はルートの名前

@@ -10,8 +10,24 @@ public static class Scenes
 		{ "Scene_EventLocMove", "Event_LocMoveScript" },
 	};
 
+	// シーンデータで子のオブジェクトに付いているスクリプト: シーン, 子のパス, 型
+	static readonly string[][] childScripts = {
+		new[] { "Scene_Title", "inputInvitationIDWindow", "Scene_TitleInvitationIDScript" },
+	};
+
 	public static void Register() {
 		EngineHost.SceneScript = Find;
+		EngineHost.SceneLoaded -= AddChildScripts;
+		EngineHost.SceneLoaded += AddChildScripts;
+	}
+
+	static void AddChildScripts(string scene) {
+		var assembly = typeof(GameManager.SceneManagerScript).Assembly;
+		foreach (string[] entry in childScripts) {
+			if (entry[0] == scene) {
+				GameObject.Find(scene).transform.Find(entry[1]).gameObject.AddComponent(assembly.GetType(entry[2]));
+			}
+		}
 	}
 
 	// シーン X のスクリプトは XScript か X (無ければ空のシーン)

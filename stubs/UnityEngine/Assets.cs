@@ -150,7 +150,7 @@ namespace UnityEngine
 			return await res.Content.ReadAsByteArrayAsync();
 		}
 		// 通信が終わるまで待つ (フレームは進めない: 結果は次のフレームで見える)
-		public bool isDone { get { if (!task.IsCompleted) task.Wait(TimeSpan.FromSeconds(5)); return task.IsCompleted; } }
+		public bool isDone { get { if (!task.IsCompleted) ((IAsyncResult)task).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(5)); return task.IsCompleted; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public string error { get { return isDone && task.IsFaulted ? task.Exception.InnerException.Message : null; } }
 		public byte[] bytes { get { return isDone && !task.IsFaulted ? task.Result : new byte[0]; } }

@@ -252,6 +252,7 @@ namespace UnityEngine
 			foreach (var d in destroys.Where(d => d.Value <= Time.time).ToList()) { destroys.Remove(d); DestroyNow(d.Key); }
 			if (pendingScene != null) LoadScene();
 			Input.EndFrame();
+			EngineHost.OnFrameEnded();
 		}
 
 		internal static void LoadScene() {

@@ -16,11 +16,13 @@ namespace UnityEngine
 		public static Func<string, Type> SceneScript;
 		public static event Action<string> SceneLoaded;
 		public static event Action<string> Logged;
+		public static event Action FrameEnded;
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static bool QuitRequested;
 
 		internal static void OnSceneLoaded(string name) { SceneLoaded?.Invoke(name); }
 		internal static void OnLog(string text) { Logged?.Invoke(text); }
+		internal static void OnFrameEnded() { FrameEnded?.Invoke(); }
 
 		// 最初のシーンを読み込む
 		public static void LoadFirstScene(string name) { Engine.pendingScene = name; Engine.LoadScene(); }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GameManager;
 
 /// <summary>
 /// 更新画面のキャラクター制御

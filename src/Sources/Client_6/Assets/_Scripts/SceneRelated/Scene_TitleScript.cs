@@ -778,6 +778,7 @@ public class Scene_TitleScript : BaseClass.Scene_BaseScript<Scene_TitleScript>
             Utage.SoundManager.GetInstance().PlaySE(defineManagerScript.SEResourcePath[(int)SEType.wc060], 1);
             SuccessTakeOverWindow.SetActive(false);
             CheckTakeOverWindow.SetActive(false);
+            FailedTakeOverWindow.SetActive(true);
 
         }
     }

@@ -1,0 +1,269 @@
+/// <summary>
+/// GameParameterManegerScript.cs
+/// プレイヤーのデータを保持する (サーバーから受け取ったもの・端末に保存するもの)
+/// </summary>
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GameManager
+{
+	/// <summary>
+	/// プレイヤーの状態 (playerstatus_data)
+	/// </summary>
+	public class stPlayerParameters
+	{
+		public int ActionPoint;					//体力
+		public int ActionPointMax;				//体力の最大値
+		public float ActionPointRecoverTime;	//次に体力が回復するまでの秒数
+		public long Coin;						//コイン
+	}
+
+	/// <summary>
+	/// 設定 (config_list)
+	/// </summary>
+	public class stConfigParameters
+	{
+		public int MessageSpeed;
+		public int BgmVolume;
+		public int VoiceVolume;
+		public int SeVolume;
+		public bool FemaleVoiceActive;
+		public bool MaleVoiceActive;
+	}
+
+	/// <summary>
+	/// ヒロインごとの状態
+	/// </summary>
+	public class stCharacterParameters
+	{
+		public int LoveLevel;					//親密度
+	}
+
+	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
+	{
+		//端末に保存するキー
+		private const string KEY_USER_ID = "UserId";
+		private const string KEY_UNIQUE_ID = "UniqueId";
+		private const string KEY_DL_VERSION = "DLVersion";
+		private const string KEY_TUTORIAL_FLG = "TutorialFlg_";
+
+		//===============================================
+		//	端末・アプリの情報
+		//===============================================
+
+		//アプリのバージョン
+		public string AppVersion = "1.13";
+		public string AppStoreVersion = "1.13";
+
+		//機種名・OS
+		public string DeviceModelName {
+			get { return SystemInfo.deviceModel; }
+		}
+		public string OSName {
+			get { return SystemInfo.operatingSystem; }
+		}
+
+		//端末の固有ID (初回に作って保存する)
+		public string UniqueId {
+			get {
+				if (!PlayerPrefs.HasKey(KEY_UNIQUE_ID)) {
+					PlayerPrefs.SetString(KEY_UNIQUE_ID, Guid.NewGuid().ToString("N"));
+				}
+				return PlayerPrefs.GetString(KEY_UNIQUE_ID);
+			}
+		}
+
+		//プレイヤーID ("0" は未登録)
+		public string UserId {
+			get { return PlayerPrefs.GetString(KEY_USER_ID, "0"); }
+			set { PlayerPrefs.SetString(KEY_USER_ID, value); PlayerPrefs.Save(); }
+		}
+
+		//通信した日時
+		public string NowDate {
+			get { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
+		}
+
+		//ダウンロードしたデータのバージョン
+		public string DLVersion {
+			get { return PlayerPrefs.GetString(KEY_DL_VERSION, "1.0.0"); }
+			set { PlayerPrefs.SetString(KEY_DL_VERSION, value); }
+		}
+
+		//===============================================
+		//	プレイヤーのデータ
+		//===============================================
+
+		public string HandleName = string.Empty;
+		public int InquiryMode = defineManagerScript.INPUIRY_MODE_MAIL;
+		public stPlayerParameters PlayerParameters = new stPlayerParameters();
+		public stConfigParameters Config = new stConfigParameters();
+		public List<stItemsParameters> ItemParametersList = new List<stItemsParameters>();
+		public List<stRewordParameters> RewordParametersList = new List<stRewordParameters>();
+		public List<stCharacterParameters> CharacterParameters = new List<stCharacterParameters>();
+
+		//シナリオのエンジン
+		public Utage.AdvEngine UtageEngine {
+			get { return TextAdvManagerScript.instance.AdvEngine; }
+		}
+
+		/// <summary>
+		/// 持っているアイテム (無ければ null)
+		/// </summary>
+		public stItemsParameters GetItemParameter(string itemKey) {
+			return ItemParametersList.Find(item => item.ItemId == itemKey);
+		}
+
+		/// <summary>
+		/// ヒロインの状態
+		/// </summary>
+		public stCharacterParameters GetCharacterParameter(CharacterType type) {
+			while (CharacterParameters.Count <= (int)type) {
+				CharacterParameters.Add(new stCharacterParameters());
+			}
+			return CharacterParameters[(int)type];
+		}
+
+		//起動してから一度だけの処理のフラグ
+		public bool InitPassContinuousLoginFlag;
+		public bool InitOpenOPMovieFlag;
+
+		/// <summary>
+		/// player_data
+		/// </summary>
+		public bool SetPlayerDataFromJson(JSONObject json) {
+			if (json == null) {
+				return false;
+			}
+			JSONObject playerId = json.GetField("player_id");
+			JSONObject name = json.GetField("name");
+			if (playerId == null || name == null) {
+				return false;
+			}
+			UserId = playerId.str;
+			HandleName = name.str;
+			return true;
+		}
+
+		/// <summary>
+		/// playerstatus_data
+		/// </summary>
+		public bool SetPlayerStatusDataFromJson(JSONObject json, bool isRecoverTimeOnly) {
+			if (json == null) {
+				return false;
+			}
+			JSONObject nextUptime = json.GetField("next_uptime");
+			if (nextUptime != null) {
+				PlayerParameters.ActionPointRecoverTime = nextUptime.n;
+			}
+			if (isRecoverTimeOnly) {
+				return true;
+			}
+			JSONObject hp = json.GetField("hp");
+			JSONObject maxHp = json.GetField("max_hp");
+			JSONObject coin = json.GetField("coin");
+			if (hp == null || maxHp == null || coin == null) {
+				return false;
+			}
+			PlayerParameters.ActionPoint = CalcManagerScript.GetIntFromString(hp.str);
+			PlayerParameters.ActionPointMax = CalcManagerScript.GetIntFromString(maxHp.str);
+			PlayerParameters.Coin = CalcManagerScript.GetIntFromString(coin.str);
+			return true;
+		}
+
+		/// <summary>
+		/// item_list (持っているアイテム一覧を作り直す)
+		/// </summary>
+		public bool CreateItemList(JSONObject json) {
+			if (json == null) {
+				return false;
+			}
+			ItemParametersList.Clear();
+			for (int i = 0; i < json.Count; i++) {
+				stItemsParameters item = new stItemsParameters();
+				if (item.CreateItemJsonData(json[i])) {
+					ItemParametersList.Add(item);
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// config_list
+		/// </summary>
+		public bool SetConfigDataFromJson(JSONObject json) {
+			if (json == null) {
+				return false;
+			}
+			JSONObject textSpeed = json.GetField("text_speed");
+			JSONObject bgm = json.GetField("bgm_volume");
+			JSONObject voice = json.GetField("voice_volume");
+			JSONObject se = json.GetField("se_volume");
+			JSONObject woman = json.GetField("woman_voice");
+			JSONObject man = json.GetField("man_voice");
+			if (textSpeed == null || bgm == null || voice == null || se == null || woman == null || man == null) {
+				return false;
+			}
+			Config.MessageSpeed = CalcManagerScript.GetIntFromString(textSpeed.str);
+			Config.BgmVolume = CalcManagerScript.GetIntFromString(bgm.str);
+			Config.VoiceVolume = CalcManagerScript.GetIntFromString(voice.str);
+			Config.SeVolume = CalcManagerScript.GetIntFromString(se.str);
+			//"0" が有効
+			Config.FemaleVoiceActive = woman.str == "0";
+			Config.MaleVoiceActive = man.str == "0";
+			return true;
+		}
+
+		/// <summary>
+		/// clear_reward (シナリオの報酬一覧)
+		/// </summary>
+		public bool CreateRewordParametersListFromJSON(JSONObject json) {
+			RewordParametersList.Clear();
+			JSONObject list = json != null ? json.GetField("clear_reward") : null;
+			if (list == null) {
+				return false;
+			}
+			for (int i = 0; i < list.Count; i++) {
+				stRewordParameters param = new stRewordParameters();
+				if (param.CreateParamFromJsonData(list[i])) {
+					RewordParametersList.Add(param);
+				}
+			}
+			return RewordParametersList.Count > 0;
+		}
+
+		//===============================================
+		//	チュートリアル・初回ダウンロードのフラグ (端末に保存)
+		//===============================================
+
+		public bool CheckTutorialFlg(TutorialFlgType type) {
+			return PlayerPrefs.GetInt(KEY_TUTORIAL_FLG + type, 0) != 0;
+		}
+
+		public void SetTutorialFlg(TutorialFlgType type) {
+			PlayerPrefs.SetInt(KEY_TUTORIAL_FLG + type, 1);
+			PlayerPrefs.Save();
+		}
+
+		public void SetTutorialFlgALL() {
+			for (int i = 0; i < (int)TutorialFlgType.Max; i++) {
+				SetTutorialFlg((TutorialFlgType)i);
+			}
+		}
+
+		public void ClearTutorialFlgALL() {
+			for (int i = 0; i < (int)TutorialFlgType.Max; i++) {
+				PlayerPrefs.DeleteKey(KEY_TUTORIAL_FLG + (TutorialFlgType)i);
+			}
+		}
+
+		public bool CheckFirstDLFlg() {
+			return CheckTutorialFlg(TutorialFlgType.FirstDownLoad);
+		}
+
+		public void SetFirstDLFlg() {
+			SetTutorialFlg(TutorialFlgType.FirstDownLoad);
+		}
+	}
+}

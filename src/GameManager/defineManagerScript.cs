@@ -1,0 +1,95 @@
+/// <summary>
+/// defineManagerScript.cs
+/// ゲーム全体の定義 (接続先・リソースのパス)
+/// </summary>
+using System.IO;
+using UnityEngine;
+
+namespace GameManager
+{
+	public static partial class defineManagerScript
+	{
+		//===============================================
+		//	接続先
+		//===============================================
+
+		//設定ファイル (プレイヤーに同梱)
+		public const string SettingsFileName = "settings.json";
+
+		private static string httpAPIHeader;
+
+		/// <summary>
+		/// APIの接続先 (設定ファイルの "api_header" から読む)
+		/// </summary>
+		public static string HttpAPIHeader {
+			get {
+				if (httpAPIHeader == null) {
+					httpAPIHeader = string.Empty;
+					string path = Path.Combine(Application.streamingAssetsPath, SettingsFileName);
+					if (File.Exists(path)) {
+						JSONObject header = new JSONObject(File.ReadAllText(path)).GetField("api_header");
+						if (header != null) {
+							httpAPIHeader = header.str;
+						}
+					} else {
+						Debug.LogError("設定ファイルがありません: " + path);
+					}
+				}
+				return httpAPIHeader;
+			}
+			set {
+				httpAPIHeader = value;
+			}
+		}
+
+		/// <summary>
+		/// 接続先の切り替え (審査用など)
+		/// </summary>
+		public static string HttpHeader {
+			get { return HttpAPIHeader; }
+			set { HttpAPIHeader = value; }
+		}
+
+		//バージョン表記の色
+		public static Color VerCoror = Color.white;
+
+		//お問い合わせ
+		public const int INPUIRY_MODE_MAIL = 0;
+		public const int INPUIRY_MODE_FORM = 1;
+
+		//===============================================
+		//	リソースのパス
+		//===============================================
+
+		//OPムービー
+		public const string OPMovieResourcePath = "Movie/op.mp4";
+		//誕生日のタイトル背景の一覧 (StreamingAssets)
+		public const string BirthDayTitleBackGroundResourcePath = "Title/birthday_list.json";
+
+		//BGM
+		public static readonly string[] BGMResourcePath = {
+			"Sound/BGM/bgm_title",
+		};
+
+		//SE (番号で引く)
+		public static readonly string[] SEResourcePath = CreateSEResourcePath(64);
+
+		private static string[] CreateSEResourcePath(int count) {
+			string[] paths = new string[count];
+			for (int i = 0; i < count; i++) {
+				paths[i] = string.Format("Sound/SE/se_{0:D3}", i);
+			}
+			return paths;
+		}
+
+		//SEの番号
+		public enum SEResource {
+			Touch = 0,
+			XXX決定音 = 0,
+			XXX汎用エラー音 = 1,
+			XXXキャンセル音 = 12,
+			XXX汎用キャンセル音 = 12,
+			WindowClose = 12,
+		}
+	}
+}

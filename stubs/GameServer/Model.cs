@@ -1,0 +1,78 @@
+// Stand-in for the game's PHP server: the state it keeps (players, items, agreements, settings).
+// The data files in Data/ hold the same classes in snake_case (player_id, max_hp, ...).
+using System.Collections.Generic;
+
+namespace GameServer
+{
+	/// <summary>
+	/// One player (a row of the PHP server's player table)
+	/// </summary>
+	public class Player
+	{
+		public string PlayerId { get; set; } = string.Empty;
+		public string Name { get; set; } = string.Empty;
+		// take-over password (the client's "login_password")
+		public string Password { get; set; } = string.Empty;
+		// the player's own invite code, to hand to friends
+		public string InviteCode { get; set; } = string.Empty;
+		// the invite code this player entered (empty: none yet)
+		public string InvitedCode { get; set; } = string.Empty;
+		// TutorialProgressState as a number
+		public int Tutorial { get; set; }
+		public int Hp { get; set; }
+		public int MaxHp { get; set; }
+		// seconds until the next hp point comes back
+		public int NextUptime { get; set; }
+		public int PayCoin { get; set; }
+		public int FreeCoin { get; set; }
+		public int PlayDays { get; set; }
+		// when the name may change again ("null": any time)
+		public string ChangeNameDate { get; set; } = "null";
+		// device the player was last registered or taken over on
+		public string UniqueCode { get; set; } = string.Empty;
+		// agreement type -> version agreed
+		public Dictionary<string, string> Agreed { get; set; } = new Dictionary<string, string>();
+		// item key -> number held
+		public Dictionary<string, int> Items { get; set; } = new Dictionary<string, int>();
+		// config key -> value (the fields of config/set_scenario_config.php)
+		public Dictionary<string, string> Config { get; set; } = new Dictionary<string, string>();
+	}
+
+	/// <summary>
+	/// An item of the master table (what an item is; how many a player holds is Player.Items)
+	/// </summary>
+	public class ItemData
+	{
+		public string ItemKey { get; set; } = string.Empty;
+		public string Category { get; set; } = "0";
+		public string Name { get; set; } = string.Empty;
+		public string Remarks { get; set; } = string.Empty;
+		public string UniqueFlag { get; set; } = "0";
+		public string Params1 { get; set; } = "0";
+		public string Params2 { get; set; } = "0";
+		public string Params3 { get; set; } = "0";
+	}
+
+	/// <summary>
+	/// A document to agree to (terms of use, purchase rules, BBS rules), by type
+	/// </summary>
+	public class Agreement
+	{
+		public string Type { get; set; } = string.Empty;
+		public string Ver { get; set; } = string.Empty;
+		public string Document { get; set; } = string.Empty;
+	}
+
+	/// <summary>
+	/// Settings of the whole game (Data/game.json)
+	/// </summary>
+	public class GameSettings
+	{
+		// general/check_app_state.php game_state.mail_type: 0 mail, else form
+		public int MailType { get; set; }
+		// the first id handed to a new player when no player has a larger one
+		public int FirstPlayerId { get; set; } = 100001;
+		// what a new player starts with (id, password and invite code are made)
+		public Player NewPlayer { get; set; } = new Player();
+	}
+}

@@ -1,0 +1,46 @@
+// ゲームサーバーの代役をテストの中で空いているポートに立て、クライアントの接続先をそこへ向ける
+using GameManager;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+public abstract class ServerTest : GameTest
+{
+	protected readonly Server server = new Server(Server.FreePort());
+
+	protected ServerTest() {
+		server.Start();
+		defineManagerScript.HttpAPIHeader = server.Address;
+	}
+
+	public override void Dispose() {
+		base.Dispose();
+		server.Stop();
+	}
+
+	// 起動してロゴからタイトルへ進み、通信が落ち着くまで待つ
+	protected void OpenTitle() {
+		EngineHost.LoadFirstScene("Scene_TitleLogo");
+		EngineHost.Run(2f);
+		Assert.Equal("Scene_Title", Application.loadedLevelName);
+	}
+
+	// シーンデータでは閉じているウィンドウを閉じておく
+	protected static void Hide(params string[] paths) {
+		foreach (string path in paths) Program.Find(path).SetActive(false);
+	}
+
+	protected static bool Active(string path) {
+		GameObject go = Program.Find(path);
+		return go != null && go.activeInHierarchy;
+	}
+
+	protected static string Label(string path) {
+		return Program.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// システムウィンドウのタイトル (開いていなければ null)
+	protected static string SystemWindowTitle() {
+		return SystemWindowManagerScript.IsOpenWindow ? SystemWindowManagerScript.instance.SystemWindow.TitleText.text : null;
+	}
+}
