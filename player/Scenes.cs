@@ -11,9 +11,12 @@ public static class Scenes
 	};
 
 	// シーンデータで子のオブジェクトに付いているスクリプト: シーン, 子のパス, 型
-	static readonly string[][] childScripts = {
-		new[] { "Scene_Title", "inputInvitationIDWindow", "Scene_TitleInvitationIDScript" },
+	static readonly (string scene, string path, Type type)[] childScripts = {
+		("Scene_Title", "inputInvitationIDWindow", typeof(Scene_TitleInvitationIDScript)),
 	};
+
+	// ゲームのスクリプト (Assembly-CSharp)
+	static readonly System.Reflection.Assembly scripts = typeof(GameManager.SceneManagerScript).Assembly;
 
 	public static void Register() {
 		EngineHost.SceneScript = Find;
@@ -22,22 +25,20 @@ public static class Scenes
 	}
 
 	static void AddChildScripts(string scene) {
-		var assembly = typeof(GameManager.SceneManagerScript).Assembly;
-		foreach (string[] entry in childScripts) {
-			if (entry[0] == scene) {
-				GameObject.Find(scene).transform.Find(entry[1]).gameObject.AddComponent(assembly.GetType(entry[2]));
+		foreach (var entry in childScripts) {
+			if (entry.scene == scene) {
+				GameObject.Find(scene).transform.Find(entry.path).gameObject.AddComponent(entry.type);
 			}
 		}
 	}
 
 	// シーン X のスクリプトは XScript か X (無ければ空のシーン)
 	public static Type Find(string scene) {
-		var assembly = typeof(GameManager.SceneManagerScript).Assembly;
 		string other;
 		if (otherNames.TryGetValue(scene, out other)) {
-			return assembly.GetType(other);
+			return scripts.GetType(other);
 		}
-		Type type = assembly.GetType(scene + "Script") ?? assembly.GetType(scene);
+		Type type = scripts.GetType(scene + "Script") ?? scripts.GetType(scene);
 		return type != null && typeof(MonoBehaviour).IsAssignableFrom(type) ? type : null;
 	}
 }

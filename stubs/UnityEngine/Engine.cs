@@ -235,10 +235,8 @@ namespace UnityEngine
 						Message(mb, "Start");
 					}
 			}
-			foreach (MonoBehaviour mb in LiveBehaviours())
-				if (mb.started && mb.enabledValue && !mb.destroyed && mb.go.activeInHierarchy) Message(mb, "FixedUpdate");
-			foreach (MonoBehaviour mb in LiveBehaviours())
-				if (mb.started && mb.enabledValue && !mb.destroyed && mb.go.activeInHierarchy) Message(mb, "Update");
+			Broadcast("FixedUpdate");
+			Broadcast("Update");
 			foreach (InvokeEntry i in invokes.Where(i => i.time <= Time.time).ToList()) {
 				if (i.rate >= 0) i.time += Math.Max(i.rate, Time.deltaTime); else invokes.Remove(i);
 				if (!i.target.destroyed) Message(i.target, i.method);
@@ -246,13 +244,18 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in LiveBehaviours())
 				foreach (Coroutine c in mb.coroutines.ToList()) c.Step();
 			Collisions.Step();
-			foreach (MonoBehaviour mb in LiveBehaviours())
-				if (mb.started && mb.enabledValue && !mb.destroyed && mb.go.activeInHierarchy) Message(mb, "LateUpdate");
+			Broadcast("LateUpdate");
 			// フレームの終わり: 破棄とシーンの切り替え
 			foreach (var d in destroys.Where(d => d.Value <= Time.time).ToList()) { destroys.Remove(d); DestroyNow(d.Key); }
 			if (pendingScene != null) LoadScene();
 			Input.EndFrame();
 			EngineHost.OnFrameEnded();
+		}
+
+		// Start 済みで動いているものすべてに送る
+		static void Broadcast(string message) {
+			foreach (MonoBehaviour mb in LiveBehaviours())
+				if (mb.started && mb.enabledValue && !mb.destroyed && mb.go.activeInHierarchy) Message(mb, message);
 		}
 
 		internal static void LoadScene() {

@@ -218,9 +218,9 @@ namespace UnityEngine
 				return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = name };
 			}
 			if (type == typeof(GameObject) || type == typeof(Object))
-				return new GameObject(name, false) { placeholder = true };
+				return Engine.MakePlaceholder(name, null, 0);
 			if (typeof(Component).IsAssignableFrom(type))
-				return new GameObject(name, false) { placeholder = true }.GetComponent(type);
+				return Engine.MakePlaceholder(name, null, 0).GetComponent(type);
 			if (type.IsAbstract) return null;
 			var asset = (Object)Activator.CreateInstance(type, true);
 			asset.name = name;
