@@ -34,6 +34,40 @@ namespace GameManager
 			SystemWindowManagerScript.instance.CloseDownLoadProgressWindow();
 		}
 
+		//サーバーに新しいデータ (追加パック) があるか
+		public bool IsUpdatePackFlag { get; private set; }
+		private string updatePackVersion;
+
+		/// <summary>
+		/// サーバーのデータのバージョン (game_state の dldata_ver) と端末のものを比べる
+		/// </summary>
+		public IEnumerator CheckUpdatePackCoroutine() {
+			while (!HttpAccessApiManagerScript.instance.AccessCheck()) {
+				yield return null;
+			}
+			HttpAccessApiManagerScript.instance.HttpAccessStart(HTTPAccessType.CheckAppState, new Hashtable());
+			while (!HttpAccessApiManagerScript.instance.AccessCheck()) {
+				yield return null;
+			}
+			JSONObject json = HttpAccessApiManagerScript.instance.GetDataToJson();
+			JSONObject gameState = json != null ? json.GetField("game_state") : null;
+			JSONObject version = gameState != null ? gameState.GetField("dldata_ver") : null;
+			updatePackVersion = version != null ? version.str : GameParameterManegerScript.instance.DLVersion;
+			IsUpdatePackFlag = updatePackVersion != GameParameterManegerScript.instance.DLVersion;
+		}
+
+		/// <summary>
+		/// 追加パックがあればダウンロードする
+		/// </summary>
+		public IEnumerator StartUpdatePackDownLoad() {
+			if (!IsUpdatePackFlag) {
+				yield break;
+			}
+			GameParameterManegerScript.instance.DLVersion = updatePackVersion;
+			yield return StartCoroutine(StartBasePackDownLoad());
+			IsUpdatePackFlag = false;
+		}
+
 		/// <summary>
 		/// ダウンロードデータの削除
 		/// </summary>

@@ -77,6 +77,44 @@ namespace GameManager
 		Complete,
 		final,
 	}
+
+	//学校の場所 (NON はどこにもいない)
+	public enum LocationType {
+		CLASSROOM,
+		STAIRS,
+		SCHOOLYARD,
+		ROOFTOP,
+		CORRIDOR,
+		COURTYARD,
+		LIBRARYROOM,
+		GYMNASIUM,
+		MUSICROOM,
+		AIDROOM,
+		OUTOFSCHOOL,
+		NON,
+	}
+
+	//BGM (再生するときは名前で引く)
+	public enum BGM_No {
+		MyRoom,
+		Memory,
+		HeroTheme,
+		MinigameTitleAndAreaSelect,
+	}
+
+	//応援部の画面へ来たシーン
+	public enum CheerleadingClubTransitionSourceSceneKind {
+		MyRoom,
+		EventTop,
+	}
+}
+
+//キャンペーンの種類 (サーバーの type)
+public enum CampaignEventKind {
+	TouchMode = 0,
+	Touch = TouchMode,
+	NormalGame = 1,
+	MiniGame = 2,
 }
 
 //システムメッセージ
@@ -116,6 +154,11 @@ public enum SEType {
 	wc060 = 60,
 }
 
+//SEを鳴らすときの音量 (呼び出し元の種類)
+public static class MESSAGE_CALLER {
+	public const float SOUND = 1f;
+}
+
 namespace SoundState
 {
 	//ダウンロード画面のSE
@@ -130,5 +173,10 @@ namespace SoundState
 
 //ゲームのデータ (using されている名前空間)
 namespace Data
+{
+}
+
+//マップの状態 (using されている名前空間)
+namespace MapState
 {
 }

@@ -17,6 +17,27 @@ namespace GameManager
 		public int ActionPointMax;				//体力の最大値
 		public float ActionPointRecoverTime;	//次に体力が回復するまでの秒数
 		public long Coin;						//コイン
+		public CheerleadingClubInfoScript.CharacterName MiniGameCharacterName;	//ミニゲーム・応援部で選んだヒロイン
+		public LocationType LocationID = LocationType.NON;	//いる場所
+	}
+
+	/// <summary>
+	/// キャンペーン全体で使う状態
+	/// </summary>
+	public class stCommonCampaignParameters
+	{
+		public string CampaignKey = string.Empty;
+		public CampaignEventKind CampaignEventType;
+		public CheerleadingClubTransitionSourceSceneKind CheerleadingClubTransitionSourceScene;
+	}
+
+	/// <summary>
+	/// 開催中のキャンペーン (campaign_list)
+	/// </summary>
+	public class stCampaignKeyParameters
+	{
+		public string CampaignKey = string.Empty;
+		public string ScenarioKeyForOP = string.Empty;	//最初に見るシナリオ
 	}
 
 	/// <summary>
@@ -128,6 +149,45 @@ namespace GameManager
 		//起動してから一度だけの処理のフラグ
 		public bool InitPassContinuousLoginFlag;
 		public bool InitOpenOPMovieFlag;
+
+		//===============================================
+		//	マイルーム・キャンペーン
+		//===============================================
+
+		//プロフィールを見るプレイヤー
+		public string SearchUserID = string.Empty;
+		//前回マイルームで数えた未読のお知らせの数
+		public int InitOpenInformationNum;
+		//ログインボーナスの一覧から選んだパネル (連続ログイン画面で見る)
+		public bool ContinuousLoginPanelFlag;
+		public LoginPanelData loginPanelData;
+
+		public stCommonCampaignParameters CommonCampaignParameters = new stCommonCampaignParameters();
+		public List<stCampaignKeyParameters> CampaignKeyParametersList = new List<stCampaignKeyParameters>();
+		//キャンペーンの準備ができているか (OPのシナリオを見ずに進める)
+		public bool isReadyCampaign;
+		public string CampaignScenarioKey = string.Empty;
+		public bool IsPlayCampaignScenario;
+		public bool IsCampaignScenarioOP;
+
+		public void SetSearchUserID(string userId) {
+			SearchUserID = userId;
+		}
+
+		/// <summary>
+		/// campaign_list (開催中のキャンペーンが無ければ false)
+		/// </summary>
+		public bool CreateCampaignKeyParametersList(JSONObject json) {
+			CampaignKeyParametersList.Clear();
+			for (int i = 0; i < json.Count; i++) {
+				JSONObject key = json[i].GetField("campaign_key");
+				JSONObject op = json[i].GetField("op_scenario_key");
+				if (key != null) {
+					CampaignKeyParametersList.Add(new stCampaignKeyParameters { CampaignKey = key.str, ScenarioKeyForOP = op != null ? op.str : string.Empty });
+				}
+			}
+			return CampaignKeyParametersList.Count > 0;
+		}
 
 		/// <summary>
 		/// player_data

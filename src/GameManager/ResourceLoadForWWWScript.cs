@@ -18,6 +18,16 @@ namespace GameManager
 			get { return isAccess; }
 		}
 
+		//読み込む場所: ダウンロードしたデータかアプリに入っているデータ (この版ではどちらも StreamingAssets)
+		public enum LoadType {
+			DownLoad,
+			Local,
+		}
+
+		public bool Load(string path, LoadType type) {
+			return Load(path);
+		}
+
 		/// <summary>
 		/// 読み込み開始 (読み込み中なら false)
 		/// </summary>

@@ -50,6 +50,11 @@ namespace GameManager
 			set { HttpAPIHeader = value; }
 		}
 
+		//お知らせのページ (WebView で開く)
+		public static string InformationURLPath {
+			get { return HttpAPIHeader + "/webview/information.php"; }
+		}
+
 		//バージョン表記の色
 		public static Color VerCoror = Color.white;
 
@@ -66,6 +71,12 @@ namespace GameManager
 		//誕生日のタイトル背景の一覧 (StreamingAssets)
 		public const string BirthDayTitleBackGroundResourcePath = "Title/birthday_list.json";
 
+		//チュートリアルの一覧 (StreamingAssets)
+		public const string TutorialJsonResourcePath = "Tutorial/tutorial_list.json";
+
+		//ヒロインのキー (CharacterType の並び)
+		public static readonly string[] CharacterKey = { "cha_hal", "cha_miy", "cha_sak", "cha_hib", "cha_kyo" };
+
 		//BGM
 		public static readonly string[] BGMResourcePath = {
 			"Sound/BGM/bgm_title",
@@ -80,6 +91,13 @@ namespace GameManager
 				paths[i] = string.Format("Sound/SE/se_{0:D3}", i);
 			}
 			return paths;
+		}
+
+		//SEの種類 (SEResourcePath の添字)
+		public enum GameSEKind {
+			ENTER = 0,
+			ENTER_NAVI = 11,
+			CANCEL = 12,
 		}
 
 		//SEの番号

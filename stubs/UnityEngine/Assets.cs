@@ -110,6 +110,12 @@ namespace UnityEngine
 		public bool Play(string name) { playing = name; return true; }
 		public void Stop() { playing = null; }
 	}
+	public class Animator : Behaviour { }
+	public class ParticleSystem : Component
+	{
+		public bool isPlaying;
+		public void Play() { isPlaying = true; }
+	}
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Material[] materials = new Material[0];
