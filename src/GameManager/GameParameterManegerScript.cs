@@ -38,6 +38,8 @@ namespace GameManager
 	public class stCharacterParameters
 	{
 		public int LoveLevel;					//親密度
+		public string ItemIdForUniform = string.Empty;			//制服として着る衣装のアイテムID
+		public string ItemIdForStandardCloth = string.Empty;	//私服として着る衣装のアイテムID
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -265,5 +267,14 @@ namespace GameManager
 		public void SetFirstDLFlg() {
 			SetTutorialFlg(TutorialFlgType.FirstDownLoad);
 		}
+
+		//===============================================
+		//	立ち絵 (Live2D)
+		//===============================================
+
+		//Live2D のアニメーションをするか (設定)
+		public bool Live2DAnime = true;
+		//衣装の一覧
+		public List<CostumeParameters> CostumeParametersList = new List<CostumeParameters>();
 	}
 }

@@ -69,6 +69,8 @@ namespace UnityEngine
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { }
+		// 音は鳴らないので出力は無音
+		public void GetOutputData(float[] samples, int channel) { System.Array.Clear(samples, 0, samples.Length); }
 	}
 
 	public class Collider : Component

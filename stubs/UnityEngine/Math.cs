@@ -59,6 +59,7 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Vector3 v && v == this; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
+		public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 	}
 
 	public struct Vector4

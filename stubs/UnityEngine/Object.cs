@@ -173,6 +173,7 @@ namespace UnityEngine
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		}
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 	}
 
 	public class Component : Object
