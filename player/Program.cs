@@ -44,8 +44,16 @@ public static class Program
 		case "send":
 			GameObject target = Find(words[1]);
 			string[] rest = words[2].Split(new[] { ' ' }, 2);
+			string[] method = rest[0].Split('.');
 			if (target == null) output.WriteLine("not found: " + words[1]);
-			else target.SendMessage(rest[0], rest.Length > 1 ? rest[1] : null, SendMessageOptions.DontRequireReceiver);
+			else if (method.Length == 1) target.SendMessage(rest[0], rest.Length > 1 ? rest[1] : null, SendMessageOptions.DontRequireReceiver);
+			else {
+				// 部品.メソッド: ボタンが1つの部品だけを呼ぶとき (同じ名前のメソッドを持つ部品が並んでいる)
+				Component c = target.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == method[0]);
+				var m = c?.GetType().GetMethod(method[1]);
+				if (m == null) output.WriteLine("not found: " + rest[0]);
+				else m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { rest.Length > 1 ? rest[1] : null });
+			}
 			EngineHost.Frame();
 			break;
 		case "type":
@@ -105,6 +113,8 @@ public static class Program
 		if (sprite != null) info += " sprite=" + sprite.spriteName;
 		if (toggle != null) info += " toggle=" + toggle.value;
 		if (input != null) info += " input=\"" + input.value + "\"";
+		WebViewObject web = go.GetComponents<WebViewObject>().FirstOrDefault();
+		if (web != null) info += " webview=" + web.Url + " \"" + web.Text + "\"";
 		output.WriteLine(indent + go.name + info);
 		foreach (Transform c in go.transform) Dump(c.gameObject, indent + "  ", output);
 	}

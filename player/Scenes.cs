@@ -10,9 +10,14 @@ public static class Scenes
 		{ "Scene_EventLocMove", "Event_LocMoveScript" },
 	};
 
-	// シーンデータで子のオブジェクトに付いているスクリプト: シーン, 子のパス, 型
+	// シーンデータで子のオブジェクト (パスが空ならシーンのオブジェクト) に付いているスクリプト: シーン, 子のパス, 型
 	static readonly (string scene, string path, Type type)[] childScripts = {
 		("Scene_Title", "inputInvitationIDWindow", typeof(Scene_TitleInvitationIDScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomInfomationScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomMyDataScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomLoginBonusScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomTutorialScript)),
+		("Scene_ContinuousLogin", "", typeof(PlayLoginCompAnimeScript)),
 	};
 
 	// ゲームのスクリプト (Assembly-CSharp)
@@ -27,7 +32,8 @@ public static class Scenes
 	static void AddChildScripts(string scene) {
 		foreach (var entry in childScripts) {
 			if (entry.scene == scene) {
-				GameObject.Find(scene).transform.Find(entry.path).gameObject.AddComponent(entry.type);
+				Transform root = GameObject.Find(scene).transform;
+				(entry.path.Length == 0 ? root : root.Find(entry.path)).gameObject.AddComponent(entry.type);
 			}
 		}
 	}

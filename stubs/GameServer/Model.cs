@@ -36,6 +36,79 @@ namespace GameServer
 		public Dictionary<string, int> Items { get; set; } = new Dictionary<string, int>();
 		// config key -> value (the fields of config/set_scenario_config.php)
 		public Dictionary<string, string> Config { get; set; } = new Dictionary<string, string>();
+		// heroine key (cha_hal ...) -> the player's state with her
+		public Dictionary<string, HeroineState> Heroines { get; set; } = new Dictionary<string, HeroineState>();
+		// the present box
+		public List<Present> Presents { get; set; } = new List<Present>();
+		// default present keys already given (mail_001, review_001, ...)
+		public List<string> DefaultPresents { get; set; } = new List<string>();
+		// how many of the news the player has read (the information page was opened)
+		public int InfoRead { get; set; }
+		// id of the login bonus panel the player has not claimed yet ("": none)
+		public string LoginBonusPanel { get; set; } = string.Empty;
+	}
+
+	/// <summary>
+	/// The player's state with one heroine (my room's play_data and rungame_state)
+	/// </summary>
+	public class HeroineState
+	{
+		public int ClearFlag { get; set; }
+		public int ImpressionLevel { get; set; }
+		public int RunPoint { get; set; }
+	}
+
+	/// <summary>
+	/// A present in the player's box
+	/// </summary>
+	public class Present
+	{
+		public int Id { get; set; }
+		public string ItemKey { get; set; } = string.Empty;
+		public int Num { get; set; }
+		public string Message { get; set; } = string.Empty;
+		public bool Received { get; set; }
+	}
+
+	/// <summary>
+	/// A news article (the information page) or a login bonus panel
+	/// </summary>
+	public class News
+	{
+		public string Date { get; set; } = string.Empty;
+		public string Title { get; set; } = string.Empty;
+		public string Body { get; set; } = string.Empty;
+	}
+
+	/// <summary>
+	/// A campaign (my room's banner); Type is CampaignEventKind, OpenFlag 0 before, 1 open, 2 closed
+	/// </summary>
+	public class Campaign
+	{
+		public int Id { get; set; }
+		public string CampaignKey { get; set; } = string.Empty;
+		public int Type { get; set; }
+		public int OpenFlag { get; set; }
+	}
+
+	/// <summary>
+	/// A serial code campaign (my room's banner)
+	/// </summary>
+	public class SerialCode
+	{
+		public int CodeId { get; set; }
+		public string CodeKey { get; set; } = string.Empty;
+		public string Url { get; set; } = string.Empty;
+	}
+
+	public class LoginPanel
+	{
+		public string Id { get; set; } = string.Empty;
+		public string CgKey { get; set; } = string.Empty;
+		public string FilePath { get; set; } = string.Empty;
+		public string OpenDate { get; set; } = string.Empty;
+		public string CloseDate { get; set; } = string.Empty;
+		public string PanelList { get; set; } = string.Empty;
 	}
 
 	/// <summary>
@@ -74,5 +147,13 @@ namespace GameServer
 		public int FirstPlayerId { get; set; } = 100001;
 		// what a new player starts with (id, password and invite code are made)
 		public Player NewPlayer { get; set; } = new Player();
+		// my room: the BBS button (0 shown, 1 hidden), the banners, the news and the login bonus panels
+		public int BbsFlag { get; set; }
+		public List<Campaign> Campaigns { get; set; } = new List<Campaign>();
+		public List<SerialCode> Codes { get; set; } = new List<SerialCode>();
+		public List<News> News { get; set; } = new List<News>();
+		public List<LoginPanel> LoginPanels { get; set; } = new List<LoginPanel>();
+		// default present key -> the present it gives once
+		public Dictionary<string, Present> DefaultPresents { get; set; } = new Dictionary<string, Present>();
 	}
 }

@@ -53,6 +53,7 @@ namespace GameServer
 	///   EN_018 player_id unknown (on the title the client turns it into "createnewplayer")
 	///   EN_106 empty name
 	///
+	/// Web view: GET /webview/information.php?player_id=... answers the news as an HTML page (see MyRoomApi.cs).
 	/// Debug: GET /_state answers the players as JSON (not a game path).
 	/// </summary>
 	public partial class Server
@@ -108,6 +109,7 @@ namespace GameServer
 			DataFolder = dataFolder ?? Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "Data");
 			Reset();
 			AddTitleHandlers();
+			AddMyRoomHandlers();
 		}
 
 		/// <summary>
@@ -250,8 +252,13 @@ namespace GameServer
 			HttpListenerRequest http = ctx.Request;
 			string path = NormalizePath(http.Url.AbsolutePath);
 			string text;
+			string contentType = "application/json; charset=utf-8";
 
-			if (path == "_state") {
+			if (path == "webview/information.php") {
+				text = InformationPage(HttpUtility.ParseQueryString(http.Url.Query)["player_id"]);
+				contentType = "text/html; charset=utf-8";
+			}
+			else if (path == "_state") {
 				lock (StateLock) {
 					text = JsonSerializer.Serialize(new { players = Players.Values }, FileJson);
 				}
@@ -259,13 +266,13 @@ namespace GameServer
 			else {
 				var form = new Dictionary<string, string>();
 				AddFields(form, http.Url.Query.TrimStart('?'));
-				string contentType = http.ContentType ?? string.Empty;
+				string formType = http.ContentType ?? string.Empty;
 				string body;
 				using (var reader = new StreamReader(http.InputStream, Encoding.UTF8)) {
 					body = reader.ReadToEnd();
 				}
-				if (body.Length > 0 && !contentType.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase)) {
-					text = Error("EN_003", null, "フォームは application/x-www-form-urlencoded で送ってください (" + contentType + ")").ToJsonString(AnswerJson);
+				if (body.Length > 0 && !formType.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase)) {
+					text = Error("EN_003", null, "フォームは application/x-www-form-urlencoded で送ってください (" + formType + ")").ToJsonString(AnswerJson);
 				}
 				else {
 					AddFields(form, body);
@@ -275,7 +282,7 @@ namespace GameServer
 
 			byte[] bytes = Encoding.UTF8.GetBytes(text);
 			ctx.Response.StatusCode = 200;
-			ctx.Response.ContentType = "application/json; charset=utf-8";
+			ctx.Response.ContentType = contentType;
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			ctx.Response.Close();

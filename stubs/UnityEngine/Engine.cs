@@ -83,7 +83,7 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		internal static string pendingScene;
 		internal const int PlaceholderDepth = 4;	// プレースホルダーを埋める深さ
-		internal const int PlaceholderCount = 3;	// 配列・List のプレースホルダーの数
+		internal const int PlaceholderCount = 12;	// 配列・List のプレースホルダーの数 (シーンで場所・ボタンの種類の数だけ並ぶ配列がある)
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
 
@@ -289,18 +289,20 @@ namespace UnityEngine
 		static bool Fillable(Type t) {
 			return t == typeof(GameObject) || t == typeof(Transform) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
 		}
+		// 同じ名前のフィールドは同じオブジェクト (同じオブジェクトの2つのスクリプトが同じウィンドウを持つシーンのように)
 		static object PlaceholderFor(Type t, string name, Transform parent, int depth) {
-			GameObject go = MakePlaceholder(name, parent, depth);
+			GameObject go = parent.children.Select(c => c.go).FirstOrDefault(c => c.placeholder && c.name == name) ?? MakePlaceholder(name, parent, depth);
 			if (t == typeof(GameObject)) return go;
 			if (t == typeof(Transform)) return go.transform;
-			return AddComponent(go, t);
+			return go.components.FirstOrDefault(t.IsInstanceOfType) ?? AddComponent(go, t);
 		}
 		internal static void FillPlaceholders(Component comp, int depth) {
 			if (depth >= PlaceholderDepth) return;
 			foreach (FieldInfo f in SerializedFields(comp.GetType())) {
 				if (f.GetValue(comp) is object v && !(v is Object o && o.destroyed)) continue;
 				Type t = f.FieldType;
-				if (Fillable(t)) f.SetValue(comp, PlaceholderFor(t, f.Name, comp.transform, depth + 1));
+				if (t == typeof(string)) f.SetValue(comp, "");	// Unity のシリアライズされた文字列は null にならない
+				else if (Fillable(t)) f.SetValue(comp, PlaceholderFor(t, f.Name, comp.transform, depth + 1));
 				else if (t.IsArray && Fillable(t.GetElementType())) {
 					Array a = Array.CreateInstance(t.GetElementType(), PlaceholderCount);
 					for (int i = 0; i < PlaceholderCount; i++) a.SetValue(PlaceholderFor(t.GetElementType(), f.Name + " (" + i + ")", comp.transform, depth + 1), i);
