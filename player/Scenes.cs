@@ -17,6 +17,11 @@ public static class Scenes
 		("Scene_MyRoom", "", typeof(Scene_MyRoomMyDataScript)),
 		("Scene_MyRoom", "", typeof(Scene_MyRoomLoginBonusScript)),
 		("Scene_MyRoom", "", typeof(Scene_MyRoomTutorialScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomPresentBoxScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomCoinBuyHistoryScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomInputSerialScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomInquiryScript)),
+		("Scene_MyRoom", "", typeof(Scene_MyRoomInviteFriendScript)),
 		("Scene_ContinuousLogin", "", typeof(PlayLoginCompAnimeScript)),
 	};
 

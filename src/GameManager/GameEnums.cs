@@ -102,6 +102,15 @@ namespace GameManager
 		MinigameTitleAndAreaSelect,
 	}
 
+	//SE の番号の別名 (SEResourcePath の添字)
+	public static class DefineManager {
+		public enum SE_RESOURCE_PATH_INDEX {
+			VOICE_SELECT_01 = 0,
+			VOICE_OPEN_01 = 11,
+			VOICE_CLOSE_01 = 12,
+		}
+	}
+
 	//応援部の画面へ来たシーン
 	public enum CheerleadingClubTransitionSourceSceneKind {
 		MyRoom,
@@ -152,6 +161,13 @@ public enum SEType {
 	wc036 = 36,
 	wc050 = 50,
 	wc060 = 60,
+}
+
+//WebView で開くページの種類 (WebViewManagerScript の mode)
+public static class Define {
+	public enum CV {
+		HELP = 0,
+	}
 }
 
 //SEを鳴らすときの音量 (呼び出し元の種類)

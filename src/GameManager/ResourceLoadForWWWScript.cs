@@ -54,9 +54,9 @@ namespace GameManager
 			return www != null && www.error == null ? www.text : string.Empty;
 		}
 
-		//読み込んだ画像 (失敗したら null)
+		//読み込んだ画像 (絵はこの版に無いので、無いファイルも空の画像)
 		public Texture2D GetTexture2D() {
-			return www != null && www.error == null ? www.texture : null;
+			return www != null ? www.texture : null;
 		}
 	}
 }

@@ -55,6 +55,14 @@ namespace GameManager
 			get { return HttpAPIHeader + "/webview/information.php"; }
 		}
 
+		//ヘルプとお問い合わせのページ (WebView で開く)
+		public static string HelpURLPath {
+			get { return HttpAPIHeader + "/webview/help.php"; }
+		}
+		public static string InquiryPath {
+			get { return HttpAPIHeader + "/webview/inquiry.php"; }
+		}
+
 		//バージョン表記の色
 		public static Color VerCoror = Color.white;
 

@@ -46,6 +46,20 @@ namespace GameServer
 		public int InfoRead { get; set; }
 		// id of the login bonus panel the player has not claimed yet ("": none)
 		public string LoginBonusPanel { get; set; } = string.Empty;
+		// coins bought (pay) or given (free), oldest first
+		public List<CoinRecord> CoinHistory { get; set; } = new List<CoinRecord>();
+		// serial codes the player has entered
+		public List<string> UsedSerials { get; set; } = new List<string>();
+	}
+
+	/// <summary>
+	/// Coins that came in: Date "yyyy-MM-dd HH:mm:ss", Kind "pay" or "free"
+	/// </summary>
+	public class CoinRecord
+	{
+		public string Date { get; set; } = string.Empty;
+		public string Kind { get; set; } = "pay";
+		public int Coin { get; set; }
 	}
 
 	/// <summary>
@@ -68,6 +82,8 @@ namespace GameServer
 		public int Num { get; set; }
 		public string Message { get; set; } = string.Empty;
 		public bool Received { get; set; }
+		// when it was received ("yyyy-MM-dd HH:mm:ss")
+		public string Created { get; set; } = string.Empty;
 	}
 
 	/// <summary>
@@ -99,6 +115,10 @@ namespace GameServer
 		public int CodeId { get; set; }
 		public string CodeKey { get; set; } = string.Empty;
 		public string Url { get; set; } = string.Empty;
+		// the codes players may enter, and the item each gives
+		public List<string> Serials { get; set; } = new List<string>();
+		public string ItemKey { get; set; } = string.Empty;
+		public int Num { get; set; }
 	}
 
 	public class LoginPanel

@@ -1,5 +1,8 @@
 // Stand-in for the game's PHP server: the calls of my room
-// (the room's data, the tutorial step, the take-over password, the one-time presents, the login bonus panels, the news page).
+// (the room's data, the tutorial step, the take-over password, the one-time presents, the login bonus panels, the news page)
+// and of its windows (present box, coin history, serial codes, inquiry, inviting friends).
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -17,6 +20,13 @@ namespace GameServer
 			handlers["regist/set_default_present.php"] = SetDefaultPresent;
 			handlers["regist/check_default_present.php"] = CheckDefaultPresent;
 			handlers["title/start_listpanel.php"] = StartListPanel;
+			handlers["myroom/start_presentbox.php"] = StartPresentBox;
+			handlers["myroom/process_present.php"] = ProcessPresent;
+			handlers["history/start_coin_history.php"] = StartCoinHistory;
+			handlers["regist/start_code.php"] = StartCode;
+			handlers["regist/set_code.php"] = SetCode;
+			handlers["myroom/start_mail.php"] = StartFriend;
+			handlers["regist/start_friend.php"] = StartFriend;
 		}
 
 		//===============================================
@@ -154,8 +164,167 @@ namespace GameServer
 		}
 
 		//===============================================
+		//	Present box
+		//===============================================
+
+		// deliveried_flag ("0" not received, "1" received), offset, row_count
+		// -> total (string), present_list [{present_id, item_key, item_name, msg, num, created}] (strings), newest first
+		private JsonObject StartPresentBox(Request req)
+		{
+			Player p = FindPlayer(req["player_id"]);
+			if (p == null) {
+				return Error("EN_018");
+			}
+			int offset, rowCount;
+			if (!int.TryParse(req["offset"], out offset) || !int.TryParse(req["row_count"], out rowCount)) {
+				return Error("EN_003");
+			}
+			bool received = req["deliveried_flag"] == "1";
+			List<Present> presents = p.Presents.Where(x => x.Received == received).OrderByDescending(x => x.Id).ToList();
+			JsonObject answer = Ok();
+			answer["total"] = presents.Count.ToString();
+			answer["present_list"] = new JsonArray(presents.Skip(offset).Take(rowCount).Select(x => (JsonNode)new JsonObject {
+				["present_id"] = x.Id.ToString(), ["item_key"] = x.ItemKey, ["item_name"] = ItemName(x.ItemKey),
+				["msg"] = x.Message, ["num"] = x.Num.ToString(), ["created"] = x.Created,
+			}).ToArray());
+			return answer;
+		}
+
+		// present_id ("0": all not received) -> the presents go to the player's items; ok, ng (numbers)
+		// an id that is not in the box, or already received -> EN_004
+		private JsonObject ProcessPresent(Request req)
+		{
+			Player p = FindPlayer(req["player_id"]);
+			if (p == null) {
+				return Error("EN_018");
+			}
+			string id = req["present_id"];
+			List<Present> presents = p.Presents.Where(x => !x.Received && (id == "0" || x.Id.ToString() == id)).ToList();
+			if (id != "0" && presents.Count == 0) {
+				return Error("EN_004", "プレゼントエラー", "このプレゼントは受け取れません。");
+			}
+			int ng = 0;
+			foreach (Present x in presents) {
+				if (!Items.ContainsKey(x.ItemKey)) {
+					ng++;
+					continue;
+				}
+				int held;
+				p.Items.TryGetValue(x.ItemKey, out held);
+				p.Items[x.ItemKey] = held + x.Num;
+				x.Received = true;
+				x.Created = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			}
+			JsonObject answer = Ok();
+			answer["ok"] = presents.Count - ng;
+			answer["ng"] = ng;
+			return answer;
+		}
+
+		private string ItemName(string itemKey)
+		{
+			ItemData item;
+			return Items.TryGetValue(itemKey, out item) ? item.Name : itemKey;
+		}
+
+		//===============================================
+		//	Coin history
+		//===============================================
+
+		// -> pay_coin_history, free_coin_history: {"yyyy-MM": [{date, pay_coin or free_coin (string)}, ...], ...}
+		private JsonObject StartCoinHistory(Request req)
+		{
+			Player p = FindPlayer(req["player_id"]);
+			if (p == null) {
+				return Error("EN_018");
+			}
+			JsonObject answer = Ok();
+			foreach (string kind in new[] { "pay", "free" }) {
+				var months = new JsonObject();
+				foreach (CoinRecord r in p.CoinHistory.Where(x => x.Kind == kind)) {
+					string month = r.Date.Substring(0, 7);
+					if (!months.ContainsKey(month)) {
+						months[month] = new JsonArray();
+					}
+					months[month].AsArray().Add(new JsonObject { ["date"] = r.Date, [kind + "_coin"] = r.Coin.ToString() });
+				}
+				answer[kind + "_coin_history"] = months;
+			}
+			return answer;
+		}
+
+		//===============================================
+		//	Serial codes
+		//===============================================
+
+		// -> code_list [{code_id (number), code_key}]: the serial code campaigns
+		private JsonObject StartCode(Request req)
+		{
+			JsonObject answer = Ok();
+			answer["code_list"] = new JsonArray(Settings.Codes.Select(c => (JsonNode)new JsonObject {
+				["code_id"] = c.CodeId, ["code_key"] = c.CodeKey,
+			}).ToArray());
+			return answer;
+		}
+
+		// code_id, code -> the code's item goes to the player's items; achievement_data [{name, num (number)}]
+		// a code the campaign does not know, or one the player has entered already -> EN_004
+		private JsonObject SetCode(Request req)
+		{
+			Player p = FindPlayer(req["player_id"]);
+			if (p == null) {
+				return Error("EN_018");
+			}
+			string code = req["code"].Trim();
+			SerialCode campaign = Settings.Codes.FirstOrDefault(c => c.CodeId.ToString() == req["code_id"] && c.Serials.Contains(code));
+			if (campaign == null) {
+				return Error("EN_004", "シリアルコードエラー", "入力されたシリアルコードは使えません。");
+			}
+			if (p.UsedSerials.Contains(code)) {
+				return Error("EN_004", "シリアルコードエラー", "このシリアルコードはすでに使われています。");
+			}
+			p.UsedSerials.Add(code);
+			int held;
+			p.Items.TryGetValue(campaign.ItemKey, out held);
+			p.Items[campaign.ItemKey] = held + campaign.Num;
+			JsonObject answer = Ok();
+			answer["achievement_data"] = new JsonArray(new JsonObject { ["name"] = ItemName(campaign.ItemKey), ["num"] = campaign.Num });
+			return answer;
+		}
+
+		//===============================================
+		//	Inquiry and inviting friends
+		//===============================================
+
+		// -> invite_code (the player's own, to hand to friends), and the parts asked for (get_player)
+		private JsonObject StartFriend(Request req)
+		{
+			Player p = FindPlayer(req["player_id"]);
+			if (p == null) {
+				return Error("EN_018");
+			}
+			JsonObject answer = AddRequested(Ok(), req, p);
+			answer["invite_code"] = p.InviteCode;
+			return answer;
+		}
+
+		//===============================================
 		//	The news page (opened in the web view; not JSON)
 		//===============================================
+
+		// GET webview/help.php, webview/inquiry.php -> a page saying what it is and who asks (the query)
+		public string WebPage(string path, string query)
+		{
+			var fields = System.Web.HttpUtility.ParseQueryString(query);
+			if (path == "webview/information.php") {
+				return InformationPage(fields["player_id"]);
+			}
+			string title = path == "webview/help.php" ? "ヘルプ" : path == "webview/inquiry.php" ? "お問い合わせ" : null;
+			if (title == null) {
+				return null;
+			}
+			return "<html><body><h1>" + title + "</h1><p>" + WebUtility.HtmlEncode(string.Join(" ", fields.AllKeys.Select(k => k + "=" + fields[k]))) + "</p></body></html>";
+		}
 
 		// GET webview/information.php?player_id=... -> an HTML page of the news; the player has read them all
 		private string InformationPage(string playerId)

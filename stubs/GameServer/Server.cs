@@ -53,7 +53,7 @@ namespace GameServer
 	///   EN_018 player_id unknown (on the title the client turns it into "createnewplayer")
 	///   EN_106 empty name
 	///
-	/// Web view: GET /webview/information.php?player_id=... answers the news as an HTML page (see MyRoomApi.cs).
+	/// Web view: GET /webview/information.php, help.php, inquiry.php answer HTML pages (see MyRoomApi.cs).
 	/// Debug: GET /_state answers the players as JSON (not a game path).
 	/// </summary>
 	public partial class Server
@@ -254,8 +254,7 @@ namespace GameServer
 			string text;
 			string contentType = "application/json; charset=utf-8";
 
-			if (path == "webview/information.php") {
-				text = InformationPage(HttpUtility.ParseQueryString(http.Url.Query)["player_id"]);
+			if (path.StartsWith("webview/") && (text = WebPage(path, http.Url.Query)) != null) {
 				contentType = "text/html; charset=utf-8";
 			}
 			else if (path == "_state") {

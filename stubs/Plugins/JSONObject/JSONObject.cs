@@ -46,7 +46,8 @@ public class JSONObject
 
 	public int Count { get { return list == null ? 0 : list.Count; } }
 
-	public JSONObject this[int index] { get { return list[index]; } }
+	// 範囲の外は null (履歴を2つ並べて読む呼び出し元が終わりをそれで知る)
+	public JSONObject this[int index] { get { return index >= 0 && index < list.Count ? list[index] : null; } }
 
 	public JSONObject this[string name] { get { return GetField(name); } }
 

@@ -346,7 +346,7 @@ public class Scene_MyRoomInputSerialScript : MonoBehaviour
         // ステータス
         string strState = json.GetField("API_STATE").str;
         
-        if (strState == "OK")
+        if (strState == GameManager.ErrorCode.OK.ToString())
         {
             JSONObject jsonObjectAchieveData = json.GetField("achievement_data");
 

@@ -131,6 +131,7 @@ public class Scene_MyRoomInquiryScript : MonoBehaviour
 	
 	public void OpenWindowInquiryWIndow ()
 	{
+		windowSelectInquiry.SetActive (true);
 		StartCoroutine (APIRequestMainInfo ());
 
 		//SE
