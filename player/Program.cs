@@ -62,6 +62,14 @@ public static class Program
 			else field.GetComponent<UIInput>().value = words.Length > 2 ? words[2] : "";
 			EngineHost.Frame();
 			break;
+		case "slide":
+			// スライダーを動かす: 値は最後の語 (PATH は空白を含んでもよい)
+			int last = line.LastIndexOf(' ');
+			GameObject slider = last > 6 ? Find(line.Substring(6, last - 6).Trim()) : null;
+			if (slider == null) output.WriteLine("not found: " + line.Substring(5).Trim());
+			else slider.GetComponent<UISlider>().value = float.Parse(line.Substring(last + 1), CultureInfo.InvariantCulture);
+			EngineHost.Frame();
+			break;
 		case "dump":
 			foreach (GameObject root in words.Length > 1 ? new[] { Find(words[1]) } : EngineHost.RootObjects.ToArray())
 				if (root != null) Dump(root, "", output);

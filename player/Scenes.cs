@@ -27,6 +27,24 @@ public static class Scenes
 		EngineHost.SceneScript = Find;
 		EngineHost.SceneLoaded -= AddChildScripts;
 		EngineHost.SceneLoaded += AddChildScripts;
+		EngineHost.SceneLoaded -= WireLoveSliders;
+		EngineHost.SceneLoaded += WireLoveSliders;
+	}
+
+	// シーンデータ: ヒロイン情報の恋愛度スライダーはヒロインの数だけ並び、動かすと OnValueChangeLoveLevel (そのスライダー) を呼ぶ
+	static void WireLoveSliders(string scene) {
+		if (scene != "Scene_HeroineInformation") return;
+		var root = GameObject.Find(scene).GetComponent<Scene_HeroineInformationScript>();
+		var gauges = (List<GameObject>)typeof(Scene_HeroineInformationScript)
+			.GetField("sliderloveGauge", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(root);
+		int count = GameManager.defineManagerScript.CharacterKey.Length;
+		foreach (GameObject extra in gauges.GetRange(count, gauges.Count - count)) UnityEngine.Object.Destroy(extra);
+		gauges.RemoveRange(count, gauges.Count - count);
+		foreach (GameObject gauge in gauges) {
+			var call = new EventDelegate(root, "OnValueChangeLoveLevel");
+			call.parameters[0].obj = gauge;
+			gauge.GetComponent<UISlider>().onChange.Add(call);
+		}
 	}
 
 	static void AddChildScripts(string scene) {

@@ -336,5 +336,27 @@ namespace GameManager
 		public bool Live2DAnime = true;
 		//衣装の一覧
 		public List<CostumeParameters> CostumeParametersList = new List<CostumeParameters>();
+
+		//===============================================
+		//	ヒロインの状態 (play_data)
+		//===============================================
+
+		/// <summary>
+		/// play_data {cha_hal: {impression_level, ...}, ...} (ヒロインが欠けていれば false)
+		/// </summary>
+		public bool SetCharcterDataFromJson(JSONObject json) {
+			if (json == null) {
+				return false;
+			}
+			for (int i = 0; i < defineManagerScript.CharacterKey.Length; i++) {
+				JSONObject character = json.GetField(defineManagerScript.CharacterKey[i]);
+				JSONObject level = character != null ? character.GetField("impression_level") : null;
+				if (level == null) {
+					return false;
+				}
+				GetCharacterParameter((CharacterType)i).LoveLevel = CalcManagerScript.GetIntFromString(level.str);
+			}
+			return true;
+		}
 	}
 }

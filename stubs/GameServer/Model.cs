@@ -56,6 +56,8 @@ namespace GameServer
 		public int ClearFlag { get; set; }
 		public int ImpressionLevel { get; set; }
 		public int RunPoint { get; set; }
+		// love points with her (0..100, the heroine information's impression)
+		public int Impression { get; set; }
 	}
 
 	/// <summary>

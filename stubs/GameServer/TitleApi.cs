@@ -19,7 +19,6 @@ namespace GameServer
 			handlers["regist/set_newplayer.php"] = SetNewplayer;
 			handlers["regist/process_change_player.php"] = ProcessChangePlayer;
 			handlers["config/set_playername_config.php"] = SetPlayernameConfig;
-			handlers["config/start_character_config.php"] = CheckPlayer;
 			handlers["regist/set_invitecode.php"] = SetInviteCode;
 		}
 
@@ -62,7 +61,7 @@ namespace GameServer
 			return AddRequested(Ok(), req, p);
 		}
 
-		// -> the parts asked for (get_*); also config/start_character_config.php (the handle name check)
+		// -> the parts asked for (get_*)
 		private JsonObject CheckPlayer(Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);

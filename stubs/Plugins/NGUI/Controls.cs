@@ -124,14 +124,28 @@ public class UIInput : MonoBehaviour
 }
 
 //-------------------------------------------------
-// ゲージ・スライダー・スクロールバー: 0..1 の値
+// ゲージ・スライダー・スクロールバー: 0..1 の値。値が変わると onChange (その中で変えた値では呼ばない)
 //-------------------------------------------------
 public class UIProgressBar : MonoBehaviour
 {
+	public static UIProgressBar current;
+
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] protected float mValue = 1f;
 	[SerializeField] protected float mAlpha = 1f;
 
-	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
+	public float value {
+		get { return mValue; }
+		set {
+			float v = Mathf.Clamp01(value);
+			if (mValue == v) return;
+			mValue = v;
+			if (current != null) return;
+			current = this;
+			try { EventDelegate.Execute(onChange); }
+			finally { current = null; }
+		}
+	}
 	public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 }
 
