@@ -71,7 +71,7 @@ public static class Program
 			EngineHost.Frame();
 			break;
 		case "dump":
-			foreach (GameObject root in words.Length > 1 ? new[] { Find(words[1]) } : EngineHost.RootObjects.ToArray())
+			foreach (GameObject root in words.Length > 1 ? new[] { Find(line.Substring(5).Trim()) } : EngineHost.RootObjects.ToArray())
 				if (root != null) Dump(root, "", output);
 			break;
 		case "scene":
