@@ -128,7 +128,7 @@ public class UIInput : MonoBehaviour
 //-------------------------------------------------
 public class UIProgressBar : MonoBehaviour
 {
-	public static UIProgressBar current;
+	static UIProgressBar current;	// onChange を呼んでいるもの
 
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] protected float mValue = 1f;
