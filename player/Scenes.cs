@@ -36,6 +36,17 @@ public static class Scenes
 				(entry.path.Length == 0 ? root : root.Find(entry.path)).gameObject.AddComponent(entry.type);
 			}
 		}
+		if (scene == "Scene_ScenarioMode") AddScenarioButtons(GameObject.Find(scene).transform);
+	}
+
+	// シナリオのオート・スキップボタン (Utage の UI): engine はシーンデータで空 (Engine が動いているエンジンを探す)、チェックボックスはシーンの子
+	static void AddScenarioButtons(Transform root) {
+		var auto = new GameObject("AutoButton").AddComponent<AutoButtonScript>();
+		auto.transform.parent = root;
+		auto.checkAuto = root.Find("checkAuto").GetComponent<CheckBox>();
+		var skip = new GameObject("SkipButton").AddComponent<SkipButtonScript>();
+		skip.transform.parent = root;
+		skip.checkSkip = root.Find("checkSkip").GetComponent<CheckBox>();
 	}
 
 	// シーン X のスクリプトは XScript か X (無ければ空のシーン)

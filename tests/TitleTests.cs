@@ -21,7 +21,7 @@ public class TitleTests : ServerTest
 		Command("send Scene_Title OnOKQuestionWindowFirstDownLoad");
 		EngineHost.Run(3f);
 		Assert.Equal("Scene_ScenarioMode", Application.loadedLevelName);
-		Assert.Equal((int)TutorialProgressState.FirstDownLoadStart, server.FindPlayer(id).Tutorial);
+		Assert.Equal((int)TutorialProgressState.OpScenarioDownLoadStart, server.FindPlayer(id).Tutorial);
 
 		// 2回目の起動は保存した ID でログインする
 		EngineHost.Reset(saveDir);

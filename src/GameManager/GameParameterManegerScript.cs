@@ -19,6 +19,7 @@ namespace GameManager
 		public long Coin;						//コイン
 		public CheerleadingClubInfoScript.CharacterName MiniGameCharacterName;	//ミニゲーム・応援部で選んだヒロイン
 		public LocationType LocationID = LocationType.NON;	//いる場所
+		public CharacterType EncountHeroineType;			//出会ったヒロイン (シナリオモードで見る)
 	}
 
 	/// <summary>
@@ -61,6 +62,7 @@ namespace GameManager
 		public int LoveLevel;					//親密度
 		public string ItemIdForUniform = string.Empty;			//制服として着る衣装のアイテムID
 		public string ItemIdForStandardCloth = string.Empty;	//私服として着る衣装のアイテムID
+		public int ScenarioLevel;				//見終わったシナリオの話数
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>

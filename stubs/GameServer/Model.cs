@@ -56,6 +56,8 @@ namespace GameServer
 		public int ClearFlag { get; set; }
 		public int ImpressionLevel { get; set; }
 		public int RunPoint { get; set; }
+		// the last chapter of her story the player has seen (0: none)
+		public int ScenarioLevel { get; set; }
 	}
 
 	/// <summary>

@@ -56,6 +56,7 @@ namespace Utage
 		public void WriteSystemData() { SystemSaveData.Write(); }
 
 		void Update() {
+			if (config != null && config.IsSkip) framesLeft = 0;	// スキップ中は最後まで飛ばす
 			if (framesLeft > 0) framesLeft--;
 			transitionManager.Update();
 		}

@@ -1,0 +1,76 @@
+// Stand-in for the game's PHP server: the calls of the scenario mode (the end of a scenario: the heroine's
+// chapter moves on, the clear reward). The tutorial progress goes through title/check_login.php (TitleApi.cs).
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Data/scenario.json: the reward for seeing a heroine's next chapter for the first time
+	/// </summary>
+	public class ScenarioSettings
+	{
+		public ScenarioReward ClearReward { get; set; } = new ScenarioReward();
+	}
+
+	public class ScenarioReward
+	{
+		public string Title { get; set; } = string.Empty;
+		public string ItemKey { get; set; } = string.Empty;
+		public int Num { get; set; }
+		public string Msg { get; set; } = string.Empty;
+	}
+
+	public partial class Server
+	{
+		public ScenarioSettings ScenarioSettings { get; private set; }
+
+		private void AddScenarioHandlers()
+		{
+			ScenarioSettings = ReadFile<ScenarioSettings>("scenario.json");
+			handlers["adv/end_scenario.php"] = EndScenario;
+		}
+
+		// a heroine's chapter: w_ + hal/miy/sak/hib/kyo + level (the client's Scene_ScenarioStartManager.MakeScenarioName)
+		private static readonly Regex MainScenarioKey = new Regex("^w_(hal|miy|sak|hib|kyo)([0-9]{3})$");
+
+		// scenario_key (the label played) -> for a heroine's chapter: character_key (cha_hal ...), scenario_level (string,
+		// her last chapter seen); the next chapter moves scenario_level on and gives the clear reward once:
+		// clear_reward [{title, item_key, name, num (number), msg}], the item added to the player's items.
+		// Other labels (w_op, a campaign's) -> nothing more. Empty scenario_key -> EN_003
+		private JsonObject EndScenario(Request req)
+		{
+			Player p = FindPlayer(req["player_id"]);
+			if (p == null) {
+				return Error("EN_018");
+			}
+			if (req["scenario_key"].Length == 0) {
+				return Error("EN_003");
+			}
+			JsonObject answer = Ok();
+			Match m = MainScenarioKey.Match(req["scenario_key"]);
+			if (!m.Success) {
+				return answer;
+			}
+			string key = "cha_" + m.Groups[1].Value;
+			HeroineState h;
+			if (!p.Heroines.TryGetValue(key, out h)) {
+				h = p.Heroines[key] = new HeroineState();
+			}
+			if (int.Parse(m.Groups[2].Value) == h.ScenarioLevel + 1) {
+				h.ScenarioLevel++;
+				ScenarioReward reward = ScenarioSettings.ClearReward;
+				int held;
+				p.Items.TryGetValue(reward.ItemKey, out held);
+				p.Items[reward.ItemKey] = held + reward.Num;
+				answer["clear_reward"] = new JsonArray(new JsonObject {
+					["title"] = reward.Title, ["item_key"] = reward.ItemKey, ["name"] = Items[reward.ItemKey].Name,
+					["num"] = reward.Num, ["msg"] = reward.Msg,
+				});
+			}
+			answer["character_key"] = key;
+			answer["scenario_level"] = h.ScenarioLevel.ToString();
+			return answer;
+		}
+	}
+}
