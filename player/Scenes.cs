@@ -39,8 +39,10 @@ public static class Scenes
 		if (scene == "Scene_ScenarioMode") AddScenarioButtons(GameObject.Find(scene).transform);
 	}
 
-	// シナリオのオート・スキップボタン (Utage の UI): engine はシーンデータで空 (Engine が動いているエンジンを探す)、チェックボックスはシーンの子
+	// シナリオのオート・スキップボタン (Utage の UI): engine はシーンデータで空 (Engine がエンジンを探すので、エンジンを持つマネージャーを先に置く)、
+	// チェックボックスはシーンの子
 	static void AddScenarioButtons(Transform root) {
+		_ = GameManager.TextAdvManagerScript.instance;
 		var auto = new GameObject("AutoButton").AddComponent<AutoButtonScript>();
 		auto.transform.parent = root;
 		auto.checkAuto = root.Find("checkAuto").GetComponent<CheckBox>();

@@ -23,7 +23,7 @@ public class Scene_ScenarioModeScript : BaseClass.Scene_BaseScript<Scene_Scenari
             }
             tutorialProgressFlag = false;
         }
-        StartCoroutine(APIRequestMyTutorialData());
+        yield return StartCoroutine(APIRequestMyTutorialData());
 
         while (SingletonMonoBehaviourScript<GameManager.HttpAccessApiManagerScript>.instance.AccessCheck() == false)
         {
