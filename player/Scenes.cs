@@ -59,6 +59,19 @@ public static class Scenes
 				(entry.path.Length == 0 ? root : root.Find(entry.path)).gameObject.AddComponent(entry.type);
 			}
 		}
+		if (scene == "Scene_ScenarioMode") AddScenarioButtons(GameObject.Find(scene).transform);
+	}
+
+	// シナリオのオート・スキップボタン (Utage の UI): engine はシーンデータで空 (Engine がエンジンを探すので、エンジンを持つマネージャーを先に置く)、
+	// チェックボックスはシーンの子
+	static void AddScenarioButtons(Transform root) {
+		_ = GameManager.TextAdvManagerScript.instance;
+		var auto = new GameObject("AutoButton").AddComponent<AutoButtonScript>();
+		auto.transform.parent = root;
+		auto.checkAuto = root.Find("checkAuto").GetComponent<CheckBox>();
+		var skip = new GameObject("SkipButton").AddComponent<SkipButtonScript>();
+		skip.transform.parent = root;
+		skip.checkSkip = root.Find("checkSkip").GetComponent<CheckBox>();
 	}
 
 	// シーン X のスクリプトは XScript か X (無ければ空のシーン)

@@ -72,6 +72,8 @@ namespace GameServer
 		public int RunPoint { get; set; }
 		// love points with her (0..100, the heroine information's impression)
 		public int Impression { get; set; }
+		// the last chapter of her story the player has seen (0: none)
+		public int ScenarioLevel { get; set; }
 	}
 
 	/// <summary>

@@ -111,6 +111,7 @@ namespace GameServer
 			AddTitleHandlers();
 			AddMyRoomHandlers();
 			AddHeroineInformationHandlers();
+			AddScenarioHandlers();
 		}
 
 		/// <summary>
