@@ -23,6 +23,14 @@ public static class Scenes
 		("Scene_MyRoom", "", typeof(Scene_MyRoomInquiryScript)),
 		("Scene_MyRoom", "", typeof(Scene_MyRoomInviteFriendScript)),
 		("Scene_ContinuousLogin", "", typeof(PlayLoginCompAnimeScript)),
+		("Scene_GeneralForum", "", typeof(Scene_GeneralForumUseAllAgreementBbsScript)),
+		("Scene_GeneralForum", "", typeof(Scene_GeralForumAllBbsThreadScript)),
+		("Scene_GeneralForum", "", typeof(Scene_GeralForumAllBbsThreadDetailScript)),
+		("Scene_GeneralForum", "", typeof(Scene_GeneralForumSubmissionScript)),
+		("Scene_GeneralForum", "", typeof(Scene_GeneralForumSubmissionReplyScript)),
+		("Scene_GeneralForum", "", typeof(Scene_GeneralForumStampScript)),
+		("Scene_GeneralForum", "", typeof(Scene_GeneralForumReportScript)),
+		("Scene_GeneralForum", "", typeof(Scene_GeneralForumDeleteScript)),
 	};
 
 	// ゲームのスクリプト (Assembly-CSharp)

@@ -110,6 +110,7 @@ namespace GameServer
 			Reset();
 			AddTitleHandlers();
 			AddMyRoomHandlers();
+			AddGeneralForumHandlers();
 		}
 
 		/// <summary>
@@ -131,6 +132,7 @@ namespace GameServer
 				foreach (Agreement a in ReadFile<List<Agreement>>("agreement.json")) {
 					Agreements[a.Type] = a;
 				}
+				Threads = ReadFile<List<BbsThread>>("bbs.json");
 				RequestLog.Clear();
 			}
 		}

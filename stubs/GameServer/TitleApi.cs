@@ -76,7 +76,8 @@ namespace GameServer
 		//	Agreements (terms of use and the rest, by type)
 		//===============================================
 
-		// type -> state (number): 1 the player has not agreed to the current version, 0 agreed; ver (string)
+		// type -> state (number): 1 the player has not agreed to the current version, 0 agreed; ver (string);
+		// agreement_state {check: [types (numbers) whose current version the player has not agreed to]}
 		private JsonObject CheckAgreement(Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -92,6 +93,8 @@ namespace GameServer
 			JsonObject answer = Ok();
 			answer["state"] = agreed == a.Ver ? 0 : 1;
 			answer["ver"] = a.Ver;
+			answer["agreement_state"] = new JsonObject { ["check"] = new JsonArray(Agreements.Values
+				.Where(x => !p.Agreed.TryGetValue(x.Type, out string v) || v != x.Ver).Select(x => (JsonNode)int.Parse(x.Type)).ToArray()) };
 			return answer;
 		}
 

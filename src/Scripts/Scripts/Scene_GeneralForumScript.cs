@@ -224,7 +224,7 @@ public class Scene_GeneralForumScript : BaseClass.Scene_BaseScript<Scene_General
 		else
 		{
 			//通常は、全スレッド一覧を表示する。
-			gameObject.SendMessage("OpenWindowAllBbsThreadTopPage");
+			gameObject.SendMessage("OpenWindowUseAllAgreementBbs");
 		}
     }
 
@@ -273,7 +273,7 @@ public class Scene_GeneralForumScript : BaseClass.Scene_BaseScript<Scene_General
             }
 
             //コールバック結果確認
-            if (SingletonMonoBehaviourScript<HandleNameSettingManagerScript>.instance.ResultHandleNameSetting == HandleNameSettingManagerScript.ResultHandleNameSettingState.Entried)
+            if (SingletonMonoBehaviourScript<HandleNameSettingManagerScript>.instance.ResultHandleNameSetting == HandleNameSettingManagerScript.ResultHandleNameSettingState.Setting)
 			{
 				//ハンドルネームを登録した場合
                 OpenWindowUseNavigateGeneralForm();

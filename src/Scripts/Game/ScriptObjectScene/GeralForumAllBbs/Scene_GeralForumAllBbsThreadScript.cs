@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using GameManager;
 using Utage;
+using SEResource = GameManager.defineManagerScript.SEResource;
 
 /// <summary>
 /// 全体掲示板スレッド一覧表示処理
@@ -519,7 +520,7 @@ public class Scene_GeralForumAllBbsThreadScript : MonoBehaviour {
 		string url = "bbs/start_bbs.php";
 		Hashtable param = null;
 		param = new Hashtable();
-		param.Add("page_no", "1");
+		param.Add("page_no", pageNo.ToString());
 		param.Add("search_word", searchThreadWord);
 		HttpAccessApiManagerScript.instance.HttpAccessStart(url, param, HttpAccessApiManagerScript.IndicatorViewType.DEFAULT);	
         
