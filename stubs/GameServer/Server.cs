@@ -112,6 +112,7 @@ namespace GameServer
 			AddMyRoomHandlers();
 			AddHeroineInformationHandlers();
 			AddScenarioHandlers();
+			AddGeneralForumHandlers();
 		}
 
 		/// <summary>
@@ -133,6 +134,7 @@ namespace GameServer
 				foreach (Agreement a in ReadFile<List<Agreement>>("agreement.json")) {
 					Agreements[a.Type] = a;
 				}
+				Threads = ReadFile<List<BbsThread>>("bbs.json");
 				RequestLog.Clear();
 			}
 		}
