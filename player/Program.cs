@@ -46,7 +46,7 @@ public static class Program
 			string[] rest = words[2].Split(new[] { ' ' }, 2);
 			string[] method = rest[0].Split('.');
 			if (target == null) output.WriteLine("not found: " + words[1]);
-			else if (method.Length == 1) target.SendMessage(rest[0], rest.Length > 1 ? rest[1] : null, SendMessageOptions.DontRequireReceiver);
+			else if (method.Length == 1) target.SendMessage(rest[0], rest.Length > 1 ? ButtonMessageArgument(target, rest[0], rest[1]) : null, SendMessageOptions.DontRequireReceiver);
 			else {
 				// 部品.メソッド: ボタンが1つの部品だけを呼ぶとき (同じ名前のメソッドを持つ部品が並んでいる)
 				Component c = target.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == method[0]);
@@ -87,6 +87,13 @@ public static class Program
 			output.WriteLine("window: " + manager.SystemWindow.TitleText.text + " / " + manager.SystemWindow.MessageText.text.Replace("\n", " "));
 		}
 		windowOpen = open;
+	}
+
+	// UIButtonMessage のように押されたボタンを受け取るメソッド (引数が GameObject) には、ARG のパスの先を渡す
+	static object ButtonMessageArgument(GameObject target, string method, string arg) {
+		const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+		bool takesObject = target.GetComponents<Component>().Any(c => c.GetType().GetMethods(flags).Any(m => m.Name == method && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(GameObject)));
+		return takesObject ? Find(arg) : arg;
 	}
 
 	// パス (シーン名/子/孫) で探す。先頭はルートの名前

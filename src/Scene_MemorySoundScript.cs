@@ -68,6 +68,13 @@ public class Scene_MemorySoundScript : Scene_BaseScript<Scene_MemorySoundScript>
 		}
 	}
 	
+	//戻る: 終了を伝えてから前のシーンへ
+	public IEnumerator ReturnSequence()
+	{
+		yield return StartCoroutine(AccessEndMemorySoundSequence());
+		GameManager.SceneManagerScript.instance.ChangeBeforeScene();
+	}
+
 	/// <summary>
 	/// シーン終了の条件監視処理
 	/// </summary>

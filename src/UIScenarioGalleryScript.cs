@@ -497,6 +497,6 @@ public class UIScenarioGalleryScript : MonoBehaviour
 	public void ReturnButton(){
 		Utage.SoundManager.GetInstance().PlaySE (GameManager.defineManagerScript.SEResourcePath [1], 1);
 		GameManager.SceneManagerScript.instance.sceneMemoryScenarioMode = GameManager.SceneMemoryScenarioMode.None;
-		GameManager.SceneManagerScript.instance.ChangeBeforeScene ();
+		Scene_MemoryScenarioScript.instance.StartCoroutine (Scene_MemoryScenarioScript.instance.ReturnSequence ());
 	}
 }

@@ -486,6 +486,6 @@ public class UISoundGalleryScript : UtageUiView
 		SoundManager.GetInstance().PlaySE(GameManager.defineManagerScript.SEResourcePath[1], 1);//取り消し音
 
 		OnClose();
-        SceneManagerScript.instance.ChangeBeforeScene();
+        Scene_MemorySoundScript.instance.StartCoroutine(Scene_MemorySoundScript.instance.ReturnSequence());
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using GameManager;
+using Utage;
 
 public class VoiceGalleryTabScript : MonoBehaviour
 {

@@ -61,6 +61,10 @@ namespace GameManager
 		public int LoveLevel;					//親密度
 		public string ItemIdForUniform = string.Empty;			//制服として着る衣装のアイテムID
 		public string ItemIdForStandardCloth = string.Empty;	//私服として着る衣装のアイテムID
+		public int ScenarioLevel;				//見終わったシナリオの話数
+		public bool ScenarioEndFlg;				//本編を見終わった
+		public bool IsOpenScenario21Flg;		//外伝 (21話) が開いている
+		public bool IsOpenMemoryCGFlg;			//CG の回想が開いている
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -336,5 +340,39 @@ namespace GameManager
 		public bool Live2DAnime = true;
 		//衣装の一覧
 		public List<CostumeParameters> CostumeParametersList = new List<CostumeParameters>();
+
+		//===============================================
+		//	ヒロインの状態 (play_data)
+		//===============================================
+
+		/// <summary>
+		/// play_data {cha_hal: {impression_level, ...}, ...} (ヒロインが欠けていれば false)
+		/// </summary>
+		public bool SetCharcterDataFromJson(JSONObject json) {
+			if (json == null) {
+				return false;
+			}
+			for (int i = 0; i < defineManagerScript.CharacterKey.Length; i++) {
+				JSONObject character = json.GetField(defineManagerScript.CharacterKey[i]);
+				JSONObject level = character != null ? character.GetField("impression_level") : null;
+				if (level == null) {
+					return false;
+				}
+				GetCharacterParameter((CharacterType)i).LoveLevel = CalcManagerScript.GetIntFromString(level.str);
+				//記憶の回廊: シナリオの話数と開いているもの
+				stCharacterParameters param = GetCharacterParameter((CharacterType)i);
+				param.ScenarioLevel = CalcManagerScript.GetIntFromString(Field(character, "scenario_level"));
+				param.ScenarioEndFlg = Field(character, "scenario_end_flag") == "1";
+				param.IsOpenScenario21Flg = Field(character, "scenario21_flag") == "1";
+				param.IsOpenMemoryCGFlg = Field(character, "memory_cg_flag") == "1";
+			}
+			return true;
+		}
+
+		//文字列の項目 (無ければ空)
+		private static string Field(JSONObject json, string name) {
+			JSONObject field = json.GetField(name);
+			return field != null ? field.str : string.Empty;
+		}
 	}
 }

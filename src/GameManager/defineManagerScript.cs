@@ -117,5 +117,23 @@ namespace GameManager
 			XXX汎用キャンセル音 = 12,
 			WindowClose = 12,
 		}
+
+		//===============================================
+		//	記憶の回廊 (ギャラリー)
+		//===============================================
+
+		//ラベルでヒロインを探す文字列 (CharacterType の並び)
+		public static readonly string[] CharaSerchStr = { "hal", "miy", "sak", "hib", "kyo" };
+		//ラベルで本編を探す文字列 (StoryType.Main: w_hal001 ...)
+		public static readonly string[] StorySerchStr = { "w_" };
+		//ヒロインのスプライト (CharacterType の並び)
+		public static readonly string[] CharacterSpriteName = { "chara_hal", "chara_miy", "chara_sak", "chara_hib", "chara_kyo" };
+		//ギャラリーの名前の頭 (5: 本編の話数)
+		public static readonly string[] GalleryNameHeader = { "", "", "", "", "", "第{0}話 " };
+		//サウンドの回想にいつも出す BGM のラベル
+		public static readonly string[] BGMLabelKey = {
+			"bgm_01", "bgm_02", "bgm_03", "bgm_04", "bgm_05", "bgm_06",
+			"bgm_07", "bgm_08", "bgm_09", "bgm_10", "bgm_11", "bgm_12",
+		};
 	}
 }

@@ -50,6 +50,9 @@ namespace GameServer
 		public List<CoinRecord> CoinHistory { get; set; } = new List<CoinRecord>();
 		// serial codes the player has entered
 		public List<string> UsedSerials { get; set; } = new List<string>();
+		// memories unlocked, by kind (cg, scenario, bgm) -> keys; and those not yet seen in their gallery (new)
+		public Dictionary<string, List<string>> Memories { get; set; } = new Dictionary<string, List<string>>();
+		public List<string> NewMemories { get; set; } = new List<string>();
 	}
 
 	/// <summary>
@@ -70,6 +73,11 @@ namespace GameServer
 		public int ClearFlag { get; set; }
 		public int ImpressionLevel { get; set; }
 		public int RunPoint { get; set; }
+		// the last chapter of her story the player has seen (0: none)
+		public int ScenarioLevel { get; set; }
+		// her side story (chapter 21) and her CG memories are open (0/1)
+		public int Scenario21 { get; set; }
+		public int MemoryCg { get; set; }
 	}
 
 	/// <summary>

@@ -82,7 +82,7 @@ namespace UnityEngine
 		internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		internal static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		internal static string pendingScene;
-		internal const int PlaceholderDepth = 4;	// プレースホルダーを埋める深さ
+		internal const int PlaceholderDepth = 5;	// プレースホルダーを埋める深さ (プレハブの中のスクリプトが持つ数字表示まで)
 		internal const int PlaceholderCount = 12;	// 配列・List のプレースホルダーの数 (シーンで場所・ボタンの種類の数だけ並ぶ配列がある)
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();

@@ -1,7 +1,8 @@
 // Utage の代役 (stand-in): 設定データ (ギャラリー一覧, サウンド) とレイヤー。シナリオの設定シートは同梱されないので、
-// 一覧はゲームがギャラリーに登録したラベルから作る
+// 一覧は StreamingAssets/Utage/gallery.json とゲームがギャラリーに登録したラベルから作る (Gallery.cs)
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 
 namespace Utage
@@ -20,11 +21,15 @@ namespace Utage
 		public AdvSceneGallerySetting SceneGallerySetting { get; } = new AdvSceneGallerySetting();
 	}
 
-	// CG: 登録された CG ラベル 1 つにつき 1 項目 (開いている)
+	// CG: 一覧のサムネイル 1 つにつき 1 項目 (その CG の差分のうち登録されたものが開いている)。一覧に無い登録ラベルは 1 枚の項目
 	public class AdvTextureSetting
 	{
 		public List<AdvCgGalleryData> CreateCgGalleryList(AdvGallerySaveData gallery) {
-			return gallery.Labels("cg").Select(l => new AdvCgGalleryData(l)).ToList();
+			List<JsonObject> catalog = AdvGalleryCatalog.Items("cg");
+			List<AdvCgGalleryData> items = catalog.Select(c => new AdvCgGalleryData((string)c["thumbnail"],
+				c["files"].AsArray().Select(f => (string)f).ToList(), gallery)).ToList();
+			return AdvGalleryCatalog.WithRegistered(items, catalog.SelectMany(c => c["files"].AsArray().Select(f => (string)f)),
+				gallery.Labels("cg"), l => new AdvCgGalleryData(l, new List<string> { l }, gallery));
 		}
 	}
 	public class AdvCgGalleryData
@@ -32,14 +37,21 @@ namespace Utage
 		public string ThumbnailPath { get; private set; }
 		public int NumOpen { get; private set; }
 		public int NumTotal { get; private set; }
-		internal AdvCgGalleryData(string label) { ThumbnailPath = label; NumOpen = NumTotal = 1; }
+		internal AdvCgGalleryData(string thumbnail, List<string> files, AdvGallerySaveData gallery) {
+			ThumbnailPath = thumbnail;
+			NumTotal = files.Count;
+			NumOpen = files.Count(gallery.CheckCgLabel);
+		}
 	}
 
-	// サウンド: ラベル = ID = ファイルパス
+	// サウンド: ラベル = ID = ファイルパス。一覧の項目と、一覧に無い登録ラベル
 	public class AdvSoundSetting
 	{
 		public List<AdvSoundSettingData> GetSoundRoomList() {
-			return AdvSystemSaveData.Shared.GalleryData.Labels("sound").Select(l => new AdvSoundSettingData(l)).ToList();
+			List<JsonObject> catalog = AdvGalleryCatalog.Items("sound");
+			List<AdvSoundSettingData> items = catalog.Select(c => new AdvSoundSettingData((string)c["key"], (string)c["title"])).ToList();
+			return AdvGalleryCatalog.WithRegistered(items, items.Select(i => i.Key),
+				AdvSystemSaveData.Shared.GalleryData.Labels("sound"), l => new AdvSoundSettingData(l, l));
 		}
 		public string LabelToID(string label) { return label; }
 		public string LabelToFilePath(string label, SoundType type) { return label; }
@@ -48,21 +60,26 @@ namespace Utage
 	{
 		public string Key { get; private set; }
 		public string Title { get; private set; }
-		internal AdvSoundSettingData(string label) { Key = Title = label; }
+		internal AdvSoundSettingData(string label, string title) { Key = label; Title = title; }
 	}
 
-	// シーン回想: 登録されたシーンラベル
+	// シーン回想: 一覧の項目と、一覧に無い登録ラベル
 	public class AdvSceneGallerySetting
 	{
 		public List<AdvSceneGallerySettingData> List {
-			get { return AdvSystemSaveData.Shared.GalleryData.Labels("scene").Select(l => new AdvSceneGallerySettingData(l)).ToList(); }
+			get {
+				List<JsonObject> catalog = AdvGalleryCatalog.Items("scene");
+				List<AdvSceneGallerySettingData> items = catalog.Select(c => new AdvSceneGallerySettingData((string)c["label"], (string)c["title"])).ToList();
+				return AdvGalleryCatalog.WithRegistered(items, items.Select(i => i.ScenarioLabel),
+					AdvSystemSaveData.Shared.GalleryData.Labels("scene"), l => new AdvSceneGallerySettingData(l, l));
+			}
 		}
 	}
 	public class AdvSceneGallerySettingData
 	{
 		public string ScenarioLabel { get; private set; }
 		public string Title { get; private set; }
-		internal AdvSceneGallerySettingData(string label) { ScenarioLabel = Title = label; }
+		internal AdvSceneGallerySettingData(string label, string title) { ScenarioLabel = label; Title = title; }
 	}
 
 	// レイヤー: 設定は同梱されない。置かれたものだけ名前で引ける

@@ -108,6 +108,12 @@ public class Scene_MemoryCGScript : Scene_BaseScript<Scene_MemoryCGScript> {
 		}
 
 	}
+	//戻る: 終了を伝えてから前のシーンへ
+	public IEnumerator ReturnSequence()
+	{
+		yield return StartCoroutine(AccessEndMemoryCGSequence());
+		SceneManagerScript.instance.ChangeBeforeScene();
+	}
 	//HTTPアクセス終了
 	private IEnumerator AccessEndMemoryCGSequence()
 	{

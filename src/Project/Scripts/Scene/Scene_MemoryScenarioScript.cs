@@ -115,6 +115,12 @@ public class Scene_MemoryScenarioScript : Scene_BaseScript<Scene_MemoryScenarioS
 		}
 	}
 
+	//戻る: 終了を伝えてから前のシーンへ
+	public IEnumerator ReturnSequence()
+	{
+		yield return StartCoroutine(AccessEndMemoryScenarioSequence());
+		SceneManagerScript.instance.ChangeBeforeScene();
+	}
 	//HTTPアクセス終了
 	private IEnumerator AccessEndMemoryScenarioSequence()
 	{

@@ -438,7 +438,7 @@ public class UICGGalleryScript : UtageUiView {
     private void ReturnButton()
     {
         SoundManager.GetInstance().PlaySE(defineManagerScript.SEResourcePath[(int)SEType.CANCEL]);
-        SceneManagerScript.instance.ChangeBeforeScene();
+        Scene_MemoryCGScript.instance.StartCoroutine(Scene_MemoryCGScript.instance.ReturnSequence());
     }
     #endregion
     #endregion
