@@ -123,11 +123,12 @@ public class ScenarioModeTests : ServerTest
 	public void CampaignScenarioPlaysItsKey() {
 		GameParameterManegerScript.instance.IsPlayCampaignScenario = true;
 		GameParameterManegerScript.instance.CampaignScenarioKey = "cp01_hal001";
+		int level = server.FindPlayer("100001").Heroines["cha_hal"].ScenarioLevel;
 		OpenScenario(CharacterType.Haruka);
 		Assert.Equal("cp01_hal001", Engine.Played.Last());
 		EngineHost.Run(Utage.AdvEngine.PlaySeconds + 1.5f);
 		Assert.Equal("Scene_MyRoom", Application.loadedLevelName);
-		Assert.Equal(0, server.FindPlayer("100001").Heroines["cha_hal"].ScenarioLevel);
+		Assert.Equal(level, server.FindPlayer("100001").Heroines["cha_hal"].ScenarioLevel);
 	}
 
 	// チュートリアルでタッチモードを終えたプレイヤー: 最初のシナリオの始めと終わりがサーバーに残る

@@ -63,6 +63,9 @@ namespace GameManager
 		public string ItemIdForUniform = string.Empty;			//制服として着る衣装のアイテムID
 		public string ItemIdForStandardCloth = string.Empty;	//私服として着る衣装のアイテムID
 		public int ScenarioLevel;				//見終わったシナリオの話数
+		public bool ScenarioEndFlg;				//本編を見終わった
+		public bool IsOpenScenario21Flg;		//外伝 (21話) が開いている
+		public bool IsOpenMemoryCGFlg;			//CG の回想が開いている
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -357,8 +360,20 @@ namespace GameManager
 					return false;
 				}
 				GetCharacterParameter((CharacterType)i).LoveLevel = CalcManagerScript.GetIntFromString(level.str);
+				//記憶の回廊: シナリオの話数と開いているもの
+				stCharacterParameters param = GetCharacterParameter((CharacterType)i);
+				param.ScenarioLevel = CalcManagerScript.GetIntFromString(Field(character, "scenario_level"));
+				param.ScenarioEndFlg = Field(character, "scenario_end_flag") == "1";
+				param.IsOpenScenario21Flg = Field(character, "scenario21_flag") == "1";
+				param.IsOpenMemoryCGFlg = Field(character, "memory_cg_flag") == "1";
 			}
 			return true;
+		}
+
+		//文字列の項目 (無ければ空)
+		private static string Field(JSONObject json, string name) {
+			JSONObject field = json.GetField(name);
+			return field != null ? field.str : string.Empty;
 		}
 	}
 }

@@ -43,8 +43,13 @@ namespace GameManager
 			get { return isWaitStartScenario; }
 		}
 
+		//再生しているのがヒロインの本編か (w_hal001 ...)
+		public bool IsMainScenario {
+			get { return scenarioLabel.StartsWith(defineManagerScript.StorySerchStr[(int)StoryType.Main]); }
+		}
+
 		//シナリオ解析 (起動データの読み込み)
-		public void InitDataDownloadStart(string label) {
+		public void InitDataDownloadStart(string label = "") {
 			StartCoroutine(CoDownload());
 		}
 
@@ -95,10 +100,34 @@ namespace GameManager
 		}
 
 		/// <summary>
+		/// シーン回想としてシナリオを始める (ラベルが無ければ false)。終わりは呼び出し側が見る
+		/// </summary>
+		public bool StartSceneGallery(string label) {
+			if (string.IsNullOrEmpty(label)) {
+				return false;
+			}
+			scenarioLabel = label;
+			isWaitStartScenario = true;
+			StartCoroutine(CoStartSceneGallery(label));
+			return true;
+		}
+
+		private IEnumerator CoStartSceneGallery(string label) {
+			advEngine.StartSceneGallery(label);
+			while (advEngine.IsLoading) {
+				yield return 0;
+			}
+			isWaitStartScenario = false;
+		}
+
+		/// <summary>
 		/// シナリオの終わりをサーバーに送る: ヒロインのシナリオレベルが進み、クリア報酬を見せる。
 		/// 回想 (isSceneGallery) でなければ次のシーンへ: チュートリアルのシナリオは連続ログインへ、ほかは遷移元へ
 		/// </summary>
 		public IEnumerator SavetoServerForEndScenerio(bool isSceneGallery) {
+			//見たシナリオは回想に残す
+			advEngine.SystemSaveData.GalleryData.AddSceneLabel(scenarioLabel);
+			advEngine.WriteSystemData();
 			Hashtable param = new Hashtable();
 			param.Add("scenario_key", scenarioLabel);
 			HttpAccessApiManagerScript.instance.HttpAccessStart(EndScenarioApiPath, param);
