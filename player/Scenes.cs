@@ -38,13 +38,10 @@ public static class Scenes
 		}
 	}
 
-	// シーン X のスクリプトは XScript か X (無ければ空のシーン)
+	// シーン X のスクリプトは XScript か X (無ければ、またはまだビルドしていない abstract の宣言なら空のシーン)
 	public static Type Find(string scene) {
 		string other;
-		if (otherNames.TryGetValue(scene, out other)) {
-			return scripts.GetType(other);
-		}
-		Type type = scripts.GetType(scene + "Script") ?? scripts.GetType(scene);
-		return type != null && typeof(MonoBehaviour).IsAssignableFrom(type) ? type : null;
+		Type type = otherNames.TryGetValue(scene, out other) ? scripts.GetType(other) : scripts.GetType(scene + "Script") ?? scripts.GetType(scene);
+		return type != null && !type.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(type) ? type : null;
 	}
 }

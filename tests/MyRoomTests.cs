@@ -11,6 +11,7 @@ public class MyRoomTests : ServerTest
 	void OpenMyRoom(string playerId = "100001", bool tutorialSeen = true) {
 		PlayerPrefs.SetString("UserId", playerId);
 		if (tutorialSeen) GameParameterManegerScript.instance.SetTutorialFlgALL();
+		GameParameterManegerScript.instance.LoginDays = server.FindPlayer(playerId).PlayDays;
 		EngineHost.LoadFirstScene("Scene_MyRoom");
 		EngineHost.Run(1.5f);
 		Assert.Empty(EngineHost.Exceptions);

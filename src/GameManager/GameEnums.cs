@@ -56,39 +56,39 @@ namespace GameManager
 		Max,
 	}
 
-	//サーバーに保存するチュートリアルの進み具合 (0 はすべて終わり)
+	//サーバーに保存するチュートリアルの進み具合 (0 はすべて終わり。段階は100ごと: 場所移動が set_tutorial で "900" などを送る)
 	public enum TutorialProgressState {
-		AllFinished,
-		NotStart,
-		BootStart,
-		ConsentAgreement,
-		FirstDownLoadStart,
-		OpScenarioDownLoadStart,
-		FirstPlayScenario,
-		FirstPlayScenarioEnd,
-		FirstContinueLogin,
-		FirstMyRoom,
-		FirstLocationMove,
-		FirstLocationMoveUseAmulet,
-		TouchModeStart,
-		TouchModeEnd,
-		ShopIntroductionStart,
-		FirstCheerleadingClub,
-		Complete,
-		final,
+		AllFinished = 0,
+		NotStart = 1,
+		BootStart = 100,
+		ConsentAgreement = 200,
+		FirstDownLoadStart = 300,
+		OpScenarioDownLoadStart = 400,
+		FirstPlayScenario = 500,
+		FirstPlayScenarioEnd = 600,
+		FirstContinueLogin = 700,
+		FirstMyRoom = 800,
+		FirstLocationMove = 900,
+		FirstLocationMoveUseAmulet = 1000,
+		TouchModeStart = 1100,
+		TouchModeEnd = 1200,
+		ShopIntroductionStart = 1300,
+		FirstCheerleadingClub = 1400,
+		Complete = 1500,
+		final = 1600,
 	}
 
-	//学校の場所 (NON はどこにもいない)
+	//学校の場所 (NON はどこにもいない)。場所移動の場所名・ボタンの並び
 	public enum LocationType {
 		CLASSROOM,
-		STAIRS,
+		CORRIDOR,
 		SCHOOLYARD,
 		ROOFTOP,
-		CORRIDOR,
+		STAIRS,
 		COURTYARD,
 		LIBRARYROOM,
-		GYMNASIUM,
 		MUSICROOM,
+		GYMNASIUM,
 		AIDROOM,
 		OUTOFSCHOOL,
 		NON,
@@ -106,6 +106,12 @@ namespace GameManager
 	public enum CheerleadingClubTransitionSourceSceneKind {
 		MyRoom,
 		EventTop,
+	}
+
+	//シナリオの種類 (本編とそれ以外)
+	public enum StoryType {
+		Main,
+		Other,
 	}
 }
 

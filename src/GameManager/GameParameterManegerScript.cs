@@ -19,6 +19,7 @@ namespace GameManager
 		public long Coin;						//コイン
 		public CheerleadingClubInfoScript.CharacterName MiniGameCharacterName;	//ミニゲーム・応援部で選んだヒロイン
 		public LocationType LocationID = LocationType.NON;	//いる場所
+		public CharacterType EncountHeroineType;	//出会ったヒロイン (タッチモード・シナリオの相手)
 	}
 
 	/// <summary>
@@ -61,6 +62,10 @@ namespace GameManager
 		public int LoveLevel;					//親密度
 		public string ItemIdForUniform = string.Empty;			//制服として着る衣装のアイテムID
 		public string ItemIdForStandardCloth = string.Empty;	//私服として着る衣装のアイテムID
+		public int ScenarioLevel;				//読んだシナリオの話数
+		public bool ScenarioEndFlg;				//今のシナリオを読み終えた
+		public int CpLevel;						//キャンペーンの親密度
+		public int CpScenarioLevel;				//キャンペーンのシナリオの話数
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -231,6 +236,10 @@ namespace GameManager
 			PlayerParameters.ActionPoint = CalcManagerScript.GetIntFromString(hp.str);
 			PlayerParameters.ActionPointMax = CalcManagerScript.GetIntFromString(maxHp.str);
 			PlayerParameters.Coin = CalcManagerScript.GetIntFromString(coin.str);
+			JSONObject playDays = json.GetField("play_days");
+			if (playDays != null) {
+				LoginDays = CalcManagerScript.GetIntFromString(playDays.str);
+			}
 			return true;
 		}
 
@@ -336,5 +345,32 @@ namespace GameManager
 		public bool Live2DAnime = true;
 		//衣装の一覧
 		public List<CostumeParameters> CostumeParametersList = new List<CostumeParameters>();
+
+		//===============================================
+		//	場所移動
+		//===============================================
+
+		//ログインした日数 (playerstatus_data の play_days。増えていれば連続ログインの画面へ)
+		public int LoginDays;
+
+		/// <summary>
+		/// play_data (ヒロインごとの親密度・シナリオの進み具合)
+		/// </summary>
+		public bool SetCharcterDataFromJson(JSONObject json) {
+			if (json == null) {
+				return false;
+			}
+			for (int i = 0; i < defineManagerScript.CharacterKey.Length; i++) {
+				JSONObject data = json.GetField(defineManagerScript.CharacterKey[i]);
+				if (data == null) {
+					continue;
+				}
+				stCharacterParameters param = GetCharacterParameter((CharacterType)i);
+				param.LoveLevel = CalcManagerScript.GetIntFromString(data.GetField("impression_level").str);
+				param.ScenarioLevel = CalcManagerScript.GetIntFromString(data.GetField("scenario_level").str);
+				param.ScenarioEndFlg = data.GetField("clear_flag").str == "1";
+			}
+			return true;
+		}
 	}
 }

@@ -34,9 +34,10 @@ namespace GameManager
 		CampaignTouchItem,
 	}
 
-	//アイテムの対象のヒロイン (param の文字列と同じ名前、0から連番)
+	//アイテムの対象のヒロイン (param の文字列と同じ名前、0から連番。場所移動は cha_hal を 2 として引く)
 	public enum Items_TargetCharacterId {
 		None,
+		All,
 		cha_hal,
 		cha_miy,
 		cha_sak,

@@ -23,5 +23,16 @@ namespace GameManager
 		public AdvEngineStarter AdvEngineStarter {
 			get { return advEngineStarter; }
 		}
+
+		//シナリオを途中でやめたときのセーブ (シナリオ名ごとに端末に保存)
+		private const string KEY_INTERRUPTION_SAVE = "InterruptionSave_";
+
+		//シナリオを最初から始めるか (続きからなら false)
+		public bool IsFirstStartScenario;
+
+		//scenarioName の中断データがあるか
+		public bool CheckInterruptionSave(string scenarioName) {
+			return PlayerPrefs.HasKey(KEY_INTERRUPTION_SAVE + scenarioName);
+		}
 	}
 }

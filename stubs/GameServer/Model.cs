@@ -46,6 +46,11 @@ namespace GameServer
 		public int InfoRead { get; set; }
 		// id of the login bonus panel the player has not claimed yet ("": none)
 		public string LoginBonusPanel { get; set; } = string.Empty;
+		// the amulet that works until the next move: heroine key ("": none) and its encounter rate (percent)
+		public string MoveItemCharacter { get; set; } = string.Empty;
+		public int MoveItemPlus { get; set; }
+		// the heroine met at the last move to touch mode
+		public string EncountHeroine { get; set; } = string.Empty;
 	}
 
 	/// <summary>
@@ -56,6 +61,8 @@ namespace GameServer
 		public int ClearFlag { get; set; }
 		public int ImpressionLevel { get; set; }
 		public int RunPoint { get; set; }
+		// the last scenario read (the location move's play_data)
+		public int ScenarioLevel { get; set; }
 	}
 
 	/// <summary>

@@ -47,7 +47,8 @@ namespace GameServer
 		//	Login
 		//===============================================
 
-		// player_id known -> the parts asked for (get_*); set_tutorial (number) keeps the tutorial progress
+		// player_id known -> the parts asked for (get_*); set_tutorial (number) keeps the tutorial progress,
+		// "number,heroine key" (the location move's tutorial amulet) also makes that heroine met for sure until the next move
 		// unknown -> EN_018
 		private JsonObject CheckLogin(Request req)
 		{
@@ -56,8 +57,13 @@ namespace GameServer
 				return Error("EN_018");
 			}
 			int tutorial;
-			if (int.TryParse(req["set_tutorial"], out tutorial)) {
+			string[] setTutorial = req["set_tutorial"].Split(',');
+			if (int.TryParse(setTutorial[0], out tutorial)) {
 				p.Tutorial = tutorial;
+			}
+			if (setTutorial.Length == 2) {
+				p.MoveItemCharacter = setTutorial[1];
+				p.MoveItemPlus = 100;
 			}
 			return AddRequested(Ok(), req, p);
 		}

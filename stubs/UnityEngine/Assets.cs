@@ -117,6 +117,7 @@ namespace UnityEngine
 	{
 		public bool isPlaying;
 		public void Play() { isPlaying = true; }
+		public Color startColor = Color.white;
 	}
 	public class SkinnedMeshRenderer : Renderer
 	{

@@ -83,7 +83,7 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		internal static string pendingScene;
 		internal const int PlaceholderDepth = 4;	// プレースホルダーを埋める深さ
-		internal const int PlaceholderCount = 12;	// 配列・List のプレースホルダーの数 (シーンで場所・ボタンの種類の数だけ並ぶ配列がある)
+		internal const int PlaceholderCount = 24;	// 配列・List のプレースホルダーの数 (シーンで場所・ボタン・アイテムの種類の数だけ並ぶ配列がある)
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
 
@@ -291,6 +291,11 @@ namespace UnityEngine
 		}
 		// 同じ名前のフィールドは同じオブジェクト (同じオブジェクトの2つのスクリプトが同じウィンドウを持つシーンのように)
 		static object PlaceholderFor(Type t, string name, Transform parent, int depth) {
+			// シーンのルートスクリプトを指すフィールドはそのシーンのもの (シーンに1つだけ)
+			if (t == EngineHost.SceneScript?.Invoke(Application.loadedLevelName)) {
+				Component root = roots.FirstOrDefault(r => r.name == Application.loadedLevelName)?.components.FirstOrDefault(t.IsInstanceOfType);
+				if (root != null) return root;
+			}
 			GameObject go = parent.children.Select(c => c.go).FirstOrDefault(c => c.placeholder && c.name == name) ?? MakePlaceholder(name, parent, depth);
 			if (t == typeof(GameObject)) return go;
 			if (t == typeof(Transform)) return go.transform;
@@ -302,6 +307,7 @@ namespace UnityEngine
 				if (f.GetValue(comp) is object v && !(v is Object o && o.destroyed)) continue;
 				Type t = f.FieldType;
 				if (t == typeof(string)) f.SetValue(comp, "");	// Unity のシリアライズされた文字列は null にならない
+				else if (t == typeof(string[])) f.SetValue(comp, Enumerable.Repeat("", PlaceholderCount).ToArray());	// 文字列の配列 (ファイル名の並びなど) も空の文字列で
 				else if (Fillable(t)) f.SetValue(comp, PlaceholderFor(t, f.Name, comp.transform, depth + 1));
 				else if (t.IsArray && Fillable(t.GetElementType())) {
 					Array a = Array.CreateInstance(t.GetElementType(), PlaceholderCount);

@@ -174,6 +174,7 @@ namespace UnityEngine
 			return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		}
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public class Component : Object

@@ -39,8 +39,8 @@ namespace UnityEngine
 
 		// すべてを捨てて最初からにする (テスト用)
 		public static void Reset(string persistentDataPath) {
-			foreach (GameObject go in Engine.roots.ToList()) Engine.DestroyNow(go);
-			Engine.roots.Clear();
+			// 破棄のときに作られたもの (OnDestroy からマネージャーを呼ぶなど) もなくなるまで
+			while (Engine.roots.Count > 0) foreach (GameObject go in Engine.roots.ToList()) Engine.DestroyNow(go);
 			Engine.invokes.Clear();
 			Engine.destroys.Clear();
 			Engine.pendingScene = null;

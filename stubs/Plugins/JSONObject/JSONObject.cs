@@ -255,4 +255,10 @@ public class JSONObject
 		}
 		sb.Append('"');
 	}
+
+	// あるか (null でないか) を bool として読む
+	public static implicit operator bool(JSONObject o)
+	{
+		return (object)o != null;
+	}
 }

@@ -139,12 +139,12 @@ public class Scene_LocationWindowItem : MonoBehaviour
     [SerializeField]
     Scene_LocationMoveScript oMainLoc;
     [SerializeField]
-    EventGameLocationMove.Event_LocMoveScript oMainLocCp;
+    Event_LocMoveScript oMainLocCp;
 
     [SerializeField]
     Scene_TouchMode oMainTouch;
     [SerializeField]
-    EventGameTouch.Event_TouchMode oMainTouchCp;
+    Event_TouchMode oMainTouchCp;
 
     [SerializeField]
     GameObject Effect_Present;

@@ -1,0 +1,165 @@
+// 場所移動: 移動とヒロインとの出会い、道中のアイテム、遭遇テーブルと遭遇率、サイドメニュー
+using System.Collections.Generic;
+using GameManager;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+public class LocationMoveTests : ServerTest
+{
+	const string Window = "SystemWindowManagerScript/SystemWindow";
+
+	// ログインしたプレイヤー (タイトルで日数を受け取り、チュートリアルのウィンドウは見た) でマイルームから場所移動へ
+	void OpenLocationMove(string playerId = "100001") {
+		PlayerPrefs.SetString("UserId", playerId);
+		GameParameterManegerScript.instance.SetTutorialFlgALL();
+		GameParameterManegerScript.instance.LoginDays = server.FindPlayer(playerId).PlayDays;
+		EngineHost.LoadFirstScene("Scene_MyRoom");
+		EngineHost.Run(1.5f);
+		Command("send Scene_MyRoom LocationButton");
+		EngineHost.Run(4f);
+		Assert.Equal("Scene_LocationMove", Application.loadedLevelName);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static int ActionPoint() {
+		return Program.Find("Scene_LocationMove/ObjLifePoit").GetComponent<CreateGraphicFontNumberObjectForNGUIScript>().ValueForInt;
+	}
+
+	// 送って少し進める
+	static void Tap(string command) {
+		Command(command);
+		EngineHost.Run(0.5f);
+	}
+
+	[Fact]
+	public void MoveCostsActionPointsAndMeetingLeadsToTouchModeOrScenario() {
+		OpenLocationMove();
+		Assert.Equal(10, ActionPoint());
+
+		// 誰もいない教室: 確かめて体力2でタッチモードへ
+		Tap("send Scene_LocationMove ClassroomButton");
+		Assert.Equal("場所選択の確認", SystemWindowTitle());
+		Command("send " + Window + " TouchYes");
+		EngineHost.Run(0.1f);
+		Assert.Equal(8, ActionPoint());
+		EngineHost.Run(0.5f);
+		Assert.Equal("Scene_TouchMode", Application.loadedLevelName);
+		Assert.Equal(8, server.FindPlayer("100001").Hp);
+		Assert.Contains(server.FindPlayer("100001").EncountHeroine, new[] { "cha_hal", "cha_miy", "cha_sak", "cha_hib", "cha_kyo" });
+
+		// 屋上には遙香 (4話): 彼女のシナリオを最初から
+		OpenLocationMove();
+		Tap("send Scene_LocationMove RooftopButton");
+		Assert.Equal("4話", Label("Scene_LocationMove/objUICharaIcon (0)/Label"));
+		Tap("send Scene_LocationMove OnClick_01hal");
+		Assert.Equal("[ef810f]柏木 遙香[-]のシナリオを読みますか？", Label("Scene_LocationMove/objUIText2"));
+		Tap("send Scene_LocationMove OnClictStartScenarioNew");
+		Assert.Equal("Scene_ScenarioMode", Application.loadedLevelName);
+		Assert.Equal(CharacterType.Haruka, GameParameterManegerScript.instance.PlayerParameters.EncountHeroineType);
+		Assert.True(TextAdvManagerScript.instance.IsFirstStartScenario);
+		Assert.Equal(8, server.FindPlayer("100001").Hp);
+
+		// 出会いのウィンドウからタッチモードへ
+		OpenLocationMove();
+		Tap("send Scene_LocationMove RooftopButton");
+		Tap("send Scene_LocationMove OnClicGoTouchMode");
+		Assert.Equal("Scene_TouchMode", Application.loadedLevelName);
+		Assert.Equal(6, server.FindPlayer("100001").Hp);
+	}
+
+	// 体力が足りなければ移動せず、回復アイテムを勧める (持っていなければそう言う)
+	[Fact]
+	public void WithoutActionPointsMoveIsRefusedAndLifeItemOffered() {
+		server.FindPlayer("100001").Hp = 1;
+		OpenLocationMove();
+		Tap("send Scene_LocationMove ClassroomButton");
+		Assert.Null(SystemWindowTitle());
+		Assert.Equal("\u3000\u3000 \u3000体力がありません！\n使用するアイテムを選んでください。", Label("Scene_LocationMove/objMaster/Summary1"));
+		Assert.Equal("3個", Label("Scene_LocationMove/ObjItem (0)/StockCount"));
+		Assert.Equal("Scene_LocationMove", Application.loadedLevelName);
+
+		server.FindPlayer("100001").Items.Remove("itm_a001");
+		OpenLocationMove();
+		Tap("send Scene_LocationMove ClassroomButton");
+		Assert.Equal("体力回復アイテムを\n持っていません。", Label("Scene_LocationMove/objMaster/Summary1"));
+		Assert.Equal(1, server.FindPlayer("100001").Hp);
+	}
+
+	[Fact]
+	public void LifeItemRestoresActionPointsAndAmuletRaisesHeroinesRate() {
+		Player p = server.FindPlayer("100001");
+		p.Hp = 4;
+		OpenLocationMove();
+		Tap("send Scene_LocationMove OnClicLifeItmeUsed");
+		Tap("send Scene_LocationMove OnClic_itm_a001");
+		Assert.Equal("体力回復ドリンク(小)を使用しますか?", Label(Window + "/MessageText"));
+		Tap("send " + Window + " TouchYes");
+		Tap("send " + Window + " TouchOK");
+		EngineHost.Run(1f);
+		Assert.Equal(7, p.Hp);
+		Assert.Equal(2, p.Items["itm_a001"]);
+		Assert.Equal(7, ActionPoint());
+
+		Tap("send Scene_LocationMove OnClicAmuletItmeUsed");
+		Assert.Equal("50%", Label("Scene_LocationMove/ObjItem (3)/Ability"));
+		Tap("send Scene_LocationMove OnClic_itm_b001");
+		Tap("send " + Window + " TouchYes");
+		Tap("send " + Window + " TouchOK");
+		EngineHost.Run(1f);
+		Assert.Equal(0, p.Items["itm_b001"]);
+		Assert.Equal("cha_hal", p.MoveItemCharacter);
+		Assert.True(Active("Scene_LocationMove/UPSprite"));
+		Assert.Equal("50%", Label("EncountCharacterLateManagerScript/labelEncountLate (0)"));
+		Assert.Equal("12%", Label("EncountCharacterLateManagerScript/labelEncountLate (1)"));
+	}
+
+	// 持っていないアイテムのウィンドウ。キャンセルすれば何も使わない
+	[Fact]
+	public void AmuletWindowSaysNoneInStockAndCancelUsesNothing() {
+		OpenLocationMove("100002");
+		Tap("send Scene_LocationMove OnClicAmuletItmeUsed");
+		Assert.Equal("おまじないアイテムを\n持っていません。", Label("Scene_LocationMove/objMaster/Summary1"));
+		Tap("send Scene_LocationMove OnClicLifeItmeUsed");
+		Tap("send Scene_LocationMove OnClic_itm_a002");
+		Tap("send " + Window + " TouchNo");
+		Assert.False(ItemUseManagerScript.instance.IsOpenWindow);
+		Assert.Equal(ItemUseManagerScript.ItemUseResult.Cancel, ItemUseManagerScript.instance.ItemUseResultState);
+		Assert.Equal(1, server.FindPlayer("100002").Items["itm_a002"]);
+		Assert.Equal(7, server.FindPlayer("100002").Hp);
+	}
+
+	// 遭遇テーブルで次のシナリオの場所にヒロインが立ち、遭遇率の一覧はサーバーの値
+	[Fact]
+	public void EncounterTableAndLateListShowWhereHeroinesAreMet() {
+		server.FindPlayer("100001").Tutorial = (int)TutorialProgressState.Complete;
+		OpenLocationMove();
+		Assert.True(Active("Scene_LocationMove/ObjSDChara (0)"));
+		Assert.Equal(Program.Find("Scene_LocationMove/LocButtons (3)").transform.localPosition.x, Program.Find("Scene_LocationMove/ObjSDChara (0)").transform.localPosition.x);
+		Assert.True(Program.Find("Scene_LocationMove/LocButtons (3)").GetComponent<UIButton>().isEnabled);
+		Assert.True(Active("EncountCharacterLateManagerScript/objEncountCharacterLateManager"));
+		Assert.Equal("20%", Label("EncountCharacterLateManagerScript/labelEncountLate (4)"));
+		Assert.Contains("adv/start_encount_late.php EN_000", server.RequestLog);
+
+		// 場所を離れると一覧も消える
+		Tap("send Scene_LocationMove ClickReturnButton");
+		Assert.Equal("Scene_MyRoom", Application.loadedLevelName);
+		Assert.False(Active("EncountCharacterLateManagerScript/objEncountCharacterLateManager"));
+	}
+
+	[Fact]
+	public void SideMenuButtonsChangeToTheirScenes() {
+		var buttons = new Dictionary<string, string> {
+			{ "ClickHeroineInfoButton", "Scene_HeroineInformation" },
+			{ "ClickMemoryScenarioButton", "Scene_MemoryScenario" },
+			{ "ClickShopButton", "Scene_Shop" },
+			{ "ClickTouchDataButton", "Scene_TouchDetail" },
+			{ "ClickReturnButton", "Scene_MyRoom" },
+		};
+		foreach (var button in buttons) {
+			OpenLocationMove();
+			Tap("send Scene_LocationMove " + button.Key);
+			Assert.Equal(button.Value, Application.loadedLevelName);
+		}
+	}
+}
