@@ -162,4 +162,72 @@ public class LocationMoveTests : ServerTest
 			Assert.Equal(button.Value, Application.loadedLevelName);
 		}
 	}
+
+	// 次のシナリオの話数: 親密度が読んだ話数より上なら次の話、同じなら読み終えていれば次、最後 (20話) の後は無し
+	[Theory]
+	[InlineData(3, 4, false, 4)]
+	[InlineData(3, 3, false, 0)]
+	[InlineData(3, 3, true, 4)]
+	[InlineData(0, 0, false, 0)]
+	[InlineData(20, 21, true, 0)]
+	public void NextScenarioLevelFollowsLoveLevelAndEndFlag(int scenarioLevel, int loveLevel, bool end, int next) {
+		var table = new GameObject("table").AddComponent<Scene_LocationEncounterTable>();
+		Assert.Equal(next, table.GetScenarioNowLv(scenarioLevel, loveLevel, end));
+	}
+
+	// マイルームのチュートリアルを終えた人: お守りを選んで使い (サーバーは "1000,ヒロイン")、場所をタップする案内へ
+	[Fact]
+	public void TutorialPicksAmuletHeroineAndServerKeepsStep() {
+		Player p = server.FindPlayer("100002");
+		p.Tutorial = (int)TutorialProgressState.FirstMyRoom;
+		PlayerPrefs.SetString("UserId", "100002");
+		GameParameterManegerScript.instance.LoginDays = p.PlayDays;
+		EngineHost.LoadFirstScene("Scene_LocationMove");
+		EngineHost.Run(4f);
+		Assert.Equal((int)TutorialProgressState.FirstLocationMove, p.Tutorial);
+		Assert.True(Active("Scene_LocationMove/objTouchBlockSideMenuLeft"));
+		Tap("send Scene_LocationMove OnClickIconTutorialSelectAmuletKyoko");
+		Assert.Equal("恭子のおまじないを使用しますか?", Label("Scene_LocationMove/uiLabelWindowTutorialCheckUseAmulet"));
+		Tap("send Scene_LocationMove OnClickButtonWindowTutorialCheckUseAmuletOk");
+		Assert.Equal((int)TutorialProgressState.FirstLocationMoveUseAmulet, p.Tutorial);
+		Assert.Equal("cha_kyo", p.MoveItemCharacter);
+		Assert.True(Active("Scene_LocationMove/objWindowTutorialMoveToTapLocation"));
+		Assert.Equal("恭子", PlayerPrefs.GetString("KeySelectLastCharacter"));
+	}
+
+	// 場所移動の間に日が変わった (ログイン日数が増えた) なら連続ログインの画面へ
+	[Fact]
+	public void NewLoginDayGoesToContinuousLogin() {
+		server.FindPlayer("100001").PlayDays++;
+		PlayerPrefs.SetString("UserId", "100001");
+		GameParameterManegerScript.instance.LoginDays = 30;
+		EngineHost.LoadFirstScene("Scene_LocationMove");
+		EngineHost.Run(1f);
+		Assert.Equal("Scene_ContinuousLogin", Application.loadedLevelName);
+	}
+
+	// 遭遇率の一覧の開閉ボタン: 開き終わると次のボタンを開き、閉じ終わると元の位置へ戻って次を閉じる
+	[Fact]
+	public void ScrollButtonsOpenAndCloseInChain() {
+		ScrollEncountLateButtonScript[] buttons = new ScrollEncountLateButtonScript[2];
+		for (int i = 0; i < 2; i++) {
+			var go = new GameObject("scroll" + i);
+			go.AddComponent<TweenPosition>().tweenGroup = 0;
+			go.AddComponent<TweenPosition>().tweenGroup = 1;
+			go.SetActive(true);
+			buttons[i] = go.AddComponent<ScrollEncountLateButtonScript>();
+		}
+		typeof(ScrollEncountLateButtonScript).GetField("objNextScrollButtonOpen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(buttons[0], buttons[1].gameObject);
+		typeof(ScrollEncountLateButtonScript).GetField("objNextScrollButtonClose", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(buttons[0], buttons[1].gameObject);
+		TweenPosition[] next = buttons[1].GetComponents<TweenPosition>();
+		foreach (TweenPosition t in next) t.enabled = false;
+
+		buttons[0].ScrollEndOpen();
+		Assert.True(next[1].enabled);
+		Assert.False(next[0].enabled);
+		buttons[0].transform.localPosition = new Vector3(5, 0, 0);
+		buttons[0].ScrollEndClose();
+		Assert.True(next[0].enabled);
+		Assert.Equal(Vector3.zero, buttons[0].transform.localPosition);
+	}
 }

@@ -66,7 +66,7 @@ namespace GameServer
 			}
 			if (req["type"] == "0") {
 				if (p.Hp < MoveCost) {
-					return Error("EN_017", "体力不足", "体力が不足しています。");
+					return Error("EN_017");
 				}
 				p.Hp -= MoveCost;
 				int[] lates = EncountLates(p);

@@ -46,10 +46,12 @@ namespace GameServer
 	/// Error codes (TITLE/MESSAGE as the client's SystemMesssageManagerScript has them, unless said):
 	///   EN_002 unknown API (a path the stand-in does not answer)
 	///   EN_003 a field missing or wrong (empty ver, unknown agreement type, empty invite code, wrong content type)
+	///   EN_004 an item the player does not hold (item/process_item.php)
 	///   EN_010 the stand-in failed (the exception's message)
 	///   EN_011 take-over: no player has that id/password (TITLE "引き継ぎエラー")
 	///   EN_015 invite code that no player has
 	///   EN_016 the player has already entered an invite code
+	///   EN_017 too few action points for a move (adv/process_move.php)
 	///   EN_018 player_id unknown (on the title the client turns it into "createnewplayer")
 	///   EN_106 empty name
 	///
@@ -325,10 +327,12 @@ namespace GameServer
 		private static readonly Dictionary<string, string[]> ErrorTexts = new Dictionary<string, string[]> {
 			{ "EN_002", new[] { "ネットワークエラー", "指定されたAPIが存在しません" } },
 			{ "EN_003", new[] { "ネットワークエラー", "パラメータに不備があります" } },
+			{ "EN_004", new[] { "ネットワークエラー", "データが不正です" } },
 			{ "EN_010", new[] { "ネットワークエラー", "システムエラー" } },
 			{ "EN_011", new[] { "ネットワークエラー", "ユーザーが存在しません" } },
 			{ "EN_015", new[] { "招待コードエラー", "招待コードが一致しません。" } },
 			{ "EN_016", new[] { "招待コード多重登録エラー", "すでに登録済みの招待コードです。" } },
+			{ "EN_017", new[] { "体力不足", "体力が不足しています。" } },
 			{ "EN_018", new[] { "ネットワークエラー", "プレイヤーが存在しません" } },
 			{ "EN_106", new[] { "ユーザー入力エラー", "内容が入力されていません。" } },
 		};
