@@ -9,8 +9,7 @@ public class HeroineInformationTests : ServerTest
 
 	// ログインしたプレイヤーでヒロイン情報を開く (シーンデータでは閉じているウィンドウとボタンは閉じておく)
 	void OpenHeroineInformation(string playerId = "100001") {
-		PlayerPrefs.SetString("UserId", playerId);
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
+		LogIn(playerId);
 		EngineHost.LoadFirstScene(Scene);
 		Hide(Scene + "/updateLoveLevelResultWindow", Scene + "/objWindowScenarioCompleMessage", Scene + "/buttonUpdate");
 		EngineHost.Run(1f);
@@ -25,13 +24,12 @@ public class HeroineInformationTests : ServerTest
 	// マイルームからロケーションへ行き、そのサイドメニューから開くと、ヒロインごとの恋愛レベルと感情値をサーバーから出し、戻るで元の画面へ
 	[Fact]
 	public void ViewFromLocationMenuShowsEachHeroinesLoveGaugeAndReturnGoesBack() {
-		PlayerPrefs.SetString("UserId", "100001");
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
+		LogIn();
 		EngineHost.LoadFirstScene("Scene_MyRoom");
 		EngineHost.Run(1.5f);
 		Command("send Scene_MyRoom LocationButton");
-		EngineHost.Run(1f);
-		Command("send SceneManagerScript ChangeNextScene " + Scene);
+		EngineHost.Run(5f);
+		Command("send Scene_LocationMove ClickHeroineInfoButton");
 		EngineHost.Run(1.5f);
 		Assert.Equal(Scene, Application.loadedLevelName);
 		Assert.Equal("[FF4500]Lv.4 友達[-]", Label(Gauge(0, "loveLevelNumberRight")));

@@ -74,6 +74,7 @@ public class MemoryTests : ServerTest
 
 	[Fact]
 	public void ScenarioGalleryListsChaptersAndReplaysAReadOne() {
+		server.FindPlayer("100001").Heroines["cha_hal"].ClearFlag = 0;	//今の話はまだ読み終えていない
 		OpenMemory("OnClickMemoryWindowScenario", "Scene_MemoryScenario");
 		const string grid = "Scene_MemoryScenario/scenearioGallery/uigrid";
 		// 遙香: 2 話まで見た (読んだ)、親密度 4 なので 3 話が New、4 話はまだ、5 話は読んでいない

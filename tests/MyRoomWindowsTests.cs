@@ -96,7 +96,7 @@ public class MyRoomWindowsTests : ServerTest
 		Command("type " + Room + "uiInputSerialCode HARU2016");
 		Command("send Scene_MyRoom OnClickButtonInputSerialCodeOk");
 		EngineHost.Run(0.5f);
-		Assert.Equal("お守り(大)を2個GETしました\n", Label(Room + "uiLabelResultAuthSerialCode"));
+		Assert.Equal("体力回復ドリンク(大)を2個GETしました\n", Label(Room + "uiLabelResultAuthSerialCode"));
 		Assert.Equal(2, p.Items["itm_a003"]);
 		Command("send Scene_MyRoom OnClickButtonInputSerialCodeOk");
 		EngineHost.Run(0.5f);

@@ -30,6 +30,7 @@ public class ScenarioModeTests : ServerTest
 	[Fact]
 	public void ChapterPlaysThenLevelMovesOnRewardShowsAndGameGoesBack() {
 		Player p = server.FindPlayer("100001");
+		p.Heroines["cha_miy"].ScenarioLevel = 0;
 		int amulets = p.Items["itm_a001"];
 		OpenScenario(CharacterType.Miyu);
 		Hide(RewardWindow);
@@ -42,7 +43,7 @@ public class ScenarioModeTests : ServerTest
 		Assert.Equal(1, GameParameterManegerScript.instance.GetCharacterParameter(CharacterType.Miyu).ScenarioLevel);
 		Assert.True(Active(RewardWindow));
 		Assert.Equal("シナリオクリア報酬", Label(RewardWindow + "/titleLabel"));
-		Assert.Equal("お守り(小)\n獲得！", Label(RewardWindow + "/messageLabel"));
+		Assert.Equal("体力回復ドリンク(小)\n獲得！", Label(RewardWindow + "/messageLabel"));
 		Assert.Equal("Scene_ScenarioMode", Application.loadedLevelName);
 
 		Command("send " + RewardWindow + " TouchOK");

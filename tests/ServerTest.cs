@@ -25,6 +25,13 @@ public abstract class ServerTest : GameTest
 		Assert.Equal("Scene_Title", Application.loadedLevelName);
 	}
 
+	// タイトルでログインし終えたのと同じ状態にする: 保存したプレイヤーID、見たチュートリアル、ログイン日数
+	protected void LogIn(string playerId = "100001", bool tutorialSeen = true) {
+		PlayerPrefs.SetString("UserId", playerId);
+		if (tutorialSeen) GameParameterManegerScript.instance.SetTutorialFlgALL();
+		GameParameterManegerScript.instance.LoginDays = server.FindPlayer(playerId).PlayDays;
+	}
+
 	// シーンデータでは閉じているウィンドウを閉じておく
 	protected static void Hide(params string[] paths) {
 		foreach (string path in paths) Program.Find(path).SetActive(false);

@@ -66,6 +66,8 @@ namespace GameManager
 		public bool ScenarioEndFlg;				//本編を見終わった
 		public bool IsOpenScenario21Flg;		//外伝 (21話) が開いている
 		public bool IsOpenMemoryCGFlg;			//CG の回想が開いている
+		public int CpLevel;						//キャンペーンの親密度
+		public int CpScenarioLevel;				//キャンペーンのシナリオの話数
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -236,6 +238,10 @@ namespace GameManager
 			PlayerParameters.ActionPoint = CalcManagerScript.GetIntFromString(hp.str);
 			PlayerParameters.ActionPointMax = CalcManagerScript.GetIntFromString(maxHp.str);
 			PlayerParameters.Coin = CalcManagerScript.GetIntFromString(coin.str);
+			JSONObject playDays = json.GetField("play_days");
+			if (playDays != null) {
+				LoginDays = CalcManagerScript.GetIntFromString(playDays.str);
+			}
 			return true;
 		}
 
@@ -343,6 +349,13 @@ namespace GameManager
 		public List<CostumeParameters> CostumeParametersList = new List<CostumeParameters>();
 
 		//===============================================
+		//	場所移動
+		//===============================================
+
+		//ログインした日数 (playerstatus_data の play_days。増えていれば連続ログインの画面へ)
+		public int LoginDays;
+
+		//===============================================
 		//	ヒロインの状態 (play_data)
 		//===============================================
 
@@ -363,7 +376,7 @@ namespace GameManager
 				//記憶の回廊: シナリオの話数と開いているもの
 				stCharacterParameters param = GetCharacterParameter((CharacterType)i);
 				param.ScenarioLevel = CalcManagerScript.GetIntFromString(Field(character, "scenario_level"));
-				param.ScenarioEndFlg = Field(character, "scenario_end_flag") == "1";
+				param.ScenarioEndFlg = Field(character, "clear_flag") == "1";
 				param.IsOpenScenario21Flg = Field(character, "scenario21_flag") == "1";
 				param.IsOpenMemoryCGFlg = Field(character, "memory_cg_flag") == "1";
 			}

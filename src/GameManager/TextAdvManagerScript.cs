@@ -159,5 +159,16 @@ namespace GameManager
 			yield return StartCoroutine(TutorialUtility.TutorialProgressSequence(TutorialProgressState.FirstPlayScenarioEnd));
 			SceneManagerScript.instance.ChangeBeforeScene();
 		}
+
+		//シナリオを途中でやめたときのセーブ (シナリオ名ごとに端末に保存)
+		private const string KEY_INTERRUPTION_SAVE = "InterruptionSave_";
+
+		//シナリオを最初から始めるか (続きからなら false)
+		public bool IsFirstStartScenario;
+
+		//scenarioName の中断データがあるか
+		public bool CheckInterruptionSave(string scenarioName) {
+			return PlayerPrefs.HasKey(KEY_INTERRUPTION_SAVE + scenarioName);
+		}
 	}
 }

@@ -53,6 +53,11 @@ namespace GameServer
 		// memories unlocked, by kind (cg, scenario, bgm) -> keys; and those not yet seen in their gallery (new)
 		public Dictionary<string, List<string>> Memories { get; set; } = new Dictionary<string, List<string>>();
 		public List<string> NewMemories { get; set; } = new List<string>();
+		// the amulet that works until the next move: heroine key ("": none) and its encounter rate (percent)
+		public string MoveItemCharacter { get; set; } = string.Empty;
+		public int MoveItemPlus { get; set; }
+		// the heroine met at the last move to touch mode
+		public string EncountHeroine { get; set; } = string.Empty;
 	}
 
 	/// <summary>
