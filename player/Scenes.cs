@@ -41,6 +41,17 @@ public static class Scenes
 				(entry.path.Length == 0 ? root : root.Find(entry.path)).gameObject.AddComponent(entry.type);
 			}
 		}
+		if (scene == "Scene_Shop") AddShopWindowPrefabData();
+	}
+
+	// ショップのウィンドウのプレハブのデータ: 商品は1列に並び、uigrid の UICenterOnChild で中央の商品から送る
+	static void AddShopWindowPrefabData() {
+		Transform prefab = GameManager.ShopManagerScript.instance.transform.Find("ShopWindowPrefab");
+		UIGrid grid = prefab.Find("uigrid").GetComponent<UIGrid>();
+		grid.maxPerLine = 1;
+		UIScrollView scrollView = prefab.Find("scrollView").GetComponent<UIScrollView>();
+		UnityEngine.Object.DestroyImmediate(scrollView.centerOnChild.gameObject);
+		scrollView.centerOnChild = grid.gameObject.AddComponent<UICenterOnChild>();
 	}
 
 	// シーン X のスクリプトは XScript か X (無ければ空のシーン)

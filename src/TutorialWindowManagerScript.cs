@@ -22,14 +22,15 @@ public class TutorialWindowManagerScript : SingletonMonoBehaviourScript<Tutorial
 	private int pageNo;
 
 	/// <summary>
-	/// まだ見ていないチュートリアルなら開く (見たことは端末に保存する)
+	/// まだ見ていないチュートリアルなら開く (見たことは端末に保存する)。開いたら true
 	/// </summary>
-	public void OpenWindowFirstForTutorial(TutorialFlgType type) {
+	public bool OpenWindowFirstForTutorial(TutorialFlgType type) {
 		if (GameParameterManegerScript.instance.CheckTutorialFlg(type)) {
-			return;
+			return false;
 		}
 		GameParameterManegerScript.instance.SetTutorialFlg(type);
 		OpenWindow(defineManagerScript.TutorialJsonResourcePath, type.ToString());
+		return true;
 	}
 
 	/// <summary>

@@ -61,6 +61,7 @@ namespace GameManager
 		public int LoveLevel;					//親密度
 		public string ItemIdForUniform = string.Empty;			//制服として着る衣装のアイテムID
 		public string ItemIdForStandardCloth = string.Empty;	//私服として着る衣装のアイテムID
+		public int Piece;						//アイドルピースの数
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -336,5 +337,31 @@ namespace GameManager
 		public bool Live2DAnime = true;
 		//衣装の一覧
 		public List<CostumeParameters> CostumeParametersList = new List<CostumeParameters>();
+
+		//===============================================
+		//	ショップ
+		//===============================================
+
+		/// <summary>
+		/// play_data (ヒロインごとの親密度・アイドルピースの数)
+		/// </summary>
+		public bool SetCharcterDataFromJson(JSONObject json) {
+			if (json == null) {
+				return false;
+			}
+			for (int i = 0; i < defineManagerScript.CharacterKey.Length; i++) {
+				JSONObject data = json.GetField(defineManagerScript.CharacterKey[i]);
+				if (data == null) {
+					continue;
+				}
+				stCharacterParameters param = GetCharacterParameter((CharacterType)i);
+				param.LoveLevel = CalcManagerScript.GetIntFromString(data.GetField("impression_level").str);
+				JSONObject piece = data.GetField("piece");
+				if (piece != null) {
+					param.Piece = CalcManagerScript.GetIntFromString(piece.str);
+				}
+			}
+			return true;
+		}
 	}
 }

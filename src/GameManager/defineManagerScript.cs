@@ -82,6 +82,9 @@ namespace GameManager
 		//チュートリアルの一覧 (StreamingAssets)
 		public const string TutorialJsonResourcePath = "Tutorial/tutorial_list.json";
 
+		//アイテムのアイコン (StreamingAssets、アイテムキー + .png)
+		public const string ItemIconResourcePath = "/Resources/texture/";
+
 		//ヒロインのキー (CharacterType の並び)
 		public static readonly string[] CharacterKey = { "cha_hal", "cha_miy", "cha_sak", "cha_hib", "cha_kyo" };
 

@@ -50,6 +50,8 @@ namespace GameServer
 		public List<CoinRecord> CoinHistory { get; set; } = new List<CoinRecord>();
 		// serial codes the player has entered
 		public List<string> UsedSerials { get; set; } = new List<string>();
+		// shop item id -> how many times the player has bought it
+		public Dictionary<string, int> ShopPurchases { get; set; } = new Dictionary<string, int>();
 	}
 
 	/// <summary>
@@ -70,6 +72,8 @@ namespace GameServer
 		public int ClearFlag { get; set; }
 		public int ImpressionLevel { get; set; }
 		public int RunPoint { get; set; }
+		// idol pieces of this heroine (the shop's play_data "piece")
+		public int Piece { get; set; }
 	}
 
 	/// <summary>

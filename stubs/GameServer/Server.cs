@@ -110,6 +110,7 @@ namespace GameServer
 			Reset();
 			AddTitleHandlers();
 			AddMyRoomHandlers();
+			AddShopHandlers();
 		}
 
 		/// <summary>

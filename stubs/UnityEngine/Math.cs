@@ -107,6 +107,11 @@ namespace UnityEngine
 			var p = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
 			return new Vector3(p.x, p.y, p.z);
 		}
+		// Unity と同じく、ほぼ同じ回転なら等しい (内積が 1 に十分近い)
+		public static bool operator ==(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w > 0.999999f; }
+		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
+		public override bool Equals(object o) { return o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w; }
+		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2 ^ w.GetHashCode() >> 1; }
 	}
 
 	public struct Color

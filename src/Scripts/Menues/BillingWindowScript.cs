@@ -68,6 +68,7 @@ public class BillingWindowScript : MonoBehaviour
         isPlayAnime = true;
 		bg.SetActive(true);
         CreateList();
+        EventDelegate.Set(moveWindow.onFinished, AnimeEnd);
         moveWindow.Play(true);
         while (isPlayAnime)
         {

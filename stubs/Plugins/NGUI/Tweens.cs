@@ -120,11 +120,15 @@ public class TweenScale : UITweener
 }
 
 // tweenTarget (無ければ自分) の同じ tweenGroup のトゥイーンを再生する。OnClick でも前へ再生
+// 再生したトゥイーンがすべて終わると onFinished を呼ぶ (プレハブのデータが無くトゥイーンが無いときはすぐ終わる)
 public class UIPlayTween : MonoBehaviour
 {
 	public GameObject tweenTarget;
 	public int tweenGroup;
 	public bool includeChildren;
+	public List<EventDelegate> onFinished = new List<EventDelegate>();
+
+	int mActive;
 
 	void OnClick() { if (enabled) Play(true); }
 
@@ -132,9 +136,17 @@ public class UIPlayTween : MonoBehaviour
 		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
 		if (!go.activeInHierarchy) return;
 		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>();
+		mActive = 0;
 		foreach (UITweener tw in tweens)
-			if (tw.tweenGroup == tweenGroup) tw.Play(forward);
+			if (tw.tweenGroup == tweenGroup) {
+				mActive++;
+				EventDelegate.Add(tw.onFinished, OnTweenFinished, true);
+				tw.Play(forward);
+			}
+		if (mActive == 0) EventDelegate.Execute(onFinished);
 	}
+
+	void OnTweenFinished() { if (--mActive == 0) EventDelegate.Execute(onFinished); }
 }
 
 //-------------------------------------------------

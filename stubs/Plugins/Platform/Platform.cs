@@ -11,6 +11,15 @@ public static class Store
 	public static void FinishReceipt(string receipt) { receipts.Remove(receipt); }
 	// テスト専用: 支払いがあったことにする
 	public static void AddReceiptForTest(string receipt) { receipts.Add(receipt); }
+
+	// 購入を頼まれた商品 (頼まれた順)
+	public static readonly List<string> PurchaseRequests = new List<string>();
+	// この端末で課金できるか (できる)
+	public static bool CanMakePayments() { return true; }
+	// 商品の問い合わせ: 聞かれた商品をすべて売っている
+	public static string[] RequestProducts(string[] productIds) { return productIds; }
+	// 購入: 払われない (false)。レシートは増えない
+	public static bool Purchase(string productId) { PurchaseRequests.Add(productId); return false; }
 }
 
 // SNS 共有の代役: 頼まれたものを記録する
