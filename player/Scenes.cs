@@ -68,6 +68,17 @@ public static class Scenes
 			}
 		}
 		if (scene == "Scene_ScenarioMode") AddScenarioButtons(GameObject.Find(scene).transform);
+		if (scene == "Scene_Shop") AddShopWindowPrefabData();
+	}
+
+	// ショップのウィンドウのプレハブのデータ: 商品は1列に並び、uigrid の UICenterOnChild で中央の商品から送る
+	static void AddShopWindowPrefabData() {
+		Transform prefab = GameManager.ShopManagerScript.instance.transform.Find("ShopWindowPrefab");
+		UIGrid grid = prefab.Find("uigrid").GetComponent<UIGrid>();
+		grid.maxPerLine = 1;
+		UIScrollView scrollView = prefab.Find("scrollView").GetComponent<UIScrollView>();
+		UnityEngine.Object.DestroyImmediate(scrollView.centerOnChild.gameObject);
+		scrollView.centerOnChild = grid.gameObject.AddComponent<UICenterOnChild>();
 	}
 
 	// シナリオのオート・スキップボタン (Utage の UI): engine はシーンデータで空 (Engine がエンジンを探すので、エンジンを持つマネージャーを先に置く)、

@@ -68,6 +68,7 @@ namespace GameManager
 		public bool IsOpenMemoryCGFlg;			//CG の回想が開いている
 		public int CpLevel;						//キャンペーンの親密度
 		public int CpScenarioLevel;				//キャンペーンのシナリオの話数
+		public int Piece;						//アイドルピースの数
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -379,6 +380,8 @@ namespace GameManager
 				param.ScenarioEndFlg = Field(character, "clear_flag") == "1";
 				param.IsOpenScenario21Flg = Field(character, "scenario21_flag") == "1";
 				param.IsOpenMemoryCGFlg = Field(character, "memory_cg_flag") == "1";
+				//ショップ: アイドルピースの数
+				param.Piece = CalcManagerScript.GetIntFromString(Field(character, "piece"));
 			}
 			return true;
 		}

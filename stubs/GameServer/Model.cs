@@ -58,6 +58,8 @@ namespace GameServer
 		public int MoveItemPlus { get; set; }
 		// the heroine met at the last move to touch mode
 		public string EncountHeroine { get; set; } = string.Empty;
+		// shop item id -> how many times the player has bought it
+		public Dictionary<string, int> ShopPurchases { get; set; } = new Dictionary<string, int>();
 	}
 
 	/// <summary>
@@ -85,6 +87,8 @@ namespace GameServer
 		// her side story (chapter 21) and her CG memories are open (0/1)
 		public int Scenario21 { get; set; }
 		public int MemoryCg { get; set; }
+		// idol pieces of this heroine (the shop's play_data "piece")
+		public int Piece { get; set; }
 	}
 
 	/// <summary>

@@ -117,6 +117,7 @@ namespace GameServer
 			AddGeneralForumHandlers();
 			AddMemoryHandlers();
 			AddLocationMoveHandlers();
+			AddShopHandlers();
 		}
 
 		/// <summary>
