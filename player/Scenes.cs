@@ -1,6 +1,7 @@
 // ホスト (player): シーン名からルートスクリプトを探す
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Scenes
@@ -23,6 +24,15 @@ public static class Scenes
 		("Scene_MyRoom", "", typeof(Scene_MyRoomInquiryScript)),
 		("Scene_MyRoom", "", typeof(Scene_MyRoomInviteFriendScript)),
 		("Scene_ContinuousLogin", "", typeof(PlayLoginCompAnimeScript)),
+		("Scene_Profile", "CharaCamera", typeof(Live2DCamera)),
+		("Scene_Profile", "BackGround", typeof(BackgroundTextureManager)),
+	};
+
+	// シーンデータで決まっている値 (配列の長さ、色): シーン, スクリプト, フィールド, 値 (プレースホルダーの値から)
+	static readonly (string scene, Type type, string field, Func<object, object> value)[] fieldValues = {
+		("Scene_Ranking", typeof(UserRanking), "tabFrontSprites", v => ((Array)v).Cast<object>().Take(5).Cast<UISprite>().ToArray()),
+		("Scene_Ranking", typeof(UserRanking), "tabBgButtons", v => ((Array)v).Cast<object>().Take(5).Cast<UIButton>().ToArray()),
+		("Scene_Profile", typeof(Scene_ProfileScript), "charaColor", v => new[] { Color.red, Color.blue, Color.green, Color.gray, Color.black }),
 	};
 
 	// ゲームのスクリプト (Assembly-CSharp)
@@ -39,6 +49,13 @@ public static class Scenes
 			if (entry.scene == scene) {
 				Transform root = GameObject.Find(scene).transform;
 				(entry.path.Length == 0 ? root : root.Find(entry.path)).gameObject.AddComponent(entry.type);
+			}
+		}
+		foreach (var entry in fieldValues) {
+			if (entry.scene == scene) {
+				Component c = GameObject.Find(scene).GetComponent(entry.type);
+				var f = entry.type.GetField(entry.field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+				f.SetValue(c, entry.value(f.GetValue(c)));
 			}
 		}
 	}

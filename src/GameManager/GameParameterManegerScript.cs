@@ -336,5 +336,66 @@ namespace GameManager
 		public bool Live2DAnime = true;
 		//衣装の一覧
 		public List<CostumeParameters> CostumeParametersList = new List<CostumeParameters>();
+
+		//===============================================
+		//	ランキング・プロフィール
+		//===============================================
+
+		//ランキングからプロフィールへ移ったとき、戻って続きから見せる
+		public bool RankingResumeFlag;
+		public RankingResumeData RankingResumeData = new RankingResumeData();
+		//キャンペーンのランキングを見るか
+		public bool IsViewCampaignRanking;
+
+		//背景・表情・ポーズの一覧 (表情とポーズはヒロインごと)。衣装の一覧と一緒にマスターデータから読む
+		private const string MASTER_DATA_PATH = "Master/master_list.json";
+		private List<LocationParameters> locationParametersList;
+		private List<List<FaceParameters>> faceParametersList;
+		private List<List<PoseParameters>> poseParametersList;
+
+		public List<LocationParameters> LocationParametersList {
+			get { LoadMasterData(); return locationParametersList; }
+		}
+		public List<List<FaceParameters>> FaceParametersList {
+			get { LoadMasterData(); return faceParametersList; }
+		}
+		public List<List<PoseParameters>> PoseParametersList {
+			get { LoadMasterData(); return poseParametersList; }
+		}
+
+		private void LoadMasterData() {
+			if (locationParametersList != null) {
+				return;
+			}
+			JSONObject json = new JSONObject(System.IO.File.ReadAllText(System.IO.Path.Combine(Application.streamingAssetsPath, MASTER_DATA_PATH)));
+			locationParametersList = ReadMasterList<LocationParameters>(json.GetField("location_list"), (p, j) => p.CreateParamFromJsonData(j));
+			if (CostumeParametersList.Count == 0) {
+				CostumeParametersList.AddRange(ReadMasterList<CostumeParameters>(json.GetField("costume_list"), (p, j) => p.CreateParamFromJsonData(j)));
+			}
+			faceParametersList = new List<List<FaceParameters>>();
+			poseParametersList = new List<List<PoseParameters>>();
+			foreach (string key in defineManagerScript.CharacterKey) {
+				faceParametersList.Add(ReadMasterList<FaceParameters>(json.GetField("face_list").GetField(key), (p, j) => p.CreateParamFromJsonData(j)));
+				poseParametersList.Add(ReadMasterList<PoseParameters>(json.GetField("pause_list").GetField(key), (p, j) => p.CreateParamFromJsonData(j)));
+			}
+		}
+
+		private static List<T> ReadMasterList<T>(JSONObject list, Func<T, JSONObject, bool> create) where T : new() {
+			List<T> result = new List<T>();
+			for (int i = 0; i < list.Count; i++) {
+				T param = new T();
+				if (create(param, list[i])) {
+					result.Add(param);
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// 持っている衣装 (そのヒロインのもの)
+		/// </summary>
+		public List<stItemsParameters> GetCostumeListItemsParameters(CharacterType type) {
+			return ItemParametersList.FindAll(item => item.CategoryId == Items_CategoryId.Costume && item.TargetCharacter == (Items_TargetCharacterId)((int)type + 1));
+		}
 	}
 }

@@ -23,5 +23,16 @@ namespace GameManager
 		public AdvEngineStarter AdvEngineStarter {
 			get { return advEngineStarter; }
 		}
+
+		//シナリオの章のデータ (TouchMode など) の読み込み。データはアプリに入っているのですぐ終わる
+		private string initDataName = string.Empty;
+
+		public void InitDataDownloadStart(string name) {
+			initDataName = name;
+		}
+
+		public bool DownloadCheck() {
+			return initDataName.Length > 0;
+		}
 	}
 }

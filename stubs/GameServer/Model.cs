@@ -50,6 +50,10 @@ namespace GameServer
 		public List<CoinRecord> CoinHistory { get; set; } = new List<CoinRecord>();
 		// serial codes the player has entered
 		public List<string> UsedSerials { get; set; } = new List<string>();
+		// rankings and profile: best minigame run by area ("1".."5"), points by campaign key and heroine, the profile's look
+		public Dictionary<string, RunScore> RunScores { get; set; } = new Dictionary<string, RunScore>();
+		public Dictionary<string, Dictionary<string, int>> CampaignPoints { get; set; } = new Dictionary<string, Dictionary<string, int>>();
+		public ProfileState Profile { get; set; } = new ProfileState();
 	}
 
 	/// <summary>
@@ -70,6 +74,9 @@ namespace GameServer
 		public int ClearFlag { get; set; }
 		public int ImpressionLevel { get; set; }
 		public int RunPoint { get; set; }
+		// love points (the love point ranking) and 1 when the player is in her club
+		public int ImpressionPoint { get; set; }
+		public int FanclubFlag { get; set; }
 	}
 
 	/// <summary>

@@ -110,6 +110,7 @@ namespace GameServer
 			Reset();
 			AddTitleHandlers();
 			AddMyRoomHandlers();
+			AddRankingHandlers();
 		}
 
 		/// <summary>
@@ -131,6 +132,7 @@ namespace GameServer
 				foreach (Agreement a in ReadFile<List<Agreement>>("agreement.json")) {
 					Agreements[a.Type] = a;
 				}
+				ReadRankingData();
 				RequestLog.Clear();
 			}
 		}

@@ -112,7 +112,11 @@ namespace UnityEngine
 		public bool Play(string name) { playing = name; return true; }
 		public void Stop() { playing = null; }
 	}
-	public class Animator : Behaviour { }
+	public class Animator : Behaviour
+	{
+		public string trigger;	// 最後に引かれたトリガー
+		public void SetTrigger(string name) { trigger = name; }
+	}
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying;

@@ -1,4 +1,4 @@
-// Live2D の代役 (stand-in): 描かずに、読み込んだモデルのパス・モーション・表情・位置・大きさ・表示・目・頬の値を持つ
+// Live2D の代役 (stand-in): 描かずに、読み込んだモデルのパス・モーション・表情・位置・大きさ・表示・目・頬の値と、カメラの投影の設定を持つ
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -89,4 +89,11 @@ public class LAppModelProxy : MonoBehaviour
 	public Vector2 GetEyePostion() { return eyePosition; }
 	public void SetEyePositionX(float value) { eyePosition.x = value; }
 	public void SetEyePositionY(float value) { eyePosition.y = value; }
+}
+
+// Live2D を描くカメラ: 投影の設定 (true: 2D 用) を持つ
+public class Live2DCamera : MonoBehaviour
+{
+	public bool Projection2D { get; private set; } = true;
+	public void SetProjection(bool flag) { Projection2D = flag; }
 }

@@ -1,4 +1,4 @@
-// NGUI の置き換え (replacement): 並べる・スクロールする部品 UIGrid / UIScrollView / UICenterOnChild
+// NGUI の置き換え (replacement): 並べる・スクロールする部品 UIGrid / UIScrollView / UICenterOnChild / UIWrapContent
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -159,5 +159,25 @@ public class UICenterOnChild : MonoBehaviour
 	public void BeforeCenterOn(bool animation) {
 		List<Transform> list = Children();
 		if (Index - 1 >= 0 && Index - 1 < list.Count) CenterOn(list[Index - 1]);
+	}
+}
+
+//-------------------------------------------------
+// 回るリストの並べ方: 子を itemSize ごとに縦に並べる (見えない端の子を反対側へ回す切り抜きは無い)
+//-------------------------------------------------
+public class UIWrapContent : MonoBehaviour
+{
+	public int itemSize = 100;
+
+	// 名前順に並べ替えて並べ直す
+	public void SortAlphabetically() {
+		List<Transform> list = transform.Cast<Transform>().OrderBy(t => t.name, StringComparer.Ordinal).ToList();
+		for (int i = 0; i < list.Count; i++) list[i].SetSiblingIndex(i);
+		WrapContent();
+	}
+
+	public void WrapContent() {
+		int i = 0;
+		foreach (Transform t in transform) t.localPosition = new Vector3(0f, -itemSize * i++, 0f);
 	}
 }

@@ -43,7 +43,7 @@ namespace Utage
 		public void Play(StreamType type, AssetFile file, bool isLoop, float volume = 1f, bool isReplay = false, bool isForceRestart = false) {
 			Play(type, file.FileName, isLoop, volume, isReplay, isForceRestart);
 		}
-		public void PlaySE(string path, float volume = 1f) { Played.Add("SE:" + path); }
+		public void PlaySE(string path, float volume = 1f, int channel = 0) { Played.Add("SE:" + path); }
 
 		// ゲームの BGM 番号で鳴らす (番号の名前を記録する)
 		public void PlayBGM(Enum no) { Play(StreamType.Bgm, no.ToString(), true); }

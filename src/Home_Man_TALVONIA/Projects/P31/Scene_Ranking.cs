@@ -211,7 +211,7 @@ public class Scene_Ranking : Scene_BaseScript<Scene_Ranking>
             }
             else
             {
-                this.tabNumber = (int)CheerleadingClubInfoScript.CharacterName.Haruka;
+                this.tabNumber = (int)CheerleadingClubInfoScript.CharacterName.遙香;
             }
 
             if (this.categoryID == RankingCategoryID.CharacterRanking)

@@ -220,7 +220,7 @@ public class UserRankingCell : MonoBehaviour
       this.rankingFormatUpper.SetActive(true);
       this.rankingFormatNormal.SetActive(false);
 
-      if (typeID == Scene_Ranking.RankingTypeID.TouchCount || typeID == Scene_Ranking.RankingTypeID.CpTouch)
+      if (typeID == Scene_Ranking.RankingTypeID.favorite || typeID == Scene_Ranking.RankingTypeID.CpTouch)
       {
         objUpperLevelTouchMode.SetActive(true);
         objUpperLevelMiniGame.SetActive(false);
@@ -249,7 +249,7 @@ public class UserRankingCell : MonoBehaviour
       this.rankingFormatUpper.SetActive(false);
       this.rankingFormatNormal.SetActive(true);
 
-      if (typeID == Scene_Ranking.RankingTypeID.TouchCount || typeID == Scene_Ranking.RankingTypeID.CpTouch)
+      if (typeID == Scene_Ranking.RankingTypeID.favorite || typeID == Scene_Ranking.RankingTypeID.CpTouch)
       {
         objNormalLevelTouchMode.SetActive(true);
         objNormalLevelMiniGame.SetActive(false);
