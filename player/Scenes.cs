@@ -26,6 +26,9 @@ public static class Scenes
 		("Scene_ContinuousLogin", "", typeof(PlayLoginCompAnimeScript)),
 		("Scene_Profile", "CharaCamera", typeof(Live2DCamera)),
 		("Scene_Profile", "BackGround", typeof(BackgroundTextureManager)),
+		("Scene_Profile", "LayerManager", typeof(Utage.AdvLayerManager)),
+		("Scene_Profile", "campaignPanelPrefab/ScrollView", typeof(UIScrollView)),
+		("Scene_Profile", "campaignPanelPrefab/ScrollView/Grid", typeof(UIGrid)),
 	};
 
 	// シーンデータで決まっている値 (配列の長さ、色): シーン, スクリプト, フィールド, 値 (プレースホルダーの値から)
@@ -33,6 +36,8 @@ public static class Scenes
 		("Scene_Ranking", typeof(UserRanking), "tabFrontSprites", v => ((Array)v).Cast<object>().Take(5).Cast<UISprite>().ToArray()),
 		("Scene_Ranking", typeof(UserRanking), "tabBgButtons", v => ((Array)v).Cast<object>().Take(5).Cast<UIButton>().ToArray()),
 		("Scene_Profile", typeof(Scene_ProfileScript), "charaColor", v => new[] { Color.red, Color.blue, Color.green, Color.gray, Color.black }),
+		("Scene_Profile", typeof(UIInput), "label", v => GameObject.Find("Scene_Profile/serifLabel").GetComponent<UILabel>()),
+		("Scene_Profile", typeof(Utage.AdvLayerManager), "Layers", v => { ((Dictionary<string, Utage.AdvLayer>)v)["中央"] = new Utage.AdvLayer(); return v; }),
 	};
 
 	// ゲームのスクリプト (Assembly-CSharp)
@@ -53,7 +58,7 @@ public static class Scenes
 		}
 		foreach (var entry in fieldValues) {
 			if (entry.scene == scene) {
-				Component c = GameObject.Find(scene).GetComponent(entry.type);
+				Component c = GameObject.Find(scene).GetComponentsInChildren<Component>().First(entry.type.IsInstanceOfType);
 				var f = entry.type.GetField(entry.field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
 				f.SetValue(c, entry.value(f.GetValue(c)));
 			}

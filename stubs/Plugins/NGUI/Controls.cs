@@ -119,8 +119,13 @@ public class UIInput : MonoBehaviour
 {
 	[SerializeField] string mValue = "";
 	public string defaultText = "";
+	// 入力した文字を見せるラベル
+	public UILabel label;
 
-	public string value { get { return mValue; } set { mValue = value ?? ""; } }
+	public string value {
+		get { return mValue; }
+		set { mValue = value ?? ""; if (label != null) label.text = mValue; }
+	}
 }
 
 //-------------------------------------------------

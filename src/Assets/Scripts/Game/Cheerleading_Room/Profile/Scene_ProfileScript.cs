@@ -900,7 +900,7 @@ public class Scene_ProfileScript : BaseClass.Scene_BaseScript<Scene_ProfileScrip
 
 	private static bool CheckJson(JSONObject json)
 	{
-		if ((null != json) && (null != json.GetField("API_STATE") && json.GetField("API_STATE").str == "OK"))
+		if ((null != json) && (null != json.GetField("API_STATE") && json.GetField("API_STATE").str == ErrorCode.OK.ToString()))
 		{
 			return true;
 		}

@@ -1297,7 +1297,7 @@ public class UserRanking : MonoBehaviour
     {
         CharacterType selectKind = objTab.GetComponent<EventRankingCharacterInfo>().TabCharacterSelectKind;
 
-        int selectCharaKind = (int)Scene_Ranking.GetCharaType(selectKind.ToString()); // ※コントロールルームより仮引用
+        int selectCharaKind = (int)selectKind; // ※コントロールルームより仮引用
 
         // すでに選ばれているキャラのタブならリターン
         if ((int)selectCharaKind == this.selectTabNumber)
