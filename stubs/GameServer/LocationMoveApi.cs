@@ -108,12 +108,6 @@ namespace GameServer
 			return HeroineKeys.Select((key, i) => i == amulet ? p.MoveItemPlus : others).ToArray();
 		}
 
-		private static HeroineState Heroine(Player p, string key)
-		{
-			HeroineState h;
-			return p.Heroines.TryGetValue(key, out h) ? h : new HeroineState();
-		}
-
 		//===============================================
 		//	Items
 		//===============================================

@@ -60,6 +60,10 @@ namespace GameServer
 		public string EncountHeroine { get; set; } = string.Empty;
 		// shop item id -> how many times the player has bought it
 		public Dictionary<string, int> ShopPurchases { get; set; } = new Dictionary<string, int>();
+		// rankings and profile: best minigame run by area ("1".."5"), points by campaign key and heroine, the profile's look
+		public Dictionary<string, RunScore> RunScores { get; set; } = new Dictionary<string, RunScore>();
+		public Dictionary<string, Dictionary<string, int>> CampaignPoints { get; set; } = new Dictionary<string, Dictionary<string, int>>();
+		public ProfileState Profile { get; set; } = new ProfileState();
 	}
 
 	/// <summary>
@@ -89,6 +93,9 @@ namespace GameServer
 		public int MemoryCg { get; set; }
 		// idol pieces of this heroine (the shop's play_data "piece")
 		public int Piece { get; set; }
+		// love points (the love point ranking) and 1 when the player is in her club
+		public int ImpressionPoint { get; set; }
+		public int FanclubFlag { get; set; }
 	}
 
 	/// <summary>

@@ -118,6 +118,7 @@ namespace GameServer
 			AddMemoryHandlers();
 			AddLocationMoveHandlers();
 			AddShopHandlers();
+			AddRankingHandlers();
 		}
 
 		/// <summary>
@@ -140,6 +141,7 @@ namespace GameServer
 					Agreements[a.Type] = a;
 				}
 				Threads = ReadFile<List<BbsThread>>("bbs.json");
+				ReadRankingData();
 				RequestLog.Clear();
 			}
 		}
@@ -180,6 +182,13 @@ namespace GameServer
 		{
 			Player p;
 			return playerId != null && Players.TryGetValue(playerId, out p) ? p : null;
+		}
+
+		// the player's state with a heroine (cha_hal ...), or a blank one
+		public static HeroineState Heroine(Player p, string key)
+		{
+			HeroineState h;
+			return p.Heroines.TryGetValue(key, out h) ? h : new HeroineState();
 		}
 
 		//===============================================

@@ -292,7 +292,7 @@ namespace UnityEngine
 		// 同じ名前のフィールドは同じオブジェクト (同じオブジェクトの2つのスクリプトが同じウィンドウを持つシーンのように)
 		static object PlaceholderFor(Type t, string name, Transform parent, int depth) {
 			// シーンのルートスクリプトを指すフィールドはそのシーンのもの (シーンに1つだけ)
-			if (t == EngineHost.SceneScript?.Invoke(Application.loadedLevelName)) {
+			if (Application.loadedLevelName.Length > 0 && t == EngineHost.SceneScript?.Invoke(Application.loadedLevelName)) {
 				Component root = roots.FirstOrDefault(r => r.name == Application.loadedLevelName)?.components.FirstOrDefault(t.IsInstanceOfType);
 				if (root != null) return root;
 			}
