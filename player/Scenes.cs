@@ -34,6 +34,74 @@ public static class Scenes
 		EngineHost.SceneLoaded += AddChildScripts;
 		EngineHost.SceneLoaded -= WireLoveSliders;
 		EngineHost.SceneLoaded += WireLoveSliders;
+		EngineHost.SceneLoaded -= CheerleadingClubSceneData;
+		EngineHost.SceneLoaded += CheerleadingClubSceneData;
+	}
+
+	//-------------------------------------------------
+	// シーンデータ: 応援部
+	//-------------------------------------------------
+	static readonly System.Reflection.BindingFlags fieldFlags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+	static object Field(object target, string name) { return target.GetType().GetField(name, fieldFlags).GetValue(target); }
+	static void SetField(object target, string name, object value) { target.GetType().GetField(name, fieldFlags).SetValue(target, value); }
+
+	static void CheerleadingClubSceneData(string scene) {
+		if (scene == "Scene_CheerleadingClubTop") AddClubTurntable(GameObject.Find(scene).GetComponent<Scene_CheerleadingClubTopScript>());
+		if (scene == "Scene_CheerleadingClubSetting") AddClubSettingData(GameObject.Find(scene).GetComponent<Scene_CheerleadingClubSettingScript>());
+	}
+
+	// 応援部TOP: 5人のヒロイン (名前・部の情報・箱) が cheerleadingClubTop の中で円く並び (中心はメニューより上)、
+	// 正面に ShowTriggerBoxScript の箱がある。回る・並び・絵のリストは同じ5人
+	static void AddClubTurntable(Scene_CheerleadingClubTopScript top) {
+		string[] names = { "Haruka", "Miyu", "Sakumi", "Hibiki", "Kyoko" };
+		var heroines = (List<GameObject>)Field(top, "arraySelectCharacter");
+		foreach (GameObject extra in heroines.GetRange(names.Length, heroines.Count - names.Length)) UnityEngine.Object.Destroy(extra);
+		heroines.RemoveRange(names.Length, heroines.Count - names.Length);
+		foreach (string list in new[] { "arraySelectCharacterOrder", "heroinObjects" })
+			foreach (GameObject placeholder in (List<GameObject>)Field(top, list)) UnityEngine.Object.Destroy(placeholder);
+		SetField(top, "arraySelectCharacterOrder", heroines);
+		SetField(top, "heroinObjects", heroines);
+		Transform turntable = ((GameObject)Field(top, "cheerleadingClubTop")).transform;
+		Vector3 center = new Vector3(0f, 3f, 0f);
+		SetField(top, "turnCenterBasePos", center);
+		for (int i = 0; i < names.Length; i++) {
+			heroines[i].name = names[i];
+			heroines[i].transform.parent = turntable;
+			heroines[i].GetComponent<CheerleadingClubInfoScript>().CharaName = (CheerleadingClubInfoScript.CharacterName)i;
+			heroines[i].AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 1f);
+		}
+		var front = new GameObject("showTriggerBox");
+		front.transform.parent = turntable;
+		front.transform.position = center + new Vector3(0f, -0.5f, 0f);
+		BoxCollider box = front.AddComponent<BoxCollider>();
+		box.size = new Vector3(0.3f, 0.3f, 1f);
+		box.isTrigger = true;
+		front.AddComponent<ShowTriggerBoxScript>();
+	}
+
+	// 応援部設定: ヒロインのキーと絵、着せ替えボタンの表 (ヒロイン5人 x 衣装9種: itm_c{ヒロイン}{種類}, 種類は 01 私服 .. 09 ウェディングドレス)、
+	// 並べ替えのポップアップ (入手順 / ID順)、コスプレ設定のタブ (costumePlaySetting)
+	static void AddClubSettingData(Scene_CheerleadingClubSettingScript setting) {
+		setting.arrayCharacterKey = new List<string>(GameManager.defineManagerScript.CharacterKey);
+		SetField(setting, "arrayHeroineTopImage", new List<string> { "ui_club_a_01", "ui_club_a_02", "ui_club_a_03", "ui_club_a_04", "ui_club_a_05" });
+		SetField(setting, "arrayHeroineProfile", new List<string> { "ui_club_b_01", "ui_club_b_02", "ui_club_b_03", "ui_club_b_04", "ui_club_b_05" });
+		var keys = new List<string>();
+		var kinds = new List<CostumeInfoScript.CostumeButtonKind>();
+		var sprites = new List<string>();
+		for (int heroine = 1; heroine <= 5; heroine++)
+			for (int kind = 0; kind < 9; kind++) {
+				keys.Add("itm_c" + heroine + (kind + 1).ToString("00"));
+				kinds.Add((CostumeInfoScript.CostumeButtonKind)kind);
+				sprites.Add("ui_cos_" + heroine + (kind + 1).ToString("00"));
+			}
+		SetField(setting, "arrayButtonCostumeName", keys);
+		SetField(setting, "arrayCostumeButtonKind", kinds);
+		SetField(setting, "arrayButtonCostumeAtrasId", sprites);
+		var sort = new GameObject("popupListSortCostume").AddComponent<UIPopupList>();
+		sort.transform.parent = setting.transform;
+		sort.items = new List<string> { "入手順", "ID順" };
+		sort.onChange.Add(new EventDelegate(setting, "OnChangeSortButtonCostume"));
+		setting.transform.Find("costumePlaySetting").gameObject.AddComponent<CostumePlaySettingScript>();
 	}
 
 	// シーンデータ: ヒロイン情報の恋愛度スライダーはヒロインの数だけ並び、動かすと OnValueChangeLoveLevel (そのスライダー) を呼ぶ

@@ -15,4 +15,19 @@ public class CheerleadingClubInfoScript : MonoBehaviour
 		恭子,
 		CharacterNumMax,
 	}
+
+	//===============================================
+	//	応援部の情報 (aid/start_aid.php)
+	//===============================================
+
+	//部のヒロイン (シーンで設定)
+	public CharacterName CharaName;
+	//入部状態 (0 入部可能, 1 入部中, 2 退部処理中)
+	public int FanclubJoinFlag;
+	//ヒロインの親密度
+	public int ImpressionLevel;
+	//部員数
+	public int CheeringSquadCount;
+	//部員の親愛度の合計
+	public long AllLovePointCount;
 }

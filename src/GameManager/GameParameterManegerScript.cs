@@ -360,5 +360,40 @@ namespace GameManager
 			}
 			return true;
 		}
+
+		//===============================================
+		//	ヒロインの衣装 (コスプレ設定)
+		//===============================================
+
+		/// <summary>
+		/// 持っている衣装のうちヒロインが着られるもの
+		/// </summary>
+		public List<stItemsParameters> GetCostumeListItemsParameters(CharacterType type) {
+			return ItemParametersList.FindAll(item => item.CategoryId == Items_CategoryId.Costume && item.TargetCharacter == (Items_TargetCharacterId)((int)type + 1));
+		}
+
+		/// <summary>
+		/// ヒロインが制服・私服として着ている衣装 (着ていなければ null)
+		/// </summary>
+		public stItemsParameters GetItemParameterForEquipCharCostume(CharacterType type, CharacterCostumeType costumeType) {
+			stCharacterParameters param = GetCharacterParameter(type);
+			return GetItemParameter(costumeType == CharacterCostumeType.Uniform ? param.ItemIdForUniform : param.ItemIdForStandardCloth);
+		}
+
+		/// <summary>
+		/// ヒロインに衣装を着せる (持っていない・ヒロインの衣装でなければ false)
+		/// </summary>
+		public bool EquipCostumeForCharacter(CharacterType type, CharacterCostumeType costumeType, string itemId) {
+			if (!GetCostumeListItemsParameters(type).Exists(item => item.ItemId == itemId)) {
+				return false;
+			}
+			if (costumeType == CharacterCostumeType.Uniform) {
+				GetCharacterParameter(type).ItemIdForUniform = itemId;
+			}
+			else {
+				GetCharacterParameter(type).ItemIdForStandardCloth = itemId;
+			}
+			return true;
+		}
 	}
 }

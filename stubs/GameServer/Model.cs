@@ -50,6 +50,8 @@ namespace GameServer
 		public List<CoinRecord> CoinHistory { get; set; } = new List<CoinRecord>();
 		// serial codes the player has entered
 		public List<string> UsedSerials { get; set; } = new List<string>();
+		// how many heroines' cheering clubs the player may be in at once
+		public int FanclubMax { get; set; } = 1;
 	}
 
 	/// <summary>
@@ -74,6 +76,11 @@ namespace GameServer
 		public int Impression { get; set; }
 		// the last chapter of her story the player has seen (0: none)
 		public int ScenarioLevel { get; set; }
+		// her cheering club: 0 the player may join, 1 member, 2 quitting
+		public int FanclubFlag { get; set; }
+		// item keys of the costumes she wears as uniform and as standard cloth ("": none)
+		public string Uniform { get; set; } = string.Empty;
+		public string StandardCloth { get; set; } = string.Empty;
 	}
 
 	/// <summary>

@@ -112,6 +112,7 @@ namespace GameServer
 			AddMyRoomHandlers();
 			AddHeroineInformationHandlers();
 			AddScenarioHandlers();
+			AddCheerleadingClubHandlers();
 		}
 
 		/// <summary>
@@ -132,6 +133,9 @@ namespace GameServer
 				Agreements = new Dictionary<string, Agreement>();
 				foreach (Agreement a in ReadFile<List<Agreement>>("agreement.json")) {
 					Agreements[a.Type] = a;
+				}
+				foreach (ItemData item in ReadFile<List<ItemData>>("costumes.json")) {
+					Items[item.ItemKey] = item;
 				}
 				RequestLog.Clear();
 			}

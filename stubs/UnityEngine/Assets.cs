@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -124,9 +125,58 @@ namespace UnityEngine
 	}
 
 	// 衝突 (フレームごとに箱どうしの重なりを調べる)
+	// 重なり始めた組に OnTriggerEnter、離れた組に OnTriggerExit (どちらかが isTrigger の組、両方の部品へ相手を渡す)。
+	// 無効になった・破棄されたオブジェクトの組は忘れる (Unity と同じく Exit は呼ばず、有効に戻れば Enter がまた来る)
 	internal static class Collisions
 	{
-		internal static void Step() { }
+		static readonly HashSet<(Object, Object)> touching = new HashSet<(Object, Object)>();
+
+		internal static void Step() {
+			touching.RemoveWhere(p => p.Item1.destroyed || p.Item2.destroyed || ((Component)p.Item1).gameObject.destroyed || ((Component)p.Item2).gameObject.destroyed);
+			var boxes = Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList();
+			var now = new HashSet<(Object, Object)>();
+			Pairs(boxes.OfType<BoxCollider>().Where(c => c.enabled).ToList(), (a, b) => a.isTrigger || b.isTrigger, Overlap, now);
+			Pairs(boxes.OfType<BoxCollider2D>().Where(c => c.enabled).ToList(), (a, b) => a.isTrigger || b.isTrigger, Overlap2D, now);
+			foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) {
+				touching.Remove(pair);
+				Tell(pair, "OnTriggerExit");
+			}
+			foreach (var pair in now.Where(p => !touching.Contains(p)).ToList()) {
+				touching.Add(pair);
+				Tell(pair, "OnTriggerEnter");
+			}
+		}
+
+		internal static void Forget(GameObject go) {
+			touching.RemoveWhere(p => ((Component)p.Item1).transform.IsChildOf(go.transform) || ((Component)p.Item2).transform.IsChildOf(go.transform));
+		}
+
+		static void Pairs<T>(List<T> list, Func<T, T, bool> trigger, Func<T, T, bool> overlap, HashSet<(Object, Object)> now) where T : Object {
+			for (int i = 0; i < list.Count; i++)
+				for (int j = i + 1; j < list.Count; j++)
+					if (trigger(list[i], list[j]) && overlap(list[i], list[j])) now.Add((list[i], list[j]));
+		}
+
+		// 箱の中心と大きさ (回転は見ない)
+		static bool Overlap(BoxCollider a, BoxCollider b) {
+			Vector3 ca = a.transform.TransformPoint(a.center), cb = b.transform.TransformPoint(b.center);
+			Vector3 sa = Vector3.Scale(a.size, a.transform.lossyScale), sb = Vector3.Scale(b.size, b.transform.lossyScale);
+			return Math.Abs(ca.x - cb.x) * 2 < Math.Abs(sa.x) + Math.Abs(sb.x) && Math.Abs(ca.y - cb.y) * 2 < Math.Abs(sa.y) + Math.Abs(sb.y)
+				&& Math.Abs(ca.z - cb.z) * 2 < Math.Abs(sa.z) + Math.Abs(sb.z);
+		}
+		static bool Overlap2D(BoxCollider2D a, BoxCollider2D b) {
+			Vector3 ca = a.transform.TransformPoint(new Vector3(a.offset.x, a.offset.y, 0)), cb = b.transform.TransformPoint(new Vector3(b.offset.x, b.offset.y, 0));
+			Vector3 sa = a.transform.lossyScale, sb = b.transform.lossyScale;
+			return Math.Abs(ca.x - cb.x) * 2 < Math.Abs(a.size.x * sa.x) + Math.Abs(b.size.x * sb.x) && Math.Abs(ca.y - cb.y) * 2 < Math.Abs(a.size.y * sa.y) + Math.Abs(b.size.y * sb.y);
+		}
+
+		static void Tell((Object, Object) pair, string message) {
+			var a = (Component)pair.Item1;
+			var b = (Component)pair.Item2;
+			string name = a is Collider2D ? message + "2D" : message;
+			Engine.Send(a.gameObject, name, b);
+			Engine.Send(b.gameObject, name, a);
+		}
 	}
 
 	//-------------------------------------------------

@@ -158,6 +158,7 @@ namespace UnityEngine
 		internal static void ActiveChanged(GameObject go, bool before) {
 			bool after = go.activeInHierarchy;
 			if (before == after) return;
+			if (!after) Collisions.Forget(go);
 			foreach (GameObject g in Subtree(go).ToList())
 				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList()) {
 					if (after) Wake(mb);

@@ -42,11 +42,23 @@ namespace UnityEngine
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
+		// 向きは maxRadians まで回し、長さは maxMagnitude まで近づける (どちらかが零ベクトルなら目標へ近づける)
 		public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadians, float maxMagnitude) {
-			// 回転の代わりに目標へ近づける
-			Vector3 d = target - current;
-			float m = d.magnitude;
-			return m <= maxMagnitude || m == 0 ? target : current + d / m * maxMagnitude;
+			float cm = current.magnitude, tm = target.magnitude;
+			if (cm < 1e-5f || tm < 1e-5f) {
+				Vector3 d = target - current;
+				float m = d.magnitude;
+				return m <= maxMagnitude || m == 0 ? target : current + d / m * maxMagnitude;
+			}
+			Vector3 from = current / cm, to = target / tm;
+			double angle = Math.Acos(Math.Max(-1.0, Math.Min(1.0, from.x * to.x + from.y * to.y + from.z * to.z)));
+			float len = Math.Abs(tm - cm) <= maxMagnitude ? tm : cm + Math.Sign(tm - cm) * maxMagnitude;
+			if (angle <= maxRadians) return to * len;
+			// 正反対なら from に垂直な向きを通って回す
+			if (Math.Sin(angle) < 1e-5) to = Math.Abs(from.x) < 0.9f ? new Vector3(0, -from.z, from.y).normalized : new Vector3(-from.y, from.x, 0).normalized;
+			if (Math.Sin(angle) < 1e-5) angle = Math.PI / 2;
+			double t = maxRadians / angle, sin = Math.Sin(angle);
+			return (from * (float)(Math.Sin((1 - t) * angle) / sin) + to * (float)(Math.Sin(t * angle) / sin)) * len;
 		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }

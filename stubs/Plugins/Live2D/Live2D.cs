@@ -2,6 +2,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// Live2D の名前空間 (using されているだけ: 空の名前空間はアセンブリに残らないので印の型を置く)
+namespace Live2D
+{
+	internal static class NamespaceMark { }
+}
+
 namespace live2d
 {
 	// ライブラリ: 初期化されたかだけ持つ

@@ -161,3 +161,24 @@ public class UICenterOnChild : MonoBehaviour
 		if (Index - 1 >= 0 && Index - 1 < list.Count) CenterOn(list[Index - 1]);
 	}
 }
+
+//-------------------------------------------------
+// 回るリスト: 子を itemSize おきに並べる (縦長の画面なので縦に並べる)
+//-------------------------------------------------
+public class UIWrapContent : MonoBehaviour
+{
+	public int itemSize = 100;
+
+	// 子を名前順に並べ替えて並べる
+	public void SortAlphabetically() {
+		List<Transform> list = transform.Cast<Transform>().OrderBy(t => t.name, StringComparer.Ordinal).ToList();
+		for (int i = 0; i < list.Count; i++) list[i].SetSiblingIndex(i);
+		WrapContent();
+	}
+
+	// 子を今の並びで並べる
+	public void WrapContent() {
+		int i = 0;
+		foreach (Transform t in transform) t.localPosition = new Vector3(0f, -itemSize * i++, 0f);
+	}
+}
