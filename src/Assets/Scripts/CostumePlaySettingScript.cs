@@ -66,12 +66,12 @@ public class CostumePlaySettingScript : MonoBehaviour
             for (int count = 0; count < 5; count++)
             {
                 GameManager.stItemsParameters harderParameter = SingletonMonoBehaviourScript<GameParameterManegerScript>.instance.GetItemParameterForEquipCharCostume((CharacterType)count, CharacterCostumeType.Uniform);
-                if (this.TempNameForUniform[count ] != null && !this.TempNameForUniform[count ].Equals(harderParameter.ItemName))
+                if (harderParameter != null && this.TempNameForUniform[count ] != null && !this.TempNameForUniform[count ].Equals(harderParameter.ItemName))
                 {
                     return true;
                 }
                 harderParameter = SingletonMonoBehaviourScript<GameParameterManegerScript>.instance.GetItemParameterForEquipCharCostume((CharacterType)count, CharacterCostumeType.StandardCloth);
-                if (this.TempNameForStandardCloth[count] != null && !this.TempNameForStandardCloth[count].Equals(harderParameter.ItemName))
+                if (harderParameter != null && this.TempNameForStandardCloth[count] != null && !this.TempNameForStandardCloth[count].Equals(harderParameter.ItemName))
                 {
                     return true;
                 }
