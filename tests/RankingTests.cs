@@ -138,7 +138,7 @@ public class RankingTests : ServerTest
 		Command("send SystemWindowManagerScript/SystemWindow TouchOK");
 		EngineHost.Run(0.5f);
 		ProfileState look = server.FindPlayer("100001").Profile;
-		Assert.Equal(new[] { "bac_a013", "itm_d021", "2", "1" }, new[] { look.BackcgKey, look.ItemKey, look.FaceKey, look.PauseKey });
+		Assert.Equal(new[] { "bac_a013", "itm_d026", "2", "1" }, new[] { look.BackcgKey, look.ItemKey, look.FaceKey, look.PauseKey });
 
 		// ひとこと
 		Command("send Scene_Profile OnClickSerifButton");

@@ -4,10 +4,6 @@
 /// </summary>
 namespace GameManager
 {
-	//ヒロインの衣装の種類
-	public enum CharacterCostumeType {
-		Uniform,
-	}
 }
 
 //ミニゲームのエリア (サーバーの area は 1 から)

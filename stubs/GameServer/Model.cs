@@ -64,6 +64,8 @@ namespace GameServer
 		public Dictionary<string, RunScore> RunScores { get; set; } = new Dictionary<string, RunScore>();
 		public Dictionary<string, Dictionary<string, int>> CampaignPoints { get; set; } = new Dictionary<string, Dictionary<string, int>>();
 		public ProfileState Profile { get; set; } = new ProfileState();
+		// how many heroines' cheering clubs the player may be in at once
+		public int FanclubMax { get; set; } = 1;
 	}
 
 	/// <summary>
@@ -93,9 +95,13 @@ namespace GameServer
 		public int MemoryCg { get; set; }
 		// idol pieces of this heroine (the shop's play_data "piece")
 		public int Piece { get; set; }
-		// love points (the love point ranking) and 1 when the player is in her club
+		// love points (the love point ranking)
 		public int ImpressionPoint { get; set; }
+		// her cheering club: 0 the player may join, 1 member, 2 quitting
 		public int FanclubFlag { get; set; }
+		// item keys of the costumes she wears as uniform and as standard cloth ("": none)
+		public string Uniform { get; set; } = string.Empty;
+		public string StandardCloth { get; set; } = string.Empty;
 	}
 
 	/// <summary>

@@ -119,6 +119,7 @@ namespace GameServer
 			AddLocationMoveHandlers();
 			AddShopHandlers();
 			AddRankingHandlers();
+			AddCheerleadingClubHandlers();
 		}
 
 		/// <summary>
@@ -142,6 +143,9 @@ namespace GameServer
 				}
 				Threads = ReadFile<List<BbsThread>>("bbs.json");
 				ReadRankingData();
+				foreach (ItemData item in ReadFile<List<ItemData>>("costumes.json")) {
+					Items[item.ItemKey] = item;
+				}
 				RequestLog.Clear();
 			}
 		}
@@ -184,11 +188,14 @@ namespace GameServer
 			return playerId != null && Players.TryGetValue(playerId, out p) ? p : null;
 		}
 
-		// the player's state with a heroine (cha_hal ...), or a blank one
+		// the player's state with a heroine (cha_hal ...); a blank one is kept for her the first time
 		public static HeroineState Heroine(Player p, string key)
 		{
 			HeroineState h;
-			return p.Heroines.TryGetValue(key, out h) ? h : new HeroineState();
+			if (!p.Heroines.TryGetValue(key, out h)) {
+				h = p.Heroines[key] = new HeroineState();
+			}
+			return h;
 		}
 
 		//===============================================

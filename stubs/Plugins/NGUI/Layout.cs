@@ -176,6 +176,7 @@ public class UIWrapContent : MonoBehaviour
 		WrapContent();
 	}
 
+	// 子を今の並びで並べる
 	public void WrapContent() {
 		int i = 0;
 		foreach (Transform t in transform) t.localPosition = new Vector3(0f, -itemSize * i++, 0f);
