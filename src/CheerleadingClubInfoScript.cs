@@ -15,4 +15,15 @@ public class CheerleadingClubInfoScript : MonoBehaviour
 		恭子,
 		CharacterNumMax,
 	}
+
+	//ミニゲームのエリア (エリア番号 - 1)
+	public enum StageKind {
+		学校,
+		商店街,
+		遊園地,
+	}
+
+	public CharacterName CharaName;		//このボタンのヒロイン
+	public StageKind StageKindName;		//このボタンのエリア
+	public int FanclubJoinFlag;			//応援部に入っているか (1: 入部)
 }

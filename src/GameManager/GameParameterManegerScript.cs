@@ -20,6 +20,28 @@ namespace GameManager
 		public CheerleadingClubInfoScript.CharacterName MiniGameCharacterName;	//ミニゲーム・応援部で選んだヒロイン
 		public LocationType LocationID = LocationType.NON;	//いる場所
 		public CharacterType EncountHeroineType;			//出会ったヒロイン (シナリオモードで見る)
+		//ミニゲーム (選んだもの・結果)
+		public MiniGameModeKind MiniGameMode;										//遊び方
+		public CheerleadingClubInfoScript.StageKind MiniGameStageKind;				//エリア
+		public int MinigameStageCount;												//ステージ
+		public int MiniGameBetPoint;												//賭けた福引pt
+		public List<MinigameRewardData> MinigameRewardList = new List<MinigameRewardData>();	//貰った景品
+		public int MiniGameGetItemRank;												//くじの景品ランク
+		public long MiniGameScore;
+		public int MiniGameHighScoreFlag;
+		public int MiniGameGetFlag;
+		public bool MiniGameClearFlag;
+		public int MiniGameGetCoin;
+		public int MiniGameUsePoint;
+		public float MiniGameConvertRate = 1f;
+		public int MiniGameConvertPieces;
+		public int MiniGameGetPieces;
+		public long MiniGameTotalScore;
+		public int MiniGameTotalRank;
+		public long MiniGameCharaScore;
+		public int MiniGameCharaScoreRank;
+		public int CampaignRunPoint;
+		public JSONObject MiniGameAchievementData;
 	}
 
 	/// <summary>
@@ -63,6 +85,7 @@ namespace GameManager
 		public string ItemIdForUniform = string.Empty;			//制服として着る衣装のアイテムID
 		public string ItemIdForStandardCloth = string.Empty;	//私服として着る衣装のアイテムID
 		public int ScenarioLevel;				//見終わったシナリオの話数
+		public long LovePointTotal;				//累計好感度
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>

@@ -54,6 +54,11 @@ namespace GameManager
 			return www != null && www.error == null ? www.text : string.Empty;
 		}
 
+		//読み込んだテキスト (CSV など)
+		public string GetText() {
+			return GetJsonText();
+		}
+
 		//読み込んだ画像 (絵はこの版に無いので、無いファイルも空の画像)
 		public Texture2D GetTexture2D() {
 			return www != null ? www.texture : null;

@@ -60,6 +60,8 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
+		public Vector3 WorldToViewportPoint(Vector3 p) { return p; }
+		public Vector3 ViewportToWorldPoint(Vector3 p) { return p; }
 	}
 	public class AudioSource : Behaviour
 	{
@@ -91,6 +93,7 @@ namespace UnityEngine
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = Vector2.one;
+		public Vector2 center { get { return offset; } set { offset = value; } }
 	}
 
 	public class Rigidbody2D : Component
@@ -112,7 +115,21 @@ namespace UnityEngine
 		public bool Play(string name) { playing = name; return true; }
 		public void Stop() { playing = null; }
 	}
-	public class Animator : Behaviour { }
+	public class Animator : Behaviour
+	{
+		// 再生中のステート (どのステートも 1 秒で 1 周)
+		string state;
+		float startTime;
+		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; startTime = Time.time - normalizedTime; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(state, Time.time - startTime); }
+	}
+	public struct AnimatorStateInfo
+	{
+		readonly string name;
+		public readonly float normalizedTime;
+		public AnimatorStateInfo(string name, float normalizedTime) { this.name = name; this.normalizedTime = normalizedTime; }
+		public bool IsName(string stateName) { return name == stateName; }
+	}
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying;
@@ -122,6 +139,7 @@ namespace UnityEngine
 	{
 		public Material[] materials = new Material[0];
 	}
+	public class SpriteRenderer : Renderer { }
 
 	// 衝突 (フレームごとに箱どうしの重なりを調べる)
 	internal static class Collisions

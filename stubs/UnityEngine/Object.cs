@@ -103,6 +103,7 @@ namespace UnityEngine
 		public void SetActiveRecursively(bool value) { SetActive(value); }
 		public bool CompareTag(string t) { return tag == t; }
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
+		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 
 		public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

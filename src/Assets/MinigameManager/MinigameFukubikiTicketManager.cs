@@ -104,7 +104,7 @@ namespace MinigameManager
 			if( isCloseSound ) {
 				isCloseSound = false;
 			} else {
-				SoundManager.GetInstance().PlaySE( GameManager.GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
+				SoundManager.GetInstance().PlaySE( GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
 			}
 
 			if( !fukubikiTicketWindow.activeSelf ) {
@@ -198,7 +198,7 @@ namespace MinigameManager
 		/// </summary>
 		public void OpenCheckUseGoldFukubikiTicketWindow()
 		{
-			SoundManager.GetInstance().PlaySE(  GameManager.GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
+			SoundManager.GetInstance().PlaySE(  GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
 
 			useticketKey = GOLD_TICKET_KEY;
 			OpenUseFukubikiTicketWindow();
@@ -209,7 +209,7 @@ namespace MinigameManager
 		/// </summary>
 		public void OpenCheckUseSilverFukubikiTicketWindow()
 		{
-			SoundManager.GetInstance().PlaySE( GameManager.GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
+			SoundManager.GetInstance().PlaySE( GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
 
 			useticketKey = SILVER_TICKET_KEY;
 			OpenUseFukubikiTicketWindow();
@@ -283,7 +283,7 @@ namespace MinigameManager
 		/// </summary>
 		public void UseFukubikiTicket()
 		{
-			SoundManager.GetInstance().PlaySE(  GameManager.GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
+			SoundManager.GetInstance().PlaySE(  GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
 			CloseFukubikiTicketWindow();
 			StartCoroutine( SingletonMonoBehaviourScript<MinigameAccessManager>.instance.UseFukubikiTicket(useticketKey) );
 		}
@@ -293,7 +293,7 @@ namespace MinigameManager
 		/// </summary>
 		public void CloseUseFukubikiTicketWindow()
 		{
-			SoundManager.GetInstance().PlaySE( GameManager.GameManager.defineManagerScript.SEResourcePath[COIN_SE], TRANS_SE );
+			SoundManager.GetInstance().PlaySE( GameManager.defineManagerScript.SEResourcePath[COIN_SE], TRANS_SE );
 			isCloseSound = true;
 			OpenCheckFukubikiTicketWindow();
 		}
@@ -322,7 +322,7 @@ namespace MinigameManager
 		/// </summary>
 		public void OnClickOpenBuyWindow()
 		{
-			SoundManager.GetInstance().PlaySE( GameManager.GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
+			SoundManager.GetInstance().PlaySE( GameManager.defineManagerScript.SEResourcePath[TICKET_SE], TRANS_SE );
 
 			if( !fukubikiTicketWindow.activeSelf ) {
 				fukubikiTicketWindow.SetActive( true );
@@ -369,7 +369,7 @@ namespace MinigameManager
 
 				// 処理中判定
 				buyFlag = true;
-				SoundManager.GetInstance().PlaySE( GameManager.GameManager.defineManagerScript.SEResourcePath[FUKUBIKI_OPEN_SE], TRANS_SE );
+				SoundManager.GetInstance().PlaySE( GameManager.defineManagerScript.SEResourcePath[FUKUBIKI_OPEN_SE], TRANS_SE );
 
 				StartCoroutine( SingletonMonoBehaviourScript<MinigameAccessManager>.instance.BuyAccess( ) );
 			}
@@ -380,7 +380,7 @@ namespace MinigameManager
 		/// </summary>
 		public void OnClickBuyReturnButton() {
 			buyWindow.SetActive( false );
-			SoundManager.GetInstance().PlaySE( GameManager.GameManager.defineManagerScript.SEResourcePath[COIN_SE], TRANS_SE );
+			SoundManager.GetInstance().PlaySE( GameManager.defineManagerScript.SEResourcePath[COIN_SE], TRANS_SE );
 			isCloseSound = true;
 			OpenCheckFukubikiTicketWindow( );
 		}
@@ -399,7 +399,7 @@ namespace MinigameManager
 		{
 			buyFlag = false;
 			isCloseSound = true;
-			SoundManager.GetInstance().PlaySE( GameManager.GameManager.defineManagerScript.SEResourcePath[COIN_SE], TRANS_SE );
+			SoundManager.GetInstance().PlaySE( GameManager.defineManagerScript.SEResourcePath[COIN_SE], TRANS_SE );
 			OpenCheckFukubikiTicketWindow();
 		}
 

@@ -33,6 +33,11 @@ public class iTween : MonoBehaviour
 
 	public static void Stop() { foreach (iTween t in FindObjectsOfType<iTween>()) t.Finish(false); }
 	public static void Stop(GameObject target) { foreach (iTween t in target.GetComponents<iTween>()) t.Finish(false); }
+	// 種類 ("MoveTo" は move の To) が合うものだけ止める
+	public static void Stop(GameObject target, string type) {
+		foreach (iTween t in target.GetComponents<iTween>())
+			if (string.Equals(t.kind, type, System.StringComparison.OrdinalIgnoreCase) || string.Equals(t.kind + "to", type, System.StringComparison.OrdinalIgnoreCase)) t.Finish(false);
+	}
 	public static void Pause() { foreach (iTween t in FindObjectsOfType<iTween>()) t.paused = true; }
 	public static void Resume() { foreach (iTween t in FindObjectsOfType<iTween>()) t.paused = false; }
 
