@@ -42,6 +42,33 @@ public static class Scenes
 		EngineHost.SceneLoaded += AddChildScripts;
 		EngineHost.SceneLoaded -= WireLoveSliders;
 		EngineHost.SceneLoaded += WireLoveSliders;
+		EngineHost.SceneLoaded -= AddMinigameAreas;
+		EngineHost.SceneLoaded += AddMinigameAreas;
+	}
+
+	// シーンデータ: ミニゲームのエリア選択はエリアの数だけ、ステージへ行くボタン (StageN) と景品一覧のボタン (RewardN) が並び、
+	// 押すとボタン自身を渡す (CheerleadingClubInfoScript にエリア)。景品一覧の窓は UICenterOnChild をグリッドに持つ
+	static void AddMinigameAreas(string scene) {
+		if (scene != "Scene_MinigameStageSelect") return;
+		GameObject root = GameObject.Find(scene);
+		foreach (CheerleadingClubInfoScript.StageKind kind in Enum.GetValues(typeof(CheerleadingClubInfoScript.StageKind))) {
+			foreach (var (name, method) in new[] { ("Stage", "OnClickStageGo"), ("Reward", "OpenWindow") }) {
+				var button = new GameObject(name + ((int)kind + 1));
+				button.transform.parent = root.transform;
+				button.AddComponent<CheerleadingClubInfoScript>().StageKindName = kind;
+				var message = button.AddComponent<UIButtonMessage>();
+				message.target = root;
+				message.functionName = method;
+			}
+		}
+		var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+		var window = ((GameObject)typeof(Scene_MinigameStageSelectScript).GetField("getLotteryItemWindow", flags).GetValue(root.GetComponent<Scene_MinigameStageSelectScript>()))
+			.GetComponent<GetLotteryItemListWindow>();
+		var grid = (UIGrid)typeof(GetLotteryItemListWindow).GetField("uiGrid", flags).GetValue(window);
+		var center = grid.gameObject.AddComponent<UICenterOnChild>();
+		typeof(GetLotteryItemListWindow).GetField("centerOnChild", flags).SetValue(window, center);
+		var numView = (ScrollNumViewScript)typeof(GetLotteryItemListWindow).GetField("scrollNumView", flags).GetValue(window);
+		typeof(ScrollNumViewScript).GetField("centerOnChild", flags).SetValue(numView, center);
 	}
 
 	// シーンデータ: ヒロイン情報の恋愛度スライダーはヒロインの数だけ並び、動かすと OnValueChangeLoveLevel (そのスライダー) を呼ぶ

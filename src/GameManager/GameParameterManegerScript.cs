@@ -149,7 +149,8 @@ namespace GameManager
 		public stConfigParameters Config = new stConfigParameters();
 		public List<stItemsParameters> ItemParametersList = new List<stItemsParameters>();
 		public List<stRewordParameters> RewordParametersList = new List<stRewordParameters>();
-		public List<stCharacterParameters> CharacterParameters = new List<stCharacterParameters>();
+		//ヒロインごと (CharacterKey の並び。マネージャーのプレハブに5人分ある)
+		public List<stCharacterParameters> CharacterParameters = new List<stCharacterParameters>(Array.ConvertAll(defineManagerScript.CharacterKey, key => new stCharacterParameters()));
 
 		//シナリオのエンジン
 		public Utage.AdvEngine UtageEngine {

@@ -50,6 +50,8 @@ namespace GameServer
 		public List<CoinRecord> CoinHistory { get; set; } = new List<CoinRecord>();
 		// serial codes the player has entered
 		public List<string> UsedSerials { get; set; } = new List<string>();
+		// campaign key -> fukubiki points of the campaign's minigame (not there: the points it starts with)
+		public Dictionary<string, int> CampaignRunPoints { get; set; } = new Dictionary<string, int>();
 	}
 
 	/// <summary>
@@ -74,6 +76,8 @@ namespace GameServer
 		public int Impression { get; set; }
 		// the last chapter of her story the player has seen (0: none)
 		public int ScenarioLevel { get; set; }
+		// her cheering club: 0 the player may join, 1 member, 2 quitting
+		public int FanclubFlag { get; set; }
 	}
 
 	/// <summary>

@@ -113,6 +113,7 @@ namespace GameServer
 			AddHeroineInformationHandlers();
 			AddScenarioHandlers();
 			AddGeneralForumHandlers();
+			AddMinigameHandlers();
 		}
 
 		/// <summary>

@@ -761,7 +761,7 @@ public class Scene_MinigameStageSelectScript : BaseClass.Scene_BaseScript<Scene_
 		{
 			if(json.GetField("API_STATE") != null)
 			{
-				if(json.GetField("API_STATE").str == "OK")
+				if(json.GetField("API_STATE").str == GameManager.ErrorCode.OK.ToString())
 				{
 					return true;
 				}

@@ -37,7 +37,7 @@ namespace MinigameManager
                 json = SingletonMonoBehaviourScript<HttpAccessApiManagerScript>.instance.GetDataToJson();
 
                 //エラー判定
-                if (json == null || json.GetField("API_STATE") == null || json.GetField("API_STATE").str != "OK")
+                if (json == null || json.GetField("API_STATE") == null || json.GetField("API_STATE").str != ErrorCode.OK.ToString())
                 {
                     //通信エラーウィンドウが消えるまで待機
                     while (SingletonMonoBehaviourScript<HttpAccessApiManagerScript>.instance.isOpenWindow)
@@ -81,7 +81,7 @@ namespace MinigameManager
 
             if (json != null)
             {
-                if (json.GetField("API_STATE").str != "OK")
+                if (json.GetField("API_STATE").str != ErrorCode.OK.ToString())
                 {
                     isError = true;
                 }
@@ -149,7 +149,7 @@ namespace MinigameManager
 
             if (json != null)
             {
-                if (json.GetField("API_STATE").str != "OK")
+                if (json.GetField("API_STATE").str != ErrorCode.OK.ToString())
                 {
                     isError = true;
                 }
@@ -203,7 +203,7 @@ namespace MinigameManager
 
             if (json != null)
             {
-                if (json.GetField("API_STATE").str != "OK")
+                if (json.GetField("API_STATE").str != ErrorCode.OK.ToString())
                 {
                     isError = true;
                 }
@@ -306,7 +306,7 @@ namespace MinigameManager
 
             if (json != null)
             {
-                if (json.GetField("API_STATE").str != "OK")
+                if (json.GetField("API_STATE").str != ErrorCode.OK.ToString())
                 {
                     isError = true;
                 }
@@ -346,7 +346,7 @@ namespace MinigameManager
 
             if (json != null)
             {
-                if (json.GetField("API_STATE").str != "OK")
+                if (json.GetField("API_STATE").str != ErrorCode.OK.ToString())
                 {
                     isError = true;
                 }
@@ -438,7 +438,7 @@ namespace MinigameManager
 
             if (json != null)
             {
-                if (json.GetField("API_STATE").str != "OK")
+                if (json.GetField("API_STATE").str != ErrorCode.OK.ToString())
                 {
                     isError = true;
                 }
