@@ -30,4 +30,13 @@ public class CheerleadingClubInfoScript : MonoBehaviour
 	public int CheeringSquadCount;
 	//部員の親愛度の合計
 	public long AllLovePointCount;
+	//ミニゲームのエリア (エリア番号 - 1)
+	public enum StageKind {
+		学校,
+		商店街,
+		遊園地,
+	}
+
+	//このボタンのエリア (ミニゲーム)
+	public StageKind StageKindName;
 }

@@ -20,6 +20,28 @@ namespace GameManager
 		public CheerleadingClubInfoScript.CharacterName MiniGameCharacterName;	//ミニゲーム・応援部で選んだヒロイン
 		public LocationType LocationID = LocationType.NON;	//いる場所
 		public CharacterType EncountHeroineType;			//出会ったヒロイン (シナリオモードで見る)
+		//ミニゲーム (選んだもの・結果)
+		public MiniGameModeKind MiniGameMode;										//遊び方
+		public CheerleadingClubInfoScript.StageKind MiniGameStageKind;				//エリア
+		public int MinigameStageCount;												//ステージ
+		public int MiniGameBetPoint;												//賭けた福引pt
+		public List<MinigameRewardData> MinigameRewardList = new List<MinigameRewardData>();	//貰った景品
+		public int MiniGameGetItemRank;												//くじの景品ランク
+		public long MiniGameScore;
+		public int MiniGameHighScoreFlag;
+		public int MiniGameGetFlag;
+		public bool MiniGameClearFlag;
+		public int MiniGameGetCoin;
+		public int MiniGameUsePoint;
+		public float MiniGameConvertRate = 1f;
+		public int MiniGameConvertPieces;
+		public int MiniGameGetPieces;
+		public long MiniGameTotalScore;
+		public int MiniGameTotalRank;
+		public long MiniGameCharaScore;
+		public int MiniGameCharaScoreRank;
+		public int CampaignRunPoint;
+		public JSONObject MiniGameAchievementData;
 	}
 
 	/// <summary>
@@ -69,6 +91,7 @@ namespace GameManager
 		public int CpLevel;						//キャンペーンの親密度
 		public int CpScenarioLevel;				//キャンペーンのシナリオの話数
 		public int Piece;						//アイドルピースの数
+		public long LovePointTotal;				//累計好感度
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -132,7 +155,8 @@ namespace GameManager
 		public stConfigParameters Config = new stConfigParameters();
 		public List<stItemsParameters> ItemParametersList = new List<stItemsParameters>();
 		public List<stRewordParameters> RewordParametersList = new List<stRewordParameters>();
-		public List<stCharacterParameters> CharacterParameters = new List<stCharacterParameters>();
+		//ヒロインごと (CharacterKey の並び。マネージャーのプレハブに5人分ある)
+		public List<stCharacterParameters> CharacterParameters = new List<stCharacterParameters>(Array.ConvertAll(defineManagerScript.CharacterKey, key => new stCharacterParameters()));
 
 		//シナリオのエンジン
 		public Utage.AdvEngine UtageEngine {

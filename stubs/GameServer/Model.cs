@@ -66,6 +66,8 @@ namespace GameServer
 		public ProfileState Profile { get; set; } = new ProfileState();
 		// how many heroines' cheering clubs the player may be in at once
 		public int FanclubMax { get; set; } = 1;
+		// campaign key -> fukubiki points of the campaign's minigame (not there: the points it starts with)
+		public Dictionary<string, int> CampaignRunPoints { get; set; } = new Dictionary<string, int>();
 	}
 
 	/// <summary>

@@ -120,6 +120,7 @@ namespace GameServer
 			AddShopHandlers();
 			AddRankingHandlers();
 			AddCheerleadingClubHandlers();
+			AddMinigameHandlers();
 		}
 
 		/// <summary>
