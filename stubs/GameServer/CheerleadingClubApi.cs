@@ -25,7 +25,7 @@ namespace GameServer
 			return System.Math.Max(0, p.FanclubMax - HeroineKeys.Count(key => Heroine(p, key).FanclubFlag != 0));
 		}
 
-		// -> the parts asked for (get_player: the tutorial), play_data {cha_hal: {impression_level}, ...} when get_playdata is "1",
+		// -> the parts asked for (get_player: the tutorial), play_data (Server.PlayData) when get_playdata is "1",
 		// fanclub_num (number, clubs the player may still join),
 		// fanclub_list [{character_key, fanclub_flag (number), member_num, impression_total}] (one per heroine, in CharacterKey order):
 		// member_num = players in her club, impression_total = their love points with her
@@ -36,10 +36,8 @@ namespace GameServer
 				return Error("EN_018");
 			}
 			JsonObject answer = AddRequested(Ok(), req, p);
-			var playData = new JsonObject();
 			var list = new JsonArray();
 			foreach (string key in HeroineKeys) {
-				playData[key] = new JsonObject { ["impression_level"] = Heroine(p, key).ImpressionLevel.ToString() };
 				var members = Players.Values.Where(other => Heroine(other, key).FanclubFlag == 1).ToList();
 				list.Add(new JsonObject {
 					["character_key"] = key,
@@ -49,7 +47,7 @@ namespace GameServer
 				});
 			}
 			if (req.Flag("get_playdata")) {
-				answer["play_data"] = playData;
+				answer["play_data"] = PlayData(p);
 			}
 			answer["fanclub_num"] = FanclubNum(p);
 			answer["fanclub_list"] = list;

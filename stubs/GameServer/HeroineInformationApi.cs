@@ -17,7 +17,7 @@ namespace GameServer
 		//===============================================
 
 		// -> the parts asked for (get_player: the handle name check, get_playerstatus),
-		// play_data {cha_hal: {clear_flag, impression_level, impression}, ...} when get_playdata is "1",
+		// play_data (Server.PlayData) when get_playdata is "1",
 		// cosplay_config [{character_key, clear_flag, impression_level}, ...] (one per heroine, in CharacterKey order)
 		private JsonObject StartCharacterConfig(Request req)
 		{
@@ -26,22 +26,15 @@ namespace GameServer
 				return Error("EN_018");
 			}
 			JsonObject answer = AddRequested(Ok(), req, p);
-			var playData = new JsonObject();
 			var config = new JsonArray();
 			foreach (string key in HeroineKeys) {
-				HeroineState h;
-				if (!p.Heroines.TryGetValue(key, out h)) {
-					h = new HeroineState();
-				}
-				playData[key] = new JsonObject {
-					["clear_flag"] = h.ClearFlag.ToString(), ["impression_level"] = h.ImpressionLevel.ToString(), ["impression"] = h.Impression.ToString(),
-				};
+				HeroineState h = Heroine(p, key);
 				config.Add(new JsonObject {
 					["character_key"] = key, ["clear_flag"] = h.ClearFlag.ToString(), ["impression_level"] = h.ImpressionLevel.ToString(),
 				});
 			}
 			if (req.Flag("get_playdata")) {
-				answer["play_data"] = playData;
+				answer["play_data"] = PlayData(p);
 			}
 			answer["cosplay_config"] = config;
 			return answer;

@@ -26,7 +26,7 @@ namespace GameServer
 		//===============================================
 
 		// -> the parts asked for (get_player, get_playerstatus, get_itemlist),
-		// get_playdata -> play_data {cha_hal: {clear_flag, impression_level, scenario_level}, ...},
+		// get_playdata -> play_data (Server.PlayData),
 		// get_moveitem -> moveitem_data {character_key, plus_probability} while an amulet works, else {}
 		private JsonObject StartMove(Request req)
 		{
@@ -36,15 +36,7 @@ namespace GameServer
 			}
 			JsonObject answer = AddRequested(Ok(), req, p);
 			if (req.Flag("get_playdata")) {
-				var playData = new JsonObject();
-				foreach (string key in HeroineKeys) {
-					HeroineState h = Heroine(p, key);
-					playData[key] = new JsonObject {
-						["clear_flag"] = h.ClearFlag.ToString(), ["impression_level"] = h.ImpressionLevel.ToString(),
-						["scenario_level"] = h.ScenarioLevel.ToString(),
-					};
-				}
-				answer["play_data"] = playData;
+				answer["play_data"] = PlayData(p);
 			}
 			if (req.Flag("get_moveitem")) {
 				answer["moveitem_data"] = p.MoveItemCharacter.Length == 0 ? new JsonObject() : new JsonObject {

@@ -25,8 +25,7 @@ namespace GameServer
 		// start_cg_history: cg_datalist [{cg_key, new_flag}]; start_scenario_history: scenario_datalist [{scenario_key, new_flag}]
 		// (the unlocked ones, and for the scenarios also each heroine's chapters seen: w_hal001 ... up to her scenario_level);
 		// start_bgm_history: bgm_datalist [{bgm_key, new_flag}]. new_flag "1" until the gallery is left, else "0".
-		// get_playdata -> play_data {cha_hal: {clear_flag, impression_level, scenario_level, scenario_end_flag (1: 20 chapters seen),
-		// scenario21_flag, memory_cg_flag}, ...}
+		// get_playdata -> play_data (Server.PlayData)
 		private JsonObject StartHistory(Request req, string kind, string listName, string keyName)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -47,7 +46,7 @@ namespace GameServer
 				[keyName] = k, ["new_flag"] = p.NewMemories.Contains(k) ? "1" : "0",
 			}).ToArray());
 			if (req.Flag("get_playdata")) {
-				answer["play_data"] = MemoryPlayData(p);
+				answer["play_data"] = PlayData(p);
 			}
 			return answer;
 		}
@@ -64,23 +63,6 @@ namespace GameServer
 				p.NewMemories.RemoveAll(keys.Contains);
 			}
 			return Ok();
-		}
-
-		private static JsonObject MemoryPlayData(Player p)
-		{
-			var playData = new JsonObject();
-			foreach (string key in HeroineKeys) {
-				HeroineState h;
-				if (!p.Heroines.TryGetValue(key, out h)) {
-					h = new HeroineState();
-				}
-				playData[key] = new JsonObject {
-					["clear_flag"] = h.ClearFlag.ToString(), ["impression_level"] = h.ImpressionLevel.ToString(),
-					["scenario_level"] = h.ScenarioLevel.ToString(), ["scenario_end_flag"] = h.ScenarioLevel >= 20 ? "1" : "0",
-					["scenario21_flag"] = h.Scenario21.ToString(), ["memory_cg_flag"] = h.MemoryCg.ToString(),
-				};
-			}
-			return playData;
 		}
 	}
 }

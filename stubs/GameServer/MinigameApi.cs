@@ -55,7 +55,7 @@ namespace GameServer
 		//===============================================
 
 		// -> item_list (always), rungame_state {hal_run_point (number), ...} when get_rungame is "1",
-		// play_data {cha_hal: {impression_total, impression_level}, ...} when get_playdata is "1"
+		// play_data (Server.PlayData) when get_playdata is "1"
 		private JsonObject StartItem(Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -65,12 +65,7 @@ namespace GameServer
 			JsonObject answer = AddRunGameParts(AddRequested(Ok(), req, p), req);
 			answer["item_list"] = ItemList(p);
 			if (req.Flag("get_playdata")) {
-				var playData = new JsonObject();
-				foreach (string key in HeroineKeys) {
-					HeroineState h = Heroine(p, key);
-					playData[key] = new JsonObject { ["impression_total"] = h.Impression.ToString(), ["impression_level"] = h.ImpressionLevel.ToString() };
-				}
-				answer["play_data"] = playData;
+				answer["play_data"] = PlayData(p);
 			}
 			return answer;
 		}

@@ -36,7 +36,7 @@ namespace GameServer
 		// -> the parts asked for (get_player, get_playerstatus), info_num (number, unread news), present_num (string,
 		// presents not received), bbs_flag (number), code [{code_id (number), code_key, url}],
 		// campaign [{id (number), campaign_key, type (string), open_flag (number)}],
-		// play_data {cha_hal: {clear_flag, impression_level}, ...}, rungame_state {hal_run_point (number), ...}
+		// play_data (Server.PlayData), rungame_state {hal_run_point (number), ...}
 		private JsonObject StartMyRoom(Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -53,17 +53,11 @@ namespace GameServer
 			answer["campaign"] = new JsonArray(Settings.Campaigns.Select(c => (JsonNode)new JsonObject {
 				["id"] = c.Id, ["campaign_key"] = c.CampaignKey, ["type"] = c.Type.ToString(), ["open_flag"] = c.OpenFlag,
 			}).ToArray());
-			var playData = new JsonObject();
 			var rungame = new JsonObject();
 			foreach (string key in HeroineKeys) {
-				HeroineState h;
-				if (!p.Heroines.TryGetValue(key, out h)) {
-					h = new HeroineState();
-				}
-				playData[key] = new JsonObject { ["clear_flag"] = h.ClearFlag.ToString(), ["impression_level"] = h.ImpressionLevel.ToString() };
-				rungame[key.Substring(4) + "_run_point"] = h.RunPoint;
+				rungame[key.Substring(4) + "_run_point"] = Heroine(p, key).RunPoint;
 			}
-			answer["play_data"] = playData;
+			answer["play_data"] = PlayData(p);
 			answer["rungame_state"] = rungame;
 			return answer;
 		}

@@ -45,7 +45,7 @@ namespace GameServer
 		//===============================================
 
 		// title/check_login.php, besides the title's parts:
-		// get_playdata -> play_data {cha_hal: {fanclub_flag ("1": in the heroine's club)}, ...}
+		// get_playdata -> play_data (Server.PlayData)
 		// get_ranking -> ranking_data {impression_list [{character_key, point}] (heroine order),
 		//                rungame_list [{play_area, high_scoa, character_key}] (areas 1..5)} (strings)
 		// get_campaign -> campaign_list [{campaign_key, player_state ("1": the player has points in it)}] (open campaigns)
@@ -57,11 +57,7 @@ namespace GameServer
 				return answer;
 			}
 			if (req.Flag("get_playdata")) {
-				var playData = new JsonObject();
-				foreach (string key in HeroineKeys) {
-					playData[key] = new JsonObject { ["fanclub_flag"] = Heroine(p, key).FanclubFlag.ToString() };
-				}
-				answer["play_data"] = playData;
+				answer["play_data"] = PlayData(p);
 			}
 			if (req.Flag("get_ranking")) {
 				var impressions = new JsonArray();

@@ -53,10 +53,7 @@ namespace GameServer
 				return answer;
 			}
 			string key = "cha_" + m.Groups[1].Value;
-			HeroineState h;
-			if (!p.Heroines.TryGetValue(key, out h)) {
-				h = p.Heroines[key] = new HeroineState();
-			}
+			HeroineState h = Heroine(p, key);
 			if (int.Parse(m.Groups[2].Value) == h.ScenarioLevel + 1) {
 				h.ScenarioLevel++;
 				ScenarioReward reward = ScenarioSettings.ClearReward;

@@ -150,17 +150,7 @@ namespace GameServer
 		{
 			AddRequested(answer, req, p);
 			if (req.Flag("get_playdata")) {
-				var playData = new JsonObject();
-				foreach (string key in HeroineKeys) {
-					HeroineState h;
-					if (!p.Heroines.TryGetValue(key, out h)) {
-						h = new HeroineState();
-					}
-					playData[key] = new JsonObject {
-						["clear_flag"] = h.ClearFlag.ToString(), ["impression_level"] = h.ImpressionLevel.ToString(), ["piece"] = h.Piece.ToString(),
-					};
-				}
-				answer["play_data"] = playData;
+				answer["play_data"] = PlayData(p);
 			}
 			return answer;
 		}
