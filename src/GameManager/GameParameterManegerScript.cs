@@ -20,6 +20,7 @@ namespace GameManager
 		public CheerleadingClubInfoScript.CharacterName MiniGameCharacterName;	//ミニゲーム・応援部で選んだヒロイン
 		public LocationType LocationID = LocationType.NON;	//いる場所
 		public CharacterType EncountHeroineType;			//出会ったヒロイン (シナリオモードで見る)
+		public int TouchCount;					//このタッチモードで触った回数 (場所移動から来ると0)
 	}
 
 	/// <summary>
@@ -69,6 +70,14 @@ namespace GameManager
 		public int CpLevel;						//キャンペーンの親密度
 		public int CpScenarioLevel;				//キャンペーンのシナリオの話数
 		public int Piece;						//アイドルピースの数
+		//好感度のランク (タッチのリアクション t01..t05 と詳細のタブ: Lv.0-3, 4-9, 10-14, 15-19, 20)
+		public int FavorabilityRatingRank {
+			get { return LoveLevel >= 20 ? 4 : LoveLevel >= 15 ? 3 : LoveLevel >= 10 ? 2 : LoveLevel >= 4 ? 1 : 0; }
+		}
+		public int LovePoint;					//好感度ポイント (impression)
+		public int LovePointMax;				//次のレベルまでのポイント
+		public long LovePointTotal;				//獲得した好感度の合計
+		public bool CheerClubFlg;				//応援部に入っている
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -391,5 +400,12 @@ namespace GameManager
 			JSONObject field = json.GetField(name);
 			return field != null ? field.str : string.Empty;
 		}
+
+		//===============================================
+		//	タッチモード
+		//===============================================
+
+		//遭遇率で選んだヒロインのキー ("no_body" は選んでいない。タッチモードの開始で character_key として送る)
+		public string SelectEncountLateCharacterKey = "no_body";
 	}
 }

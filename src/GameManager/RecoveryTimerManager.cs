@@ -61,5 +61,17 @@ namespace GameManager
 			labelTimer.gameObject.SetActive(sec > 0);
 			labelTimer.text = string.Format("{0:D2}:{1:D2}", sec / 60, sec % 60);
 		}
+
+		//残り時間を出すラベルをシーンのもの (タッチモードの ObjUiTimer) にする
+		public void SetObject(GameObject obj) {
+			labelTimer = obj.GetComponent<UILabel>();
+		}
+
+		//time 秒から数え始める (0 以下なら止める)
+		public void SetTimer(float time) {
+			recoveryTime = time;
+			CountEnd = false;
+			UpdateLabel();
+		}
 	}
 }

@@ -170,5 +170,8 @@ namespace GameManager
 		public bool CheckInterruptionSave(string scenarioName) {
 			return PlayerPrefs.HasKey(KEY_INTERRUPTION_SAVE + scenarioName);
 		}
+
+		//体力の最大値が上がったときのウィンドウ (タッチモードのレベルアップ)
+		public LoginBonusWindowForActionPointScript LoginBonusWindowForActionPointScript;
 	}
 }

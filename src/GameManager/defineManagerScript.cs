@@ -91,6 +91,8 @@ namespace GameManager
 		//BGM
 		public static readonly string[] BGMResourcePath = {
 			"Sound/BGM/bgm_title",
+			//1..5: ヒロインの BGM (タッチモード。CharacterType の並び)
+			"Sound/BGM/bgm_hal", "Sound/BGM/bgm_miy", "Sound/BGM/bgm_sak", "Sound/BGM/bgm_hib", "Sound/BGM/bgm_kyo",
 		};
 
 		//SE (番号で引く)
@@ -138,5 +140,16 @@ namespace GameManager
 			"bgm_01", "bgm_02", "bgm_03", "bgm_04", "bgm_05", "bgm_06",
 			"bgm_07", "bgm_08", "bgm_09", "bgm_10", "bgm_11", "bgm_12",
 		};
+
+		//===============================================
+		//	タッチモード
+		//===============================================
+
+		//場所のキー (LocationType の並び。タッチモードの place_key、会話の記録の場所)
+		public static readonly string[] LocationKey = {
+			"map_1", "map_2", "map_3", "map_4", "map_5", "map_6", "map_7", "map_8", "map_9", "map_10", "map_11",
+		};
+		//対象キャラクターの名前 (Items_TargetCharacterId の並び)
+		public static readonly string[] TargetCharacterNameString = { "", "全員", "春香", "美雪", "朔未", "響", "響子" };
 	}
 }

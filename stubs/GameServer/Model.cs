@@ -60,6 +60,8 @@ namespace GameServer
 		public string EncountHeroine { get; set; } = string.Empty;
 		// shop item id -> how many times the player has bought it
 		public Dictionary<string, int> ShopPurchases { get; set; } = new Dictionary<string, int>();
+		// touch mode reactions collected (hal_t01_0301 ...)
+		public List<string> TouchReactions { get; set; } = new List<string>();
 	}
 
 	/// <summary>
@@ -89,6 +91,8 @@ namespace GameServer
 		public int MemoryCg { get; set; }
 		// idol pieces of this heroine (the shop's play_data "piece")
 		public int Piece { get; set; }
+		// all love points ever got from her (touch mode)
+		public long ImpressionTotal { get; set; }
 	}
 
 	/// <summary>

@@ -118,6 +118,7 @@ namespace GameServer
 			AddMemoryHandlers();
 			AddLocationMoveHandlers();
 			AddShopHandlers();
+			AddTouchModeHandlers();
 		}
 
 		/// <summary>

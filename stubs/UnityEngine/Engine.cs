@@ -286,6 +286,12 @@ namespace UnityEngine
 					.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly));
 			return serialized[type] = fields.ToArray();
 		}
+		// 今のシーンではないシーンのルートスクリプト (シーンの基底クラス Scene_BaseScript<T> を継ぐもの)
+		static bool OtherScenesScript(Type t) {
+			bool sceneScript = false;
+			for (Type b = t.BaseType; b != null; b = b.BaseType) sceneScript |= b.IsGenericType && b.Name == "Scene_BaseScript`1";
+			return sceneScript && t != EngineHost.SceneScript?.Invoke(Application.loadedLevelName);
+		}
 		static bool Fillable(Type t) {
 			return t == typeof(GameObject) || t == typeof(Transform) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
 		}
@@ -308,6 +314,7 @@ namespace UnityEngine
 				Type t = f.FieldType;
 				if (t == typeof(string)) f.SetValue(comp, "");	// Unity のシリアライズされた文字列は null にならない
 				else if (t == typeof(string[])) f.SetValue(comp, Enumerable.Repeat("", PlaceholderCount).ToArray());	// 文字列の配列 (ファイル名の並びなど) も空の文字列で
+				else if (OtherScenesScript(t)) continue;	// シーンデータは別のシーンのものを指せない
 				else if (Fillable(t)) f.SetValue(comp, PlaceholderFor(t, f.Name, comp.transform, depth + 1));
 				else if (t.IsArray && Fillable(t.GetElementType())) {
 					Array a = Array.CreateInstance(t.GetElementType(), PlaceholderCount);

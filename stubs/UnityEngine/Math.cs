@@ -24,6 +24,7 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Vector2 v && v == this; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode(); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
+		public void Set(float newX, float newY) { x = newX; y = newY; }
 	}
 
 	public struct Vector3

@@ -1,4 +1,4 @@
-// Live2D の代役 (stand-in): 描かずに、読み込んだモデルのパス・モーション・表情・位置・大きさ・表示・目・頬の値を持つ
+// Live2D の代役 (stand-in): 描かずに、読み込んだモデルのパス・モーション・表情・位置・大きさ・表示・目・頬の値と、カメラの投影の設定を持つ
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,6 +17,12 @@ namespace live2d
 		internal readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 		public float getParamFloat(string id) { return parameters.TryGetValue(id, out float v) ? v : 0f; }
 	}
+}
+
+// using Live2D; で開かれるだけの名前空間 (中のものは呼ばれない)
+namespace Live2D
+{
+	internal static class Namespace { }
 }
 
 public static class LAppDefine
@@ -58,6 +64,21 @@ public class LAppModelProxy : MonoBehaviour
 	Vector2 eyeClose, eyePosition;
 
 	public void LoadData(string path) { model = new LAppModel(path); }
+
+	// タッチ: タップした所がモデルの当たり判定 (画面の高さの割合の帯: 頭・顔・胴と腕・脚) なら、
+	// タッチモードのオブジェクト (TouchModeObject) の TouchAction にその名前を渡す
+	void Update() {
+		if (model == null || model.TouchMode == null || !visible || !Input.GetMouseButtonDown(0)) return;
+		string area = HitArea(Input.mousePosition.x / Screen.width, Input.mousePosition.y / Screen.height);
+		if (area != null) model.TouchMode.SendMessage("SetTouchAction", area, SendMessageOptions.DontRequireReceiver);
+	}
+	public static string HitArea(float x, float y) {
+		if (x < 0.2f || x > 0.8f || y < 0f || y > 1f) return null;
+		if (y >= 0.8f) return "head";
+		if (y >= 0.65f) return "face";
+		if (y >= 0.4f) return x < 0.35f ? "arm_l_a" : x > 0.65f ? "arm_r_a" : "torso";
+		return "foot";
+	}
 	public LAppModel GetModel() { return model; }
 	public void Draw() { }	// 描く画面は無い
 
@@ -76,6 +97,7 @@ public class LAppModelProxy : MonoBehaviour
 	public void SetOnlyPositionY(float y) { position.y = y; }
 	public void SetPositionZ(float z) { position.z = z; }
 	public Vector3 GetPosition() { return basePosition + position; }
+	public Vector3 GetLocalPosition() { return position; }
 
 	// 頬染めはモデルのパラメータ
 	public void SetCheek(bool flag, float value) { model.live2DModel.parameters["PARAM_CHEEK"] = flag ? value : 0f; }
@@ -89,4 +111,11 @@ public class LAppModelProxy : MonoBehaviour
 	public Vector2 GetEyePostion() { return eyePosition; }
 	public void SetEyePositionX(float value) { eyePosition.x = value; }
 	public void SetEyePositionY(float value) { eyePosition.y = value; }
+}
+
+// Live2D を描くカメラ: 投影の設定 (true: 2D 用) を持つ
+public class Live2DCamera : MonoBehaviour
+{
+	public bool Projection2D { get; private set; } = true;
+	public void SetProjection(bool flag) { Projection2D = flag; }
 }
