@@ -23,6 +23,7 @@ public static class Scenes
 		("Scene_MyRoom", "", typeof(Scene_MyRoomInquiryScript)),
 		("Scene_MyRoom", "", typeof(Scene_MyRoomInviteFriendScript)),
 		("Scene_ContinuousLogin", "", typeof(PlayLoginCompAnimeScript)),
+		("Scene_TouchMode", "CharaCamera", typeof(Live2DCamera)),
 		("Scene_GeneralForum", "", typeof(Scene_GeneralForumUseAllAgreementBbsScript)),
 		("Scene_GeneralForum", "", typeof(Scene_GeralForumAllBbsThreadScript)),
 		("Scene_GeneralForum", "", typeof(Scene_GeralForumAllBbsThreadDetailScript)),
@@ -69,6 +70,14 @@ public static class Scenes
 		}
 		if (scene == "Scene_ScenarioMode") AddScenarioButtons(GameObject.Find(scene).transform);
 		if (scene == "Scene_Shop") AddShopWindowPrefabData();
+		if (scene == "Scene_TouchMode") AddTouchModeSceneData(GameObject.Find(scene));
+	}
+
+	// タッチモード: 画面の向きを見るマネージャーの oMainManager はシーンのオブジェクト、Utage のエンジンのオブジェクトの名前は AdvEngine
+	static void AddTouchModeSceneData(GameObject root) {
+		typeof(Scene_TouchScreenManager).GetField("oMainManager", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			.SetValue(root.GetComponent<Scene_TouchScreenManager>(), root);
+		GameManager.TextAdvManagerScript.instance.AdvEngine.gameObject.name = "AdvEngine";
 	}
 
 	// ショップのウィンドウのプレハブのデータ: 商品は1列に並び、uigrid の UICenterOnChild で中央の商品から送る

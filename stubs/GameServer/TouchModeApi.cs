@@ -41,6 +41,8 @@ namespace GameServer
 		public string Heroine = string.Empty;
 		public string Place = string.Empty;
 		public Dictionary<int, Dictionary<int, (string key, int up)>> Table = new Dictionary<int, Dictionary<int, (string, int)>>();
+		// the achievement reward not yet answered (a surprise's answer keeps it for the reward's own call)
+		public JsonObject Reward;
 	}
 
 	public partial class Server
@@ -167,7 +169,8 @@ namespace GameServer
 		// touch_root_data {level: {type, time}} (the touches since the last call) -> each touch costs one action point,
 		// adds its up_point to her love points (at impression_max her love level goes up, to 20 at most) and collects its
 		// reaction; the touch that finds the surprise gives its item: surprise_data {type (number, 0), title, msg};
-		// a collected count that reaches an achievement_checkpoint gives the reward: achievement_data {clear_reward [...]};
+		// a collected count that reaches an achievement_checkpoint gives the reward: achievement_data {clear_reward [...]}
+		// (answered again on the next call when the touch that reached it also found the surprise);
 		// touch_end "1" ends the visit. -> the parts asked for (get_playerstatus)
 		// no visit (touch/start_touchmode.php not called) -> EN_003; touch_root_data not JSON -> EN_003
 		private JsonObject ProcessTouchMode(Request req)
@@ -180,13 +183,15 @@ namespace GameServer
 			if (!TouchVisits.TryGetValue(p.PlayerId, out visit)) {
 				return Error("EN_003");
 			}
-			JsonObject touches;
+			JsonNode posted;
 			try {
-				touches = req["touch_root_data"].Length == 0 ? new JsonObject() : JsonNode.Parse(req["touch_root_data"]) as JsonObject;
+				posted = JsonNode.Parse(req["touch_root_data"].Length == 0 ? "{}" : req["touch_root_data"]);
 			}
 			catch (System.Text.Json.JsonException) {
-				touches = null;
+				posted = null;
 			}
+			// no touches since the last call: the client sends an empty array
+			JsonObject touches = posted is JsonArray empty && empty.Count == 0 ? new JsonObject() : posted as JsonObject;
 			if (touches == null) {
 				return Error("EN_003");
 			}
@@ -212,13 +217,19 @@ namespace GameServer
 					p.TouchReactions.Add(reaction.key);
 					int count = p.TouchReactions.Count(k => k.StartsWith(visit.Heroine.Substring(4) + "_"));
 					if (TouchSettings.AchievementCheckpoint.Split(',').Contains(count.ToString())) {
-						answer["achievement_data"] = new JsonObject { ["clear_reward"] = new JsonArray(GiveTouchItem(p, TouchSettings.AchievementReward.ItemKey,
+						visit.Reward = new JsonObject { ["clear_reward"] = new JsonArray(GiveTouchItem(p, TouchSettings.AchievementReward.ItemKey,
 							TouchSettings.AchievementReward.Num, TouchSettings.AchievementReward.Title, TouchSettings.AchievementReward.Msg)) };
 					}
 				}
 				if (level == 10 + TouchSettings.Surprise.Touch) {
 					GiveTouchItem(p, TouchSettings.Surprise.ItemKey, TouchSettings.Surprise.Num, TouchSettings.Surprise.Title, TouchSettings.Surprise.Msg);
 					answer["surprise_data"] = new JsonObject { ["type"] = 0, ["title"] = TouchSettings.Surprise.Title, ["msg"] = TouchSettings.Surprise.Msg };
+				}
+			}
+			if (visit.Reward != null) {
+				answer["achievement_data"] = visit.Reward.DeepClone();
+				if (!answer.ContainsKey("surprise_data")) {
+					visit.Reward = null;
 				}
 			}
 			if (req.Flag("touch_end")) {

@@ -117,7 +117,12 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 640, height = 1136;
-		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
+		// 自動回転にしても端末は回らないので、今の向きのまま
+		static ScreenOrientation current = ScreenOrientation.Portrait;
+		public static ScreenOrientation orientation {
+			get { return current; }
+			set { if (value != ScreenOrientation.AutoRotation) current = value; }
+		}
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
 		public static int sleepTimeout;
 		public static float dpi = 326;

@@ -1,4 +1,5 @@
 // Utage の代役 (stand-in): AdvEngine とその持ち物 (設定, パラメータ, フェード, セーブ, ギャラリー)。シナリオは作り直さない
+// (ゲーム独自のコマンドだけ、同梱のデータから受け手に渡す)
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -45,6 +46,7 @@ namespace Utage
 		// ラベルのシナリオを始める
 		public void JumpScenario(string label) {
 			Played.Add(label);
+			commandsLabel = label;
 			framesLeft = Mathf.CeilToInt(PlaySeconds / Time.deltaTime - 0.001f);
 			isSceneGallery = false;
 		}
@@ -58,7 +60,36 @@ namespace Utage
 		void Update() {
 			if (config != null && config.IsSkip) framesLeft = 0;	// スキップ中は最後まで飛ばす
 			if (framesLeft > 0) framesLeft--;
+			if (framesLeft == 0 && commandsLabel != null) RunCommands();
 			transitionManager.Update();
+		}
+
+		// シナリオのゲーム独自のコマンド (CharaLoad など) を、ゲームのコマンドの受け手 (ReceiveCommand を持つもの) に渡す。
+		// シナリオのシートは同梱されないので、ラベルごとのコマンドを StreamingAssets/Utage/scenario.json から読む:
+		// {label: [{if: "変数=値" (無ければいつも), command: [名前, 引数...]}]}。終わるまでに実行される
+		string commandsLabel;
+		void RunCommands() {
+			string label = commandsLabel;
+			commandsLabel = null;
+			string path = Path.Combine(Application.streamingAssetsPath, "Utage", "scenario.json");
+			if (!File.Exists(path)) return;
+			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path))) {
+				if (!doc.RootElement.TryGetProperty(label, out JsonElement lines)) return;
+				foreach (JsonElement line in lines.EnumerateArray()) {
+					if (line.TryGetProperty("if", out JsonElement cond)) {
+						string[] kv = cond.GetString().Split('=');
+						if (param.GetParameter(kv[0])?.ToString() != kv[1]) continue;
+					}
+					var args = new object[7];
+					int i = 0;
+					foreach (JsonElement a in line.GetProperty("command").EnumerateArray()) args[i++] = a.GetString();
+					for (; i < 7; i++) args[i] = string.Empty;
+					foreach (MonoBehaviour receiver in FindObjectsOfType<MonoBehaviour>()) {
+						var m = receiver.GetType().GetMethod("ReceiveCommand", new[] { typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string), typeof(string) });
+						if (m != null) m.Invoke(receiver, args);
+					}
+				}
+			}
 		}
 	}
 
