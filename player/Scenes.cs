@@ -73,8 +73,10 @@ public static class Scenes
 		if (scene == "Scene_TouchMode") AddTouchModeSceneData(GameObject.Find(scene));
 	}
 
-	// タッチモード: 画面の向きを見るマネージャーの oMainManager はシーンのオブジェクト、Utage のエンジンのオブジェクトの名前は AdvEngine
+	// タッチモード: 画面の向きを見るマネージャーの oMainManager はシーンのオブジェクト、Utage のエンジンのオブジェクトの名前は AdvEngine、
+	// Utage の LayerManager に立ち絵のレイヤー 中央
 	static void AddTouchModeSceneData(GameObject root) {
+		root.transform.Find("LayerManager").gameObject.AddComponent<Utage.AdvLayerManager>().Layers["中央"] = new Utage.AdvLayer();
 		typeof(Scene_TouchScreenManager).GetField("oMainManager", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 			.SetValue(root.GetComponent<Scene_TouchScreenManager>(), root);
 		GameManager.TextAdvManagerScript.instance.AdvEngine.gameObject.name = "AdvEngine";
