@@ -24,6 +24,7 @@ public static class Scenes
 		("Scene_MyRoom", "", typeof(Scene_MyRoomInquiryScript)),
 		("Scene_MyRoom", "", typeof(Scene_MyRoomInviteFriendScript)),
 		("Scene_ContinuousLogin", "", typeof(PlayLoginCompAnimeScript)),
+		("Scene_TouchMode", "CharaCamera", typeof(Live2DCamera)),
 		("Scene_GeneralForum", "", typeof(Scene_GeneralForumUseAllAgreementBbsScript)),
 		("Scene_GeneralForum", "", typeof(Scene_GeralForumAllBbsThreadScript)),
 		("Scene_GeneralForum", "", typeof(Scene_GeralForumAllBbsThreadDetailScript)),
@@ -187,6 +188,16 @@ public static class Scenes
 				f.SetValue(c, entry.value(f.GetValue(c)));
 			}
 		}
+		if (scene == "Scene_TouchMode") AddTouchModeSceneData(GameObject.Find(scene));
+	}
+
+	// タッチモード: 画面の向きを見るマネージャーの oMainManager はシーンのオブジェクト、Utage のエンジンのオブジェクトの名前は AdvEngine、
+	// Utage の LayerManager に立ち絵のレイヤー 中央
+	static void AddTouchModeSceneData(GameObject root) {
+		root.transform.Find("LayerManager").gameObject.AddComponent<Utage.AdvLayerManager>().Layers["中央"] = new Utage.AdvLayer();
+		typeof(Scene_TouchScreenManager).GetField("oMainManager", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			.SetValue(root.GetComponent<Scene_TouchScreenManager>(), root);
+		GameManager.TextAdvManagerScript.instance.AdvEngine.gameObject.name = "AdvEngine";
 	}
 
 	// ショップのウィンドウのプレハブのデータ: 商品は1列に並び、uigrid の UICenterOnChild で中央の商品から送る

@@ -42,6 +42,7 @@ namespace GameManager
 		public int MiniGameCharaScoreRank;
 		public int CampaignRunPoint;
 		public JSONObject MiniGameAchievementData;
+		public int TouchCount;					//このタッチモードで触った回数 (場所移動から来ると0)
 	}
 
 	/// <summary>
@@ -91,7 +92,14 @@ namespace GameManager
 		public int CpLevel;						//キャンペーンの親密度
 		public int CpScenarioLevel;				//キャンペーンのシナリオの話数
 		public int Piece;						//アイドルピースの数
-		public long LovePointTotal;				//累計好感度
+		//好感度のランク (タッチのリアクション t01..t05 と詳細のタブ: Lv.0-3, 4-9, 10-14, 15-19, 20)
+		public int FavorabilityRatingRank {
+			get { return LoveLevel >= 20 ? 4 : LoveLevel >= 15 ? 3 : LoveLevel >= 10 ? 2 : LoveLevel >= 4 ? 1 : 0; }
+		}
+		public int LovePoint;					//好感度ポイント (impression)
+		public int LovePointMax;				//次のレベルまでのポイント
+		public long LovePointTotal;				//獲得した好感度の合計
+		public bool CheerClubFlg;				//応援部に入っている
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -504,5 +512,12 @@ namespace GameManager
 			}
 			return true;
 		}
+
+		//===============================================
+		//	タッチモード
+		//===============================================
+
+		//遭遇率で選んだヒロインのキー ("no_body" は選んでいない。タッチモードの開始で character_key として送る)
+		public string SelectEncountLateCharacterKey = "no_body";
 	}
 }

@@ -68,6 +68,8 @@ namespace GameServer
 		public int FanclubMax { get; set; } = 1;
 		// campaign key -> fukubiki points of the campaign's minigame (not there: the points it starts with)
 		public Dictionary<string, int> CampaignRunPoints { get; set; } = new Dictionary<string, int>();
+		// touch mode reactions collected (hal_t01_0301 ...)
+		public List<string> TouchReactions { get; set; } = new List<string>();
 	}
 
 	/// <summary>
@@ -104,6 +106,8 @@ namespace GameServer
 		// item keys of the costumes she wears as uniform and as standard cloth ("": none)
 		public string Uniform { get; set; } = string.Empty;
 		public string StandardCloth { get; set; } = string.Empty;
+		// all love points ever got from her (touch mode)
+		public long ImpressionTotal { get; set; }
 	}
 
 	/// <summary>

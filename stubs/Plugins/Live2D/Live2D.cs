@@ -25,6 +25,12 @@ namespace live2d
 	}
 }
 
+// using Live2D; で開かれるだけの名前空間 (中のものは呼ばれない)
+namespace Live2D
+{
+	internal static class Namespace { }
+}
+
 public static class LAppDefine
 {
 	public const int PRIORITY_FORCE = 3;
@@ -64,6 +70,21 @@ public class LAppModelProxy : MonoBehaviour
 	Vector2 eyeClose, eyePosition;
 
 	public void LoadData(string path) { model = new LAppModel(path); }
+
+	// タッチ: タップした所がモデルの当たり判定 (画面の高さの割合の帯: 頭・顔・胴と腕・脚) なら、
+	// タッチモードのオブジェクト (TouchModeObject) の TouchAction にその名前を渡す
+	void Update() {
+		if (model == null || model.TouchMode == null || !visible || !Input.GetMouseButtonDown(0)) return;
+		string area = HitArea(Input.mousePosition.x / Screen.width, Input.mousePosition.y / Screen.height);
+		if (area != null) model.TouchMode.SendMessage("SetTouchAction", area, SendMessageOptions.DontRequireReceiver);
+	}
+	public static string HitArea(float x, float y) {
+		if (x < 0.2f || x > 0.8f || y < 0f || y > 1f) return null;
+		if (y >= 0.8f) return "head";
+		if (y >= 0.65f) return "face";
+		if (y >= 0.4f) return x < 0.35f ? "arm_l_a" : x > 0.65f ? "arm_r_a" : "torso";
+		return "foot";
+	}
 	public LAppModel GetModel() { return model; }
 	public void Draw() { }	// 描く画面は無い
 
@@ -82,6 +103,7 @@ public class LAppModelProxy : MonoBehaviour
 	public void SetOnlyPositionY(float y) { position.y = y; }
 	public void SetPositionZ(float z) { position.z = z; }
 	public Vector3 GetPosition() { return basePosition + position; }
+	public Vector3 GetLocalPosition() { return position; }
 
 	// 頬染めはモデルのパラメータ
 	public void SetCheek(bool flag, float value) { model.live2DModel.parameters["PARAM_CHEEK"] = flag ? value : 0f; }
