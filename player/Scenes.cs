@@ -38,6 +38,8 @@ public static class Scenes
 		("Scene_Profile", "LayerManager", typeof(Utage.AdvLayerManager)),
 		("Scene_Profile", "campaignPanelPrefab/ScrollView", typeof(UIScrollView)),
 		("Scene_Profile", "campaignPanelPrefab/ScrollView/Grid", typeof(UIGrid)),
+		("Scene_MemoryTouchMode", "CharaCamera", typeof(Live2DCamera)),
+		("Scene_MemoryTouchMode", "LayerManager", typeof(Utage.AdvLayerManager)),
 	};
 
 	// シーンデータで決まっている値 (配列の長さ、色): シーン, スクリプト, フィールド, 値 (プレースホルダーの値から)
@@ -47,6 +49,7 @@ public static class Scenes
 		("Scene_Profile", typeof(Scene_ProfileScript), "charaColor", v => new[] { Color.red, Color.blue, Color.green, Color.gray, Color.black }),
 		("Scene_Profile", typeof(UIInput), "label", v => GameObject.Find("Scene_Profile/serifLabel").GetComponent<UILabel>()),
 		("Scene_Profile", typeof(Utage.AdvLayerManager), "Layers", v => { ((Dictionary<string, Utage.AdvLayer>)v)["中央"] = new Utage.AdvLayer(); return v; }),
+		("Scene_MemoryTouchMode", typeof(Utage.AdvLayerManager), "Layers", v => { ((Dictionary<string, Utage.AdvLayer>)v)["中央"] = new Utage.AdvLayer(); return v; }),
 	};
 
 	// ゲームのスクリプト (Assembly-CSharp)
@@ -189,6 +192,7 @@ public static class Scenes
 			}
 		}
 		if (scene == "Scene_TouchMode") AddTouchModeSceneData(GameObject.Find(scene));
+		if (scene == "Scene_MemoryTouchMode") GameManager.TextAdvManagerScript.instance.AdvEngine.gameObject.name = "AdvEngine";
 	}
 
 	// タッチモード: 画面の向きを見るマネージャーの oMainManager はシーンのオブジェクト、Utage のエンジンのオブジェクトの名前は AdvEngine、

@@ -2,7 +2,6 @@
 /// SceneScriptsNotBuiltYet.cs
 /// Scene_LocationWindowItem と TouchAction が処理を渡す先のシーンスクリプトのうち、ファイルがまだビルドに入っていないもの
 ///   Event_TouchMode     : Assets/Scripts/Scene_TouchMode.cs (キャンペーンのタッチモード)
-///   Scene_MemoryTouchModeScript : DebuggerKit.2.25.9/DebuggerKit/LogAddon/Scripts/Scene_MemoryTouchModeScript.cs (回想のタッチモード)
 ///   Event_LocMoveScript : Assets/Scripts/scene/Scene_Event/Event_LocMoveScript.cs (キャンペーンの場所移動)
 /// 呼ばれるメンバーの宣言だけ。abstract なので場所移動のシーンではこのフィールドは空 (シーンデータと同じ)。
 /// 本物のファイルをビルドに入れるときに、そのクラスをここから消す
@@ -19,11 +18,6 @@ public abstract class Event_TouchMode : MonoBehaviour
 	public abstract void SetIoBlock(bool flag);
 	public abstract void TouchAction(string str);
 	public abstract void ResetMovePos();
-}
-
-public abstract class Scene_MemoryTouchModeScript : MonoBehaviour
-{
-	public abstract void TouchAction(string str);
 }
 
 public abstract class Event_LocMoveScript : MonoBehaviour

@@ -100,6 +100,8 @@ namespace GameManager
 		public int LovePointMax;				//次のレベルまでのポイント
 		public long LovePointTotal;				//獲得した好感度の合計
 		public bool CheerClubFlg;				//応援部に入っている
+		public bool IsOpenMemoryTouchFflg;		//タッチモードの回想が開いている
+		public float TouchAchievementRate;		//タッチの達成率 (0..100)
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -414,6 +416,9 @@ namespace GameManager
 				param.IsOpenMemoryCGFlg = Field(character, "memory_cg_flag") == "1";
 				//ショップ: アイドルピースの数
 				param.Piece = CalcManagerScript.GetIntFromString(Field(character, "piece"));
+				//回想のタッチモード: 開いているか・達成率
+				param.IsOpenMemoryTouchFflg = Field(character, "memory_touch_flag") == "1";
+				param.TouchAchievementRate = CalcManagerScript.GetIntFromString(Field(character, "touch_percent"));
 			}
 			return true;
 		}

@@ -31,6 +31,8 @@ namespace GameManager
 
 		//タッチモードの会話 (終わりはタッチモードが見る)
 		private const string TouchModeScenarioLabel = "TouchMode";
+		//回想のタッチモードの最初の台詞 (終わりは回想のタッチモードが見る)
+		private const string MemoryTouchStartScenarioLabel = "Start";
 		//シナリオの終わりを送るAPI
 		private const string EndScenarioApiPath = "adv/end_scenario.php";
 
@@ -90,7 +92,7 @@ namespace GameManager
 				yield return 0;
 			}
 			isWaitStartScenario = false;
-			if (label == TouchModeScenarioLabel) {
+			if (label == TouchModeScenarioLabel || label == MemoryTouchStartScenarioLabel) {
 				yield break;
 			}
 			while (!advEngine.IsEndScenario) {

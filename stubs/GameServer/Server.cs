@@ -421,7 +421,8 @@ namespace GameServer
 		// play_data {cha_hal: {...}, ...}: the player's state with each heroine, every field the client's scenes read (strings):
 		// clear_flag (her current chapter read to its end: 1), impression_level (love level), scenario_level (chapters seen),
 		// scenario21_flag, memory_cg_flag (her side story and CG memories open: 1), impression, impression_total (love points),
-		// piece (idol pieces), fanclub_flag (her cheering club: 0 may join, 1 member, 2 quitting)
+		// piece (idol pieces), fanclub_flag (her cheering club: 0 may join, 1 member, 2 quitting),
+		// memory_touch_flag (her touch-mode memory open: 1), touch_percent (touch achievement rate 0..100; MemoryApi.cs)
 		public JsonObject PlayData(Player p)
 		{
 			var playData = new JsonObject();
@@ -432,6 +433,7 @@ namespace GameServer
 					["scenario_level"] = h.ScenarioLevel.ToString(), ["scenario21_flag"] = h.Scenario21.ToString(),
 					["memory_cg_flag"] = h.MemoryCg.ToString(), ["impression"] = h.Impression.ToString(),
 					["impression_total"] = h.Impression.ToString(), ["piece"] = h.Piece.ToString(), ["fanclub_flag"] = h.FanclubFlag.ToString(),
+					["memory_touch_flag"] = MemoryTouchOpen(p, key) ? "1" : "0", ["touch_percent"] = TouchPercent(p, key).ToString(),
 				};
 			}
 			return playData;

@@ -2647,4 +2647,13 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 
 	private CharacterSaveManager mCharacterSaveManager;
 	private GameObject live2dprefab ;
+
+	//タッチした部位 (サーバーのリアクションの type と同じ番号: 3 頭 .. 7 腕)
+	public enum Pos {
+		HEAD = 3,
+		FACE,
+		STOMACH,
+		FOOT,
+		HAND,
+	}
 }

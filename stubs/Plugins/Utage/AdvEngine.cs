@@ -2,6 +2,7 @@
 // (ゲーム独自のコマンドだけ、同梱のデータから受け手に渡す)
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 
@@ -66,7 +67,7 @@ namespace Utage
 
 		// シナリオのゲーム独自のコマンド (CharaLoad など) を、ゲームのコマンドの受け手 (ReceiveCommand を持つもの) に渡す。
 		// シナリオのシートは同梱されないので、ラベルごとのコマンドを StreamingAssets/Utage/scenario.json から読む:
-		// {label: [{if: "変数=値" (無ければいつも), command: [名前, 引数...]}]}。終わるまでに実行される
+		// {label: [{if: "変数=値" (& で並べるとすべて。無ければいつも), command: [名前, 引数...]}]}。終わるまでに実行される
 		string commandsLabel;
 		void RunCommands() {
 			string label = commandsLabel;
@@ -76,10 +77,8 @@ namespace Utage
 			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path))) {
 				if (!doc.RootElement.TryGetProperty(label, out JsonElement lines)) return;
 				foreach (JsonElement line in lines.EnumerateArray()) {
-					if (line.TryGetProperty("if", out JsonElement cond)) {
-						string[] kv = cond.GetString().Split('=');
-						if (param.GetParameter(kv[0])?.ToString() != kv[1]) continue;
-					}
+					if (line.TryGetProperty("if", out JsonElement cond)
+						&& !cond.GetString().Split('&').Select(c => c.Split('=')).All(kv => param.GetParameter(kv[0])?.ToString() == kv[1])) continue;
 					var args = new object[7];
 					int i = 0;
 					foreach (JsonElement a in line.GetProperty("command").EnumerateArray()) args[i++] = a.GetString();
