@@ -9,6 +9,7 @@ public static class Scenes
 	// ルートスクリプトの名前がシーン名と違うもの
 	static readonly Dictionary<string, string> otherNames = new Dictionary<string, string> {
 		{ "Scene_EventLocMove", "Event_LocMoveScript" },
+		{ "Scene_Option", "Scene_PlaySettingScript" },
 	};
 
 	// シーンデータで子のオブジェクト (パスが空ならシーンのオブジェクト) に付いているスクリプト: シーン, 子のパス, 型
@@ -61,6 +62,54 @@ public static class Scenes
 		EngineHost.SceneLoaded += CheerleadingClubSceneData;
 		EngineHost.SceneLoaded -= AddMinigameAreas;
 		EngineHost.SceneLoaded += AddMinigameAreas;
+		EngineHost.SceneLoaded -= OptionsSceneData;
+		EngineHost.SceneLoaded += OptionsSceneData;
+	}
+
+	//-------------------------------------------------
+	// シーンデータ: 設定画面とスタッフロール
+	//-------------------------------------------------
+	// 設定画面: タブは3つ (シナリオ設定・ハンドルネーム・コスチューム/プレイ設定) で点くのは1つ、変わると ToggleCheck。最初はシナリオ設定だけが見える。
+	// シナリオ設定のスイッチは押すと SwitchXxx を呼んでから切り替わり、ハンドルネームの入力は変わると InputUpdate。
+	// スタッフロール: staffRoll はスタッフロールのマネージャー、絵のプレハブはフェードインとフェードアウトの TweenColor を持つ
+	static void OptionsSceneData(string scene) {
+		if (scene == "Scene_Option") {
+			var root = GameObject.Find(scene).GetComponent<Scene_PlaySettingScript>();
+			var scenario = (ScenarioSetting)Field(root, "scenarioSetting");
+			var handleName = (HandleNameSettingScript)Field(root, "handleNameSetting");
+			var tabs = (UIToggle[])Field(root, "toggles");
+			var settings = (GameObject[])Field(root, "SettingObj");
+			tabs[1].name = "toggleHandleNameSetting";
+			settings[2].name = "costumePlaySetting";
+			foreach (Component extra in tabs.Where((tab, i) => i != 1)) UnityEngine.Object.Destroy(extra.gameObject);
+			foreach (GameObject extra in settings.Where((setting, i) => i != 2)) UnityEngine.Object.Destroy(extra);
+			tabs = new[] { (UIToggle)Field(root, "toggleScenarioSetting"), tabs[1], (UIToggle)Field(root, "toggleCostumePlaySetting") };
+			foreach (UIToggle tab in tabs) {
+				tab.group = 1;
+				tab.onChange.Add(new EventDelegate(root, "ToggleCheck"));
+			}
+			SetField(root, "toggles", tabs);
+			SetField(root, "SettingObj", new[] { scenario.gameObject, handleName.gameObject, settings[2] });
+			handleName.gameObject.SetActive(false);
+			settings[2].SetActive(false);
+			foreach (string kind in new[] { "sound", "animation", "voiceSave", "highResolution", "femaleVoice", "maleVoice" })
+				((ToggleSpriteButton)Field(scenario, kind + "ToggleButton")).onClick.Add(new EventDelegate(scenario, "Switch" + char.ToUpper(kind[0]) + kind.Substring(1)));
+			handleName.inputLabel.onChange.Add(new EventDelegate(handleName, "InputUpdate"));
+		}
+		if (scene == "Scene_StaffRollDebug") {
+			GameManager.StaffRollManagerScript manager = GameManager.StaffRollManagerScript.instance;
+			var debug = GameObject.Find(scene).GetComponent<Scene_StaffRollDebugScript>();
+			UnityEngine.Object.Destroy(debug.staffRoll);
+			debug.staffRoll = manager.gameObject;
+			var texture = (GameObject)Field(manager, "prefabTextureStaffRoll");
+			if (texture.GetComponents<TweenColor>().Length == 0)
+				foreach (string end in new[] { "OnEndFadeIn", "OnEndFadeOut" })
+				{
+					var fade = texture.AddComponent<TweenColor>();
+					fade.enabled = false;
+					fade.onFinished.Add(new EventDelegate(texture.GetComponent<StaffRollScript>(), end));
+				}
+		}
 	}
 
 	//-------------------------------------------------

@@ -34,7 +34,7 @@ public class TitleTests : ServerTest
 		Assert.Equal(id, GameParameterManegerScript.instance.UserId);
 		Assert.Equal(100, GameParameterManegerScript.instance.PlayerParameters.Coin);
 		Assert.Equal("itm_a001", GameParameterManegerScript.instance.ItemParametersList[0].ItemId);
-		Assert.Equal(8, GameParameterManegerScript.instance.Config.BgmVolume);
+		Assert.Equal(7f / 9f, GameParameterManegerScript.instance.Config.BgmVolume);	// サーバーの 8 (1〜10)
 		Assert.Equal("Scene_ScenarioMode", Application.loadedLevelName);
 		Assert.Empty(EngineHost.Exceptions);
 	}

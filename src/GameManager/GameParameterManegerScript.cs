@@ -64,14 +64,16 @@ namespace GameManager
 	}
 
 	/// <summary>
-	/// 設定 (config_list)
+	/// 設定 (config_list)。速さと音量は 0〜1 (サーバーは 1〜10)
 	/// </summary>
 	public class stConfigParameters
 	{
-		public int MessageSpeed;
-		public int BgmVolume;
-		public int VoiceVolume;
-		public int SeVolume;
+		public float MessageSpeed;
+		public float AutoBrPageSpeed;			//オートで次のページへ進む速さ (端末だけ)
+		public float SoundMasterVolume = 1f;	//0 で消音
+		public float BgmVolume;
+		public float VoiceVolume;
+		public float SeVolume;
 		public bool FemaleVoiceActive;
 		public bool MaleVoiceActive;
 	}
@@ -303,15 +305,29 @@ namespace GameManager
 			if (textSpeed == null || bgm == null || voice == null || se == null || woman == null || man == null) {
 				return false;
 			}
-			Config.MessageSpeed = CalcManagerScript.GetIntFromString(textSpeed.str);
-			Config.BgmVolume = CalcManagerScript.GetIntFromString(bgm.str);
-			Config.VoiceVolume = CalcManagerScript.GetIntFromString(voice.str);
-			Config.SeVolume = CalcManagerScript.GetIntFromString(se.str);
+			Config.MessageSpeed = ConfigRate(textSpeed.str);
+			Config.BgmVolume = ConfigRate(bgm.str);
+			Config.VoiceVolume = ConfigRate(voice.str);
+			Config.SeVolume = ConfigRate(se.str);
 			//"0" が有効
 			Config.FemaleVoiceActive = woman.str == "0";
 			Config.MaleVoiceActive = man.str == "0";
+			Config.SoundMasterVolume = Field(json, "sound") == "1" ? 0f : 1f;
+			Live2DAnime = Field(json, "animetion") != "1";
+			SoundQuality = Field(json, "quality") != "1";
+			VoiceDownloadSetting = Field(json, "voice_state") == "1" ? DownLoadSettingID.DownLoadSettingID_NODATA : DownLoadSettingID.DownLoadSettingID_DownLoad;
 			return true;
 		}
+
+		//サーバーの 1〜10 を 0〜1 に (設定画面が送るときの逆)
+		private static float ConfigRate(string value) {
+			return (CalcManagerScript.GetIntFromString(value) - 1) / 9f;
+		}
+
+		//高音質で再生するか
+		public bool SoundQuality = true;
+		//ボイスを端末に保存するか
+		public DownLoadSettingID VoiceDownloadSetting;
 
 		/// <summary>
 		/// clear_reward (シナリオの報酬一覧)

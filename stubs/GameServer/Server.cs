@@ -56,6 +56,7 @@ namespace GameServer
 	///   EN_106 empty name
 	///
 	/// Web view: GET /webview/information.php, help.php, inquiry.php answer HTML pages (see MyRoomApi.cs).
+	/// Voice data: GET /dl/voice/{quality}/list and the files it names (see OptionsApi.cs).
 	/// Debug: GET /_state answers the players as JSON (not a game path).
 	/// </summary>
 	public partial class Server
@@ -121,6 +122,7 @@ namespace GameServer
 			AddRankingHandlers();
 			AddCheerleadingClubHandlers();
 			AddMinigameHandlers();
+			AddOptionsHandlers();
 		}
 
 		/// <summary>
@@ -282,6 +284,9 @@ namespace GameServer
 
 			if (path.StartsWith("webview/") && (text = WebPage(path, http.Url.Query)) != null) {
 				contentType = "text/html; charset=utf-8";
+			}
+			else if (path.StartsWith("dl/") && (text = DownloadFile(path)) != null) {
+				contentType = "text/plain; charset=utf-8";
 			}
 			else if (path == "_state") {
 				lock (StateLock) {

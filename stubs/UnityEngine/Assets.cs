@@ -133,11 +133,22 @@ namespace UnityEngine
 		public AnimatorStateInfo(string name, float normalizedTime) { this.name = name; this.normalizedTime = normalizedTime; }
 		public bool IsName(string stateName) { return name == stateName; }
 	}
+	// 粒は描かない。再生は startDelay のあと duration 秒 (playbackSpeed 倍で進む)、loop なら止めるまで。作られたときから再生する (playOnAwake)
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
 		public Color startColor = Color.white;
+		public float duration = 1f, startDelay, playbackSpeed = 1f;
+		public bool loop;
+		public int particleCount;
+		public Renderer renderer { get { return GetComponent<Renderer>() ?? gameObject.AddComponent<Renderer>(); } }
+		bool playing = true, paused;
+		float played, from = Time.time;	// 止めたときまでに進んだ時間、再生を続けた時刻
+		float Played { get { return played + (playing && !paused ? (Time.time - from) * playbackSpeed : 0f); } }
+		public bool isPlaying { get { return playing && !paused && (loop || Played < startDelay + duration); } }
+		public bool IsAlive() { return paused || isPlaying; }
+		public void Play() { if (isPlaying) return; if (!paused) played = 0f; playing = true; paused = false; from = Time.time; }
+		public void Pause() { if (isPlaying) { played = Played; paused = true; } }
+		public void Stop() { playing = paused = false; played = 0f; }
 	}
 	public class SkinnedMeshRenderer : Renderer
 	{

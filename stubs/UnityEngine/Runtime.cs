@@ -140,6 +140,8 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
 		public static readonly List<string> OpenedURLs = new List<string>();
+		// この PC は LAN (Wi-Fi と同じ扱い) につながっている
+		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		// フレームの終わりに切り替わる
 		public static void LoadLevel(string name) { Engine.pendingScene = name; }
@@ -148,6 +150,8 @@ namespace UnityEngine
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
 		public static void CaptureScreenshot(string file) { }
 	}
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	// ファイルに保存される (Application.persistentDataPath)
 	public static class PlayerPrefs

@@ -97,17 +97,26 @@ public class UIToggle : MonoBehaviour
 
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	[SerializeField] bool mValue;
+	// 0 以外: 同じ group のうちオンは1つ (タブ)。オンのものは押しても消えず、ほかが点くと消える
+	public int group;
 
 	public bool value {
 		get { return mValue; }
 		set {
-			if (mValue == value) return;
-			mValue = value;
-			UIToggle prev = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = prev; }
+			if (mValue == value || !value && group != 0) return;
+			if (value && group != 0)
+				foreach (UIToggle other in FindObjectsOfType<UIToggle>())
+					if (other != this && other.group == group && other.mValue) other.Set(false);
+			Set(value);
 		}
+	}
+
+	void Set(bool state) {
+		mValue = state;
+		UIToggle prev = current;
+		current = this;
+		try { EventDelegate.Execute(onChange); }
+		finally { current = prev; }
 	}
 
 	void Awake() { onChange = EventDelegate.Own(onChange); }
@@ -122,9 +131,17 @@ public class UIInput : MonoBehaviour
 	// 入力した文字を見せるラベル
 	public UILabel label;
 
+	// 文字が変わると呼ぶもの
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
 	public string value {
 		get { return mValue; }
-		set { mValue = value ?? ""; if (label != null) label.text = mValue; }
+		set {
+			string before = mValue;
+			mValue = value ?? "";
+			if (label != null) label.text = mValue;
+			if (before != mValue) EventDelegate.Execute(onChange);
+		}
 	}
 }
 

@@ -624,6 +624,7 @@ public class ScenarioSetting : MonoBehaviour
 	private IEnumerator StartDownLoad()
 	{
 		yield return StartCoroutine(GameManager.DownloadManagerScript.instance.StartScenarioAndSoundPackALLDownLoad());
+		CompleteWindowDownload.SetActive(GameManager.DownloadManagerScript.IsEndAllDownload);
 		// 音声データを全てダウンロードボタンを有効化
 		VoiceDataDownLoadAllButtonOn(!GameManager.DownloadManagerScript.IsEndAllDownload);
 	}

@@ -79,7 +79,7 @@ public class Scene_StaffRollDebugScript : BaseClass.Scene_BaseScript< Scene_Staf
     /// </summary>
     public void OnClickStaffRollDestroy()
     {
-        staffRoll.SendMessage("DestroyStaffRoll");
+        staffRoll.SendMessage("DestroyStaffRollResource");
     }
 
     /// <summary>
