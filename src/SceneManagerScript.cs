@@ -260,5 +260,12 @@ namespace GameManager
 		public void ChangeKeepScene(){
 			ChangeScene (this.keepscene);
 		}
+
+		//シーンで鳴らすSEの種類 (SEResourcePath の添字)
+		public enum SceneSeType {
+			SE_DECIDE = 0,
+			SE_CANCEL = 12,
+			SE_CLOSE = 12,
+		}
 	}
 }

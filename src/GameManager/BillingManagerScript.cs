@@ -156,5 +156,23 @@ namespace GameManager
 			}
 			SystemWindowManagerScript.instance.CloseWindow();
 		}
+
+		//===============================================
+		//	アイテム画面のコイン購入タブ
+		//===============================================
+
+		/// <summary>
+		/// コインの商品を選ぶ (ストアが売っていなければ false)
+		/// </summary>
+		public bool selectBillingItem(string paymentId) {
+			return CheckBillingItem(paymentId);
+		}
+
+		/// <summary>
+		/// まだサーバーへ送っていないレシートを送る
+		/// </summary>
+		public void CheckReceiptList() {
+			StartCoroutine(SendReceiptToServerALLCheck());
+		}
 	}
 }

@@ -504,5 +504,19 @@ namespace GameManager
 			}
 			return true;
 		}
+
+		//===============================================
+		//	アイテム画面
+		//===============================================
+
+		//持っているアイテム (item_list。ItemParametersList と同じもの)
+		public List<stItemsParameters> ItemsParameters {
+			get { return ItemParametersList; }
+		}
+
+		//持っているルーペ (ログインボーナスの画面で使う。持っていなければ null)
+		public stItemsParameters LoupeItems {
+			get { return ItemParametersList.Find(item => item.CategoryId == Items_CategoryId.Loupe); }
+		}
 	}
 }

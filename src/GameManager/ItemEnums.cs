@@ -13,15 +13,15 @@ namespace GameManager
 		ActionPoint,
 		AddActionPoint,
 		AddActionPointMax,
-		ReviveAction,
-		Warp,
-		EncounterRate,
-		LovePoint,
-		Coin,
+		ReviveAction = ActionPoint,	//体力回復 (アイテム画面での名前)
+		Warp = 8,
+		EncounterRate = Amulet,		//お守り (アイテム画面での名前)
+		LovePoint = Present,		//プレゼント (アイテム画面での名前)
+		Coin = 11,
 		Costume,
 		CostumePieces,
-		CostumePlay,
-		Scenario,
+		CostumePlay = Costume,		//コスプレ衣装 (所持アイテム画面での名前)
+		Scenario = 15,
 		CampaignScenario,
 		CG,
 		BGM,

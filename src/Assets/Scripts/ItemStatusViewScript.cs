@@ -654,7 +654,7 @@ public class ItemStatusViewScript : MonoBehaviour
 		// #191 入力情報作成
 		System.Collections.Hashtable param = new System.Collections.Hashtable();
 		param.Add("item_key",ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.ItemId);
-		if(ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.TargetCharacter != DefineEnum.Character_ID.None)
+		if(ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.TargetCharacter != Items_TargetCharacterId.None)
 		{
 			param.Add("parameter1",ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.TargetCharacter.ToString());
 		}
