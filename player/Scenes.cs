@@ -9,6 +9,7 @@ public static class Scenes
 	// ルートスクリプトの名前がシーン名と違うもの
 	static readonly Dictionary<string, string> otherNames = new Dictionary<string, string> {
 		{ "Scene_EventLocMove", "Event_LocMoveScript" },
+		{ "Scene_TradeShop", "Scene_TradeCostumePlayScript" },
 	};
 
 	// シーンデータで子のオブジェクト (パスが空ならシーンのオブジェクト) に付いているスクリプト: シーン, 子のパス, 型

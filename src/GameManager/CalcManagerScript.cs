@@ -14,9 +14,20 @@ namespace GameManager
 			return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
 		}
 
+		//数の後ろに単位の付いたもの ("１個": 全角の数字も) は先頭の数を読む
 		public static long GetLongFromString(string text) {
 			long value;
-			return long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
+			if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value)) {
+				return value;
+			}
+			value = 0;
+			foreach (char c in text ?? string.Empty) {
+				if (!char.IsDigit(c)) {
+					break;
+				}
+				value = value * 10 + (long)char.GetNumericValue(c);
+			}
+			return value;
 		}
 
 		public static float GetFloatFromString(string text) {

@@ -113,7 +113,8 @@ namespace GameServer
 		//===============================================
 
 		// item_key held -> used up by one: category 4 (action point) adds params1 action points (up to max_hp),
-		// category 1 (amulet) makes the heroine params1 met at params2 percent (moveitem_data) until the next move
+		// category 1 (amulet) makes the heroine params1 met at params2 percent (moveitem_data) until the next move,
+		// category 21 (present, the item screens) adds params2 love points (impression, up to 100) to the heroine params1
 		// not held -> EN_004
 		private JsonObject ProcessItem(Request req)
 		{
@@ -134,6 +135,10 @@ namespace GameServer
 			else if (item.Category == "1") {
 				p.MoveItemCharacter = item.Params1;
 				p.MoveItemPlus = int.Parse(item.Params2);
+			}
+			else if (item.Category == "21" && HeroineKeys.Contains(item.Params1)) {
+				HeroineState h = Heroine(p, item.Params1);
+				h.Impression = Math.Min(100, h.Impression + int.Parse(item.Params2));
 			}
 			return AddRequested(Ok(), req, p);
 		}

@@ -55,7 +55,8 @@ namespace GameServer
 		//===============================================
 
 		// -> item_list (always), rungame_state {hal_run_point (number), ...} when get_rungame is "1",
-		// play_data {cha_hal: {impression_total, impression_level}, ...} when get_playdata is "1"
+		// play_data {cha_hal: {impression_total, impression_level}, ...} when get_playdata is "1",
+		// moveitem_data (the amulet at work, as adv/start_move.php) when get_moveitem is "1"
 		private JsonObject StartItem(Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -71,6 +72,9 @@ namespace GameServer
 					playData[key] = new JsonObject { ["impression_total"] = h.Impression.ToString(), ["impression_level"] = h.ImpressionLevel.ToString() };
 				}
 				answer["play_data"] = playData;
+			}
+			if (req.Flag("get_moveitem")) {
+				answer["moveitem_data"] = MoveItemData(p);
 			}
 			return answer;
 		}
@@ -184,7 +188,8 @@ namespace GameServer
 		//===============================================
 
 		// rungame_state {hal_run_point (number), ...} when get_rungame is "1";
-		// item_data_list (every item's key, name and remarks) when get_itemdata is posted (the minigame's continue check posts "0" and reads it)
+		// item_data_list (every item's key, name, remarks, category and listview_flag "0": shown in the stock items' list)
+		// when get_itemdata is posted (the minigame's continue check and the stock items post "0" and read it)
 		private JsonObject AddRunGameParts(JsonObject answer, Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -206,6 +211,7 @@ namespace GameServer
 			if (req.Form.ContainsKey("get_itemdata")) {
 				answer["item_data_list"] = new JsonArray(Items.Values.Select(i => (JsonNode)new JsonObject {
 					["item_key"] = i.ItemKey, ["name"] = i.Name, ["remarks"] = i.Remarks,
+					["category"] = i.Category, ["listview_flag"] = "0",
 				}).ToArray());
 			}
 			return answer;
