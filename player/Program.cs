@@ -104,13 +104,15 @@ public static class Program
 		return takesObject ? Find(arg) : arg;
 	}
 
-	// パス (シーン名/子/孫) で探す。先頭はルートの名前
+	// パス (シーン名/子/孫) で探す。先頭はルートの名前。同じ名前の子が並ぶときは 名前#N で N 番目 (0から)
 	public static GameObject Find(string path) {
 		string[] parts = path.Split('/');
 		GameObject go = EngineHost.RootObjects.FirstOrDefault(r => r.name == parts[0]);
 		for (int i = 1; go != null && i < parts.Length; i++) {
+			string[] nameIndex = parts[i].Split('#');
+			int skip = nameIndex.Length > 1 ? int.Parse(nameIndex[1]) : 0;
 			Transform child = null;
-			foreach (Transform c in go.transform) if (c.name == parts[i]) { child = c; break; }
+			foreach (Transform c in go.transform) if (c.name == nameIndex[0] && skip-- == 0) { child = c; break; }
 			go = child?.gameObject;
 		}
 		return go;
