@@ -36,7 +36,7 @@ public class ItemsTests : ServerTest
 	public void ItemsListByTabAndUseLowersStock() {
 		Player p = Open("send Scene_MyRoom ItemButton", "Scene_Items");
 		p.Hp = 5;
-		Assert.Equal(new[] { "体力回復ドリンク(小)", "福引券(銀)", "福引券(金)", "ルーペ", "遙香のおまじない" }, Names("Scene_Items/uigrid"));
+		Assert.Equal(new[] { "体力回復ドリンク(小)", "福引券(銀)", "福引券(金)", "ルーペ", "遙香のおまじない", "美夢のおまじない(大)" }, Names("Scene_Items/uigrid"));
 		Assert.Equal("体力が3回復します。", Label(Status + "/ExampleLabelForUseItemView"));
 		Command("send Scene_Items PresentButton");
 		EngineHost.Run(0.5f);
