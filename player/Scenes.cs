@@ -10,6 +10,7 @@ public static class Scenes
 	static readonly Dictionary<string, string> otherNames = new Dictionary<string, string> {
 		{ "Scene_EventLocMove", "Event_LocMoveScript" },
 		{ "Scene_Option", "Scene_PlaySettingScript" },
+		{ "Scene_TradeShop", "Scene_TradeCostumePlayScript" },
 	};
 
 	// シーンデータで子のオブジェクト (パスが空ならシーンのオブジェクト) に付いているスクリプト: シーン, 子のパス, 型

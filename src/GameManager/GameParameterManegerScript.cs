@@ -540,5 +540,19 @@ namespace GameManager
 
 		//遭遇率で選んだヒロインのキー ("no_body" は選んでいない。タッチモードの開始で character_key として送る)
 		public string SelectEncountLateCharacterKey = "no_body";
+
+		//===============================================
+		//	アイテム画面
+		//===============================================
+
+		//持っているアイテム (item_list。ItemParametersList と同じもの)
+		public List<stItemsParameters> ItemsParameters {
+			get { return ItemParametersList; }
+		}
+
+		//持っているルーペ (ログインボーナスの画面で使う。持っていなければ null)
+		public stItemsParameters LoupeItems {
+			get { return ItemParametersList.Find(item => item.CategoryId == Items_CategoryId.Loupe); }
+		}
 	}
 }

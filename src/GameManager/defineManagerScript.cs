@@ -149,7 +149,5 @@ namespace GameManager
 		public static readonly string[] LocationKey = {
 			"map_1", "map_2", "map_3", "map_4", "map_5", "map_6", "map_7", "map_8", "map_9", "map_10", "map_11",
 		};
-		//対象キャラクターの名前 (Items_TargetCharacterId の並び)
-		public static readonly string[] TargetCharacterNameString = { "", "全員", "春香", "美雪", "朔未", "響", "響子" };
 	}
 }

@@ -124,6 +124,7 @@ namespace GameServer
 			AddMinigameHandlers();
 			AddTouchModeHandlers();
 			AddOptionsHandlers();
+			AddItemsHandlers();
 		}
 
 		/// <summary>
