@@ -100,6 +100,8 @@ namespace GameManager
 		public int LovePointMax;				//次のレベルまでのポイント
 		public long LovePointTotal;				//獲得した好感度の合計
 		public bool CheerClubFlg;				//応援部に入っている
+		public int CpPoint;						//キャンペーンの好感度ポイント (レベルの中の 0..99)
+		public long CpPointTotal;				//キャンペーンで獲得した好感度の合計 (100 で1レベル)
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>

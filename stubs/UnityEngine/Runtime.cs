@@ -237,7 +237,7 @@ namespace UnityEngine
 	//-------------------------------------------------
 	// 属性
 	//-------------------------------------------------
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.All)] public sealed class SerializeField : Attribute { }	// Unity の属性はプロパティにも付けられる (何もしない)
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
