@@ -9,6 +9,7 @@ public static class Scenes
 	// ルートスクリプトの名前がシーン名と違うもの
 	static readonly Dictionary<string, string> otherNames = new Dictionary<string, string> {
 		{ "Scene_EventLocMove", "Event_LocMoveScript" },
+		{ "Scene_EventTouchMode", "Event_TouchMode" },
 	};
 
 	// シーンデータで子のオブジェクト (パスが空ならシーンのオブジェクト) に付いているスクリプト: シーン, 子のパス, 型
@@ -38,6 +39,8 @@ public static class Scenes
 		("Scene_Profile", "LayerManager", typeof(Utage.AdvLayerManager)),
 		("Scene_Profile", "campaignPanelPrefab/ScrollView", typeof(UIScrollView)),
 		("Scene_Profile", "campaignPanelPrefab/ScrollView/Grid", typeof(UIGrid)),
+		("Scene_EventTouchMode", "CharaCamera", typeof(Live2DCamera)),
+		("Scene_EventTop", "", typeof(Scene_EventTouchModeCostumePlayRankingScript)),
 	};
 
 	// シーンデータで決まっている値 (配列の長さ、色): シーン, スクリプト, フィールド, 値 (プレースホルダーの値から)
@@ -188,7 +191,7 @@ public static class Scenes
 				f.SetValue(c, entry.value(f.GetValue(c)));
 			}
 		}
-		if (scene == "Scene_TouchMode") AddTouchModeSceneData(GameObject.Find(scene));
+		if (scene == "Scene_TouchMode" || scene == "Scene_EventTouchMode") AddTouchModeSceneData(GameObject.Find(scene));
 	}
 
 	// タッチモード: 画面の向きを見るマネージャーの oMainManager はシーンのオブジェクト、Utage のエンジンのオブジェクトの名前は AdvEngine、

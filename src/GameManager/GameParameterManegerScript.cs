@@ -521,5 +521,27 @@ namespace GameManager
 
 		//遭遇率で選んだヒロインのキー ("no_body" は選んでいない。タッチモードの開始で character_key として送る)
 		public string SelectEncountLateCharacterKey = "no_body";
+
+		//===============================================
+		//	キャンペーンのタッチモード
+		//===============================================
+
+		//スロットのアイテム (タッチごとにサーバーが決めたもの。1回目のタッチから順に)
+		public List<stSlotParameters> SlotParametersList = new List<stSlotParameters>();
+
+		/// <summary>
+		/// slot_list [{slot_item_key, slot_item_type, texture}]
+		/// </summary>
+		public bool CreateSlotParametersList(JSONObject json) {
+			SlotParametersList.Clear();
+			for (int i = 0; json != null && i < json.Count; i++) {
+				SlotParametersList.Add(new stSlotParameters {
+					Id = json[i].GetField("slot_item_key").str,
+					slotItemType = (SlotItemType)(int)json[i].GetField("slot_item_type").n,
+					TextureResourcePath = json[i].GetField("texture").str,
+				});
+			}
+			return SlotParametersList.Count > 0;
+		}
 	}
 }

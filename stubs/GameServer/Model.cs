@@ -70,6 +70,8 @@ namespace GameServer
 		public Dictionary<string, int> CampaignRunPoints { get; set; } = new Dictionary<string, int>();
 		// touch mode reactions collected (hal_t01_0301 ...)
 		public List<string> TouchReactions { get; set; } = new List<string>();
+		// campaign rewards already put in the present box (campaign:heroine or total:kind:place)
+		public List<string> CampaignRewards { get; set; } = new List<string>();
 	}
 
 	/// <summary>

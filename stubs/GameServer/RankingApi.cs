@@ -188,7 +188,8 @@ namespace GameServer
 		//===============================================
 
 		// campaign_key -> ranking_list [{character_key, point (number, all players' points for her),
-		// fanclub_member_num (number, players in her club)}], aggregate_time "yyyy-MM-dd HH:mm:ss"
+		// fanclub_member_num (number, players in her club), rank (string, her place by point)}], aggregate_time "yyyy-MM-dd HH:mm:ss",
+		// ranking_data {cha_hal: (number, the asking player's points for her), ...}
 		private JsonObject StartCampaignCharacterRanking(Request req)
 		{
 			JsonObject answer = Ok();
@@ -197,6 +198,12 @@ namespace GameServer
 				["point"] = Players.Values.Sum(p => CampaignScore(req["campaign_key"], key)(p, out _)),
 				["fanclub_member_num"] = Players.Values.Count(p => Heroine(p, key).FanclubFlag == 1),
 			}).ToArray());
+			List<JsonNode> byPoint = answer["ranking_list"].AsArray().OrderByDescending(h => (int)h["point"]).ToList();
+			foreach (JsonNode heroine in byPoint) {
+				heroine["rank"] = (byPoint.IndexOf(heroine) + 1).ToString();
+			}
+			Player asking = FindPlayer(req["player_id"]);
+			answer["ranking_data"] = new JsonObject(HeroineKeys.Select(key => KeyValuePair.Create(key, (JsonNode)(asking != null ? CampaignScore(req["campaign_key"], key)(asking, out _) : 0))));
 			answer["aggregate_time"] = RankingSettings.AggregateTime;
 			return answer;
 		}

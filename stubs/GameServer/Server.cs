@@ -122,6 +122,7 @@ namespace GameServer
 			AddCheerleadingClubHandlers();
 			AddMinigameHandlers();
 			AddTouchModeHandlers();
+			AddCampaignEventHandlers();
 		}
 
 		/// <summary>

@@ -404,6 +404,9 @@ public class Event_TouchMode : BaseClass.Scene_BaseScript<Event_TouchMode>
 			// 選択したキャラ
 			APIPara.SetUp (json);
 			APIPara.SetTouchCount (SingletonMonoBehaviourScript<GameManager.GameParameterManegerScript>.instance.PlayerParameters.TouchCount);
+			// キャンペーンのスロット: タッチごとのアイテムはサーバーが決める。空のスロットから回す
+			SingletonMonoBehaviourScript<GameManager.GameParameterManegerScript>.instance.CreateSlotParametersList (json.GetField ("slot_list"));
+			this.GetComponent<TouchCampaignSlotViewScript> ().SetSlotParametersList (new List<GameManager.stSlotParameters> ());
 			tTouchCharaID = APIPara.GetCharacter ();
 			StartCoroutine (LoadBGM (tTouchCharaID));
 
@@ -1871,6 +1874,9 @@ public class Event_TouchMode : BaseClass.Scene_BaseScript<Event_TouchMode>
 
 
 			bool dropflag = SetReactionKey ("touch", str);
+			// このタッチのスロットのアイテムを回す
+			List<GameManager.stSlotParameters> slotList = SingletonMonoBehaviourScript<GameManager.GameParameterManegerScript>.instance.SlotParametersList;
+			this.GetComponent<TouchCampaignSlotViewScript> ().SetSlotParameters (slotList [(SingletonMonoBehaviourScript<GameManager.GameParameterManegerScript>.instance.PlayerParameters.TouchCount - 1) % slotList.Count], effectpos);
 		
 			//スコアUI
 			int point = this.APIPara.GetUpPoint ();
