@@ -183,7 +183,7 @@ public class CampaignEventTests : ServerTest
 	}
 
 	// サーバーのキャンペーンのタッチ: 訪問なし・JSON でない・知らないキャンペーンは EN_003。フィーバーが揃うとスロットは止まる。
-	// 報酬は開催中は届かない (get_state は見せる)
+	// 開催中はポイントの報酬だけが届き、順位の報酬は終わってから
 	[Fact]
 	public void ServerCampaignTouchSlotFeverAndRewardsWhileRunning() {
 		Player p = server.FindPlayer("100002");
@@ -208,6 +208,6 @@ public class CampaignEventTests : ServerTest
 		var reward = server.Handle("campaign/start_campaign_reward.php", form);
 		Assert.Equal(1, (int)reward["character_reward_list"]["cha_miy"]["point_reward_list"][0]["get_state"]);
 		Assert.Equal(0, (int)reward["character_reward_list"]["cha_miy"]["point_reward_list"][1]["get_state"]);
-		Assert.Empty(p.Presents);
+		Assert.Equal(new[] { "itm_a001" }, p.Presents.Select(x => x.ItemKey));
 	}
 }

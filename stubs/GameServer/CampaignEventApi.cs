@@ -270,8 +270,9 @@ namespace GameServer
 		// character_reward_list {cha_hal: {ranking_data {rank (-1: not ranked), point}, point_reward_list [{point, get_state
 		// (1: the player's points with her reached it), item_list [{item_name, num}]}], rank_reward_list [{max_rank, min_rank,
 		// item_list}]}, ...}, total_rank_reward_list [...], total_ranking_data {rank, point} (numbers);
-		// when the campaign has ended (open_flag 2) the rewards the player has earned (points reached, her rank and the total
-		// rank within a reward's places) go to the present box, each once. A campaign without rewards -> EN_003
+		// the rewards the player has earned go to the present box, each once: a point reward when reached, the rank rewards
+		// (her rank and the total rank within a reward's places) when the campaign has ended (open_flag 2).
+		// A campaign without rewards -> EN_003
 		private JsonObject StartCampaignReward(Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -295,7 +296,7 @@ namespace GameServer
 				var pointRewards = new JsonArray();
 				foreach (CampaignReward reward in rewards.PointRewards) {
 					bool reached = (int)mine["point"] >= reward.Point;
-					if (ended && reached) {
+					if (reached) {
 						GiveCampaignReward(p, campaign.CampaignKey + ":" + heroine + ":point:" + reward.Point, reward);
 					}
 					pointRewards.Add(new JsonObject { ["point"] = reward.Point, ["get_state"] = reached ? 1 : 0, ["item_list"] = RewardItems(reward) });
