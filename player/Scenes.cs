@@ -11,6 +11,7 @@ public static class Scenes
 		{ "Scene_EventLocMove", "Event_LocMoveScript" },
 		{ "Scene_Option", "Scene_PlaySettingScript" },
 		{ "Scene_TradeShop", "Scene_TradeCostumePlayScript" },
+		{ "Scene_EventTouchMode", "Event_TouchMode" },
 	};
 
 	// シーンデータで子のオブジェクト (パスが空ならシーンのオブジェクト) に付いているスクリプト: シーン, 子のパス, 型
@@ -42,6 +43,8 @@ public static class Scenes
 		("Scene_Profile", "campaignPanelPrefab/ScrollView/Grid", typeof(UIGrid)),
 		("Scene_MemoryTouchMode", "CharaCamera", typeof(Live2DCamera)),
 		("Scene_MemoryTouchMode", "LayerManager", typeof(Utage.AdvLayerManager)),
+		("Scene_EventTouchMode", "CharaCamera", typeof(Live2DCamera)),
+		("Scene_EventTop", "", typeof(Scene_EventTouchModeCostumePlayRankingScript)),
 	};
 
 	// シーンデータで決まっている値 (配列の長さ、色): シーン, スクリプト, フィールド, 値 (プレースホルダーの値から)
@@ -241,7 +244,7 @@ public static class Scenes
 				f.SetValue(c, entry.value(f.GetValue(c)));
 			}
 		}
-		if (scene == "Scene_TouchMode") AddTouchModeSceneData(GameObject.Find(scene));
+		if (scene == "Scene_TouchMode" || scene == "Scene_EventTouchMode") AddTouchModeSceneData(GameObject.Find(scene));
 		if (scene == "Scene_MemoryTouchMode") GameManager.TextAdvManagerScript.instance.AdvEngine.gameObject.name = "AdvEngine";
 	}
 

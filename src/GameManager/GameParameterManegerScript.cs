@@ -104,6 +104,8 @@ namespace GameManager
 		public bool CheerClubFlg;				//応援部に入っている
 		public bool IsOpenMemoryTouchFflg;		//タッチモードの回想が開いている
 		public float TouchAchievementRate;		//タッチの達成率 (0..100)
+		public int CpPoint;						//キャンペーンの好感度ポイント (レベルの中の 0..99)
+		public long CpPointTotal;				//キャンペーンで獲得した好感度の合計 (100 で1レベル)
 	}
 
 	public class GameParameterManegerScript : SingletonMonoBehaviourScript<GameParameterManegerScript>
@@ -553,6 +555,28 @@ namespace GameManager
 		//持っているルーペ (ログインボーナスの画面で使う。持っていなければ null)
 		public stItemsParameters LoupeItems {
 			get { return ItemParametersList.Find(item => item.CategoryId == Items_CategoryId.Loupe); }
+		}
+
+		//===============================================
+		//	キャンペーンのタッチモード
+		//===============================================
+
+		//スロットのアイテム (タッチごとにサーバーが決めたもの。1回目のタッチから順に)
+		public List<stSlotParameters> SlotParametersList = new List<stSlotParameters>();
+
+		/// <summary>
+		/// slot_list [{slot_item_key, slot_item_type, texture}]
+		/// </summary>
+		public bool CreateSlotParametersList(JSONObject json) {
+			SlotParametersList.Clear();
+			for (int i = 0; json != null && i < json.Count; i++) {
+				SlotParametersList.Add(new stSlotParameters {
+					Id = json[i].GetField("slot_item_key").str,
+					slotItemType = (SlotItemType)(int)json[i].GetField("slot_item_type").n,
+					TextureResourcePath = json[i].GetField("texture").str,
+				});
+			}
+			return SlotParametersList.Count > 0;
 		}
 	}
 }

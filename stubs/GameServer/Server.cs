@@ -125,6 +125,7 @@ namespace GameServer
 			AddTouchModeHandlers();
 			AddOptionsHandlers();
 			AddItemsHandlers();
+			AddCampaignEventHandlers();
 		}
 
 		/// <summary>
