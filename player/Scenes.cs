@@ -279,10 +279,10 @@ public static class Scenes
 		skip.checkSkip = root.Find("checkSkip").GetComponent<CheckBox>();
 	}
 
-	// シーン X のスクリプトは XScript か X (無ければ、またはまだビルドしていない abstract の宣言なら空のシーン)
+	// シーン X のスクリプトは XScript か X (無ければ空のシーン)
 	public static Type Find(string scene) {
 		string other;
 		Type type = otherNames.TryGetValue(scene, out other) ? scripts.GetType(other) : scripts.GetType(scene + "Script") ?? scripts.GetType(scene);
-		return type != null && !type.IsAbstract && typeof(MonoBehaviour).IsAssignableFrom(type) ? type : null;
+		return type != null && typeof(MonoBehaviour).IsAssignableFrom(type) ? type : null;
 	}
 }
