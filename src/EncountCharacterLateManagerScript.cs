@@ -27,13 +27,17 @@ public class EncountCharacterLateManagerScript : SingletonMonoBehaviourScript<En
 	}
 
 	/// <summary>
-	/// 遭遇率を問い合わせて一覧に出す (通信はすぐ始まる)
+	/// 遭遇率を問い合わせて一覧に出す
 	/// </summary>
 	public void GetRequestCharacterEncountLate() {
 		StartCoroutine(APIRequestCharacterEncountLate());
 	}
 
 	private IEnumerator APIRequestCharacterEncountLate() {
+		//ほかの通信が終わってから
+		while (!HttpAccessApiManagerScript.instance.AccessCheck()) {
+			yield return 0;
+		}
 		HttpAccessApiManagerScript.instance.HttpAccessStart(API_URL, new Hashtable());
 		while (!HttpAccessApiManagerScript.instance.AccessCheck()) {
 			yield return 0;
