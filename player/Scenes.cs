@@ -37,6 +37,7 @@ public static class Scenes
 		("Scene_Profile", "LayerManager", typeof(Utage.AdvLayerManager)),
 		("Scene_Profile", "campaignPanelPrefab/ScrollView", typeof(UIScrollView)),
 		("Scene_Profile", "campaignPanelPrefab/ScrollView/Grid", typeof(UIGrid)),
+		("Scene_Debug", "MinigameDebug", typeof(MinigameDebug)),
 	};
 
 	// シーンデータで決まっている値 (配列の長さ、色): シーン, スクリプト, フィールド, 値 (プレースホルダーの値から)
@@ -61,6 +62,8 @@ public static class Scenes
 		EngineHost.SceneLoaded += CheerleadingClubSceneData;
 		EngineHost.SceneLoaded -= AddMinigameAreas;
 		EngineHost.SceneLoaded += AddMinigameAreas;
+		EngineHost.SceneLoaded -= AddMinigameStage;
+		EngineHost.SceneLoaded += AddMinigameStage;
 	}
 
 	//-------------------------------------------------
@@ -153,6 +156,93 @@ public static class Scenes
 		typeof(GetLotteryItemListWindow).GetField("centerOnChild", flags).SetValue(window, center);
 		var numView = (ScrollNumViewScript)typeof(GetLotteryItemListWindow).GetField("scrollNumView", flags).GetValue(window);
 		typeof(ScrollNumViewScript).GetField("centerOnChild", flags).SetValue(numView, center);
+	}
+
+	// シーンデータ: ミニゲームのステージ。走りを動かすマネージャーはシーンに置かれ (シーンと一緒に消える)、
+	// UIRoot の大きさ (高さ 640 が 2) の中で、動くカメラ (cameraObject) がキャラクター置き場・ステージを作る箱 (左端)・落下エリアを連れて進む。
+	// ステージは3つの区画 (1138 ずつ並び、左端に StartArea、左上からオブジェクトを置く親)。
+	// プレハブは名前・2D の箱 (地面は左上基準の 36 四方のウィジェット) を持ち、車は CarObject、キャラクターは重力のある体と箱の当たり判定、
+	// くじ引きのスワイプは SystemCamera で読む
+	static readonly Type[] minigameManagers = {
+		typeof(MinigameManager.DefineMinigame), typeof(MinigameManager.MinigameParameterManager), typeof(MinigameManager.MinigameStageManager),
+		typeof(MinigameManager.MinigameAccessManager), typeof(MinigameManager.MinigameWindowManager), typeof(MinigameManager.MinigameFukubikiTicketManager),
+		typeof(MinigameManager.MinigameEffectManager), typeof(MinigameManager.MinigameUIManager), typeof(MinigameManager.MinigameObjectManager),
+		typeof(MinigameManager.MinigameMoveManager), typeof(MinigameManager.MinigameCharacterManager), typeof(MinigameManager.MinigameDebugManager),
+		typeof(MinigameManager.MiniGameManager),
+	};
+	static readonly (string field, string name)[] minigamePrefabs = {
+		("groundCPrefab", "Ground_Center"), ("groundLPrefab", "Ground_Left"), ("groundRPrefab", "Ground_Right"), ("blockPrefab", "Block"),
+		("blockTopPrefab", "Block_Top"), ("blockUnderPrefab", "Block_Under"), ("cloudCPrefab", "Cloud_Center"), ("cloudLPrefab", "Cloud_Left"),
+		("cloudRPrefab", "Cloud_Right"), ("cloudOnlyPrefab", "Cloud_Only"), ("cloudRainPrefab", "Cloud_Rain"), ("carPrefab", "Car"),
+		("cheesePrefab", "Cheese"), ("sabaPrefab", "Saba"), ("hamburgerPrefab", "Hamburger"), ("omuricePrefab", "Omurice"), ("cakePrefab", "Cake"),
+		("coinPrefab", "Coin"), ("speedUpPrefab", "SpeedUp"), ("goalPrefab", "Goal"),
+	};
+
+	static void AddMinigameStage(string scene) {
+		if (scene != "Scene_Minigame") return;
+		Transform root = GameObject.Find(scene).transform;
+		root.localScale = Vector3.one * (2f / 640f);
+		foreach (Type type in minigameManagers) root.Find(type.Name).gameObject.AddComponent(type);
+		root.Find("SystemCamera").gameObject.AddComponent<Camera>();
+		// 動くカメラ: ステージを作る箱 (画面の左端) と落下エリア (画面の下)
+		Rigidbody2D camera = MinigameManager.MinigameMoveManager.instance.cameraObject;
+		camera.isKinematic = true;
+		camera.gameObject.AddComponent<TriggerCreateStage>();
+		AddBox(camera.gameObject, new Vector2(4f, 640f), new Vector2(-568f, 0f), true);
+		var fall = new GameObject(MinigameManager.DefineMinigame.AREA_NAME_GAMEOVER);
+		fall.transform.SetParent(camera.transform, false);
+		AddBox(fall, new Vector2(1136f, 100f), new Vector2(0f, -420f), true);
+		// キャラクター置き場とコンティニューの位置はカメラと一緒に動く
+		var characters = MinigameManager.MinigameCharacterManager.instance;
+		characters.parent.transform.SetParent(camera.transform, false);
+		characters.continueTransform.SetParent(camera.transform, false);
+		characters.continueTransform.localPosition = MinigameManager.DefineMinigame.instance.DEFAULT_CHARACTER_POS + new Vector3(0f, 150f, 0f);
+		foreach (GameObject chara in characters.characterPrefab) {
+			chara.transform.localPosition = new Vector3(0f, -100000f, 0f);	// プレハブ (シーンの外)
+			chara.AddComponent<BoxCollider2D>().isTrigger = true;
+			Rigidbody2D body = chara.AddComponent<Rigidbody2D>();
+			body.gravityScale = 3f;
+			body.isKinematic = true;
+		}
+		// ステージの3つの区画
+		var objects = MinigameManager.MinigameObjectManager.instance;
+		foreach (string list in new[] { "stageObject", "objectParent", "startArea" }) {
+			var array = (GameObject[])Field(objects, list);
+			foreach (GameObject extra in array.Skip(3)) UnityEngine.Object.Destroy(extra);
+			SetField(objects, list, array.Take(3).ToArray());
+		}
+		for (int i = 0; i < 3; i++) {
+			objects.stageObject[i].transform.localPosition = new Vector3(i * 1138f, 0f, 0f);
+			objects.objectParent[i].transform.SetParent(objects.stageObject[i].transform, false);
+			objects.objectParent[i].transform.localPosition = new Vector3(-568f, 320f, 0f);
+			GameObject start = objects.startArea[i];
+			start.name = MinigameManager.DefineMinigame.AREA_NAME_START;
+			start.transform.SetParent(objects.stageObject[i].transform, false);
+			start.transform.localPosition = new Vector3(-568f, 0f, 0f);
+			AddBox(start, new Vector2(4f, 640f), Vector2.zero, false);
+			start.SetActive(i == 1);
+		}
+		objects.OnInitialize();
+		foreach (var (field, name) in minigamePrefabs) {
+			var prefab = (GameObject)Field(objects, field);
+			prefab.name = name;
+			bool goal = name == MinigameManager.DefineMinigame.AREA_NAME_GOAL;
+			AddBox(prefab, goal ? new Vector2(36f, 1280f) : new Vector2(36f, 36f), goal ? new Vector2(18f, 0f) : new Vector2(18f, -18f), false);
+			UIWidget widget = prefab.GetComponent<UIWidget>();
+			widget.pivot = UIWidget.Pivot.TopLeft;
+			widget.SetDimensions(36, 36);
+			prefab.SetActive(false);	// プレハブ (シーンの外)
+		}
+		objects.carPrefab.AddComponent<Rigidbody2D>().isKinematic = true;
+		objects.carPrefab.AddComponent<CarObject>();
+		((GameObject)Field(objects, "favoriteEffectPrefab")).AddComponent<MoveObject>();
+	}
+
+	static void AddBox(GameObject go, Vector2 size, Vector2 offset, bool trigger) {
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = size;
+		box.offset = offset;
+		box.isTrigger = trigger;
 	}
 
 	// シーンデータ: ヒロイン情報の恋愛度スライダーはヒロインの数だけ並び、動かすと OnValueChangeLoveLevel (そのスライダー) を呼ぶ

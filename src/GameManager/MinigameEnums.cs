@@ -7,9 +7,10 @@ using System;
 namespace GameManager
 {
 	//ミニゲームの遊び方 (Normal: ミニゲームタイトルから, Campaign: キャンペーンのキャラ選択から)
+	//CampSelect は Normal と同じ (選んだヒロインの好感度で遊ぶ: MinigameParameterManager が読み、ステージ進行が Normal で見る)
 	public enum MiniGameModeKind {
 		Normal,
-		CampSelect,
+		CampSelect = Normal,
 		Campaign,
 	}
 
@@ -61,5 +62,10 @@ namespace SimpleJSON
 {
 }
 namespace MiniJSON
+{
+}
+
+//ミニゲームのデバッグが using する名前空間
+namespace GameManager.Define
 {
 }

@@ -88,9 +88,10 @@ namespace GameManager
 		//ヒロインのキー (CharacterType の並び)
 		public static readonly string[] CharacterKey = { "cha_hal", "cha_miy", "cha_sak", "cha_hib", "cha_kyo" };
 
-		//BGM
+		//BGM (1〜5: ヒロインごとのミニゲームの曲、CharacterType の並び)
 		public static readonly string[] BGMResourcePath = {
 			"Sound/BGM/bgm_title",
+			"Sound/BGM/bgm_minigame_hal", "Sound/BGM/bgm_minigame_miy", "Sound/BGM/bgm_minigame_sak", "Sound/BGM/bgm_minigame_hib", "Sound/BGM/bgm_minigame_kyo",
 		};
 
 		//SE (番号で引く)

@@ -68,6 +68,9 @@ namespace GameServer
 		public int FanclubMax { get; set; } = 1;
 		// campaign key -> fukubiki points of the campaign's minigame (not there: the points it starts with)
 		public Dictionary<string, int> CampaignRunPoints { get; set; } = new Dictionary<string, int>();
+		// the minigame's run now open (its code, "": none) and the fukubiki points bet on it
+		public string RunCode { get; set; } = string.Empty;
+		public int RunBet { get; set; }
 	}
 
 	/// <summary>

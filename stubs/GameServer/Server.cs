@@ -121,6 +121,7 @@ namespace GameServer
 			AddRankingHandlers();
 			AddCheerleadingClubHandlers();
 			AddMinigameHandlers();
+			AddMinigamePlayHandlers();
 		}
 
 		/// <summary>

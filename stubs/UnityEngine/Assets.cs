@@ -103,6 +103,15 @@ namespace UnityEngine
 		public float gravityScale = 1f, mass = 1f;
 		public bool isKinematic;
 		public void AddForce(Vector2 force) { velocity += force / mass * Time.fixedDeltaTime; }
+
+		// 物理の1ステップ (FixedUpdate の後): 重力 (isKinematic でないもの) で速さが変わり、速さで動く
+		static readonly Vector2 gravity = new Vector2(0f, -9.81f);
+		internal static void Step() {
+			foreach (Rigidbody2D body in Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList()) {
+				if (!body.isKinematic) body.velocity += gravity * body.gravityScale * Time.fixedDeltaTime;
+				body.transform.position += new Vector3(body.velocity.x, body.velocity.y, 0f) * Time.fixedDeltaTime;
+			}
+		}
 	}
 	public class Collision2D
 	{

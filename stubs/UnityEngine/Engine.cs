@@ -237,6 +237,7 @@ namespace UnityEngine
 					}
 			}
 			Broadcast("FixedUpdate");
+			Rigidbody2D.Step();
 			Broadcast("Update");
 			foreach (InvokeEntry i in invokes.Where(i => i.time <= Time.time).ToList()) {
 				if (i.rate >= 0) i.time += Math.Max(i.rate, Time.deltaTime); else invokes.Remove(i);
@@ -386,6 +387,10 @@ namespace UnityEngine
 		}
 		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map) {
 			foreach (FieldInfo f in SerializedFields(src.GetType())) f.SetValue(dst, Remap(f.GetValue(src), map));
+			// エンジンの部品 (当たり判定の大きさ、体の重力など) の値も複製する
+			for (Type t = src.GetType(); t != null && t.Assembly == typeof(Engine).Assembly && t != typeof(Component) && t != typeof(Behaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly) f.SetValue(dst, Remap(f.GetValue(src), map));
 		}
 	}
 }

@@ -36,7 +36,8 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) { if (!ReferenceEquals(obj, null)) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+			// Unity と同じく、ルートのオブジェクト (とその部品) だけ (シーンの子に置かれたものはシーンと一緒に消える)
+			if (go != null && go.transform.parent == null) go.keepOnLoad = true;
 		}
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null); }
@@ -202,6 +203,7 @@ namespace UnityEngine
 		public void BroadcastMessage(string method, object value) { go.BroadcastMessage(method, value); }
 		public bool CompareTag(string t) { return go.CompareTag(t); }
 		public Rigidbody2D rigidbody2D { get { return go.GetComponent<Rigidbody2D>(); } }
+		public Renderer renderer { get { return go.GetComponent<Renderer>(); } }
 	}
 
 	public class Behaviour : Component

@@ -30,6 +30,13 @@ public static class NGUITools
 
 	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 
-	// 当たり判定をウィジェットの大きさに合わせる (当たり判定は無いので何もしない)
-	public static void UpdateWidgetCollider(GameObject go) { }
+	// 2D の当たり判定 (BoxCollider2D) をウィジェットの大きさと基準点 (pivot) に合わせる
+	public static void UpdateWidgetCollider(GameObject go) {
+		UIWidget w = go.GetComponent<UIWidget>();
+		BoxCollider2D box = go.GetComponent<BoxCollider2D>();
+		if (w == null || box == null) return;
+		int p = (int)w.pivot;
+		box.size = new Vector2(w.width, w.height);
+		box.offset = new Vector2((1 - p % 3) * w.width * 0.5f, (p / 3 - 1) * w.height * 0.5f);
+	}
 }

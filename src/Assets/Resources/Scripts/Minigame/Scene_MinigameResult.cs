@@ -265,7 +265,7 @@ public class Scene_MinigameResultScript : BaseClass.Scene_BaseScript<Scene_Minig
 
         if (json != null)
         {
-            if (json.GetField("API_STATE").str != "OK")
+            if (json.GetField("API_STATE").str != GameManager.ErrorCode.OK.ToString())
             {
                 isError = true;
             }
