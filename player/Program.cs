@@ -37,6 +37,16 @@ public static class Program
 			EngineHost.MouseUp();
 			EngineHost.Frame();
 			break;
+		case "swipe":
+			// 指を置いて動かし、離す (X1 Y1 から X2 Y2 へ)
+			float[] p = line.Substring(6).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+			EngineHost.MouseDown(new Vector3(p[0], p[1], 0));
+			EngineHost.Frame();
+			EngineHost.MouseMove(new Vector3(p[2], p[3], 0));
+			EngineHost.Frame();
+			EngineHost.MouseUp();
+			EngineHost.Frame();
+			break;
 		case "key":
 			EngineHost.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
 			EngineHost.Frame();
@@ -97,11 +107,13 @@ public static class Program
 		windowOpen = open;
 	}
 
-	// UIButtonMessage のように押されたボタンを受け取るメソッド (引数が GameObject) には、ARG のパスの先を渡す
+	// UIButtonMessage のように押されたボタンを受け取るメソッド (引数が GameObject) には、ARG のパスの先を渡す。
+	// 引数が bool や数のメソッド (NGUI の OnPress(bool) など) にはその型で渡す
 	static object ButtonMessageArgument(GameObject target, string method, string arg) {
 		const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-		bool takesObject = target.GetComponents<Component>().Any(c => c.GetType().GetMethods(flags).Any(m => m.Name == method && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(GameObject)));
-		return takesObject ? Find(arg) : arg;
+		Type type = target.GetComponents<Component>().SelectMany(c => c.GetType().GetMethods(flags)).Where(m => m.Name == method && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0].ParameterType).FirstOrDefault();
+		if (type == typeof(GameObject)) return Find(arg);
+		return type != null && type.IsPrimitive ? Convert.ChangeType(arg, type, CultureInfo.InvariantCulture) : arg;
 	}
 
 	// パス (シーン名/子/孫) で探す。先頭はルートの名前

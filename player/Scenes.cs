@@ -184,6 +184,7 @@ public static class Scenes
 		root.localScale = Vector3.one * (2f / 640f);
 		foreach (Type type in minigameManagers) root.Find(type.Name).gameObject.AddComponent(type);
 		root.Find("SystemCamera").gameObject.AddComponent<Camera>();
+		UnityEngine.Object.Destroy(root.Find("MinigameUIManager/lottery").gameObject);	// くじ引きはプレハブから作られる (シーンには無い)
 		// 動くカメラ: ステージを作る箱 (画面の左端) と落下エリア (画面の下)
 		Rigidbody2D camera = MinigameManager.MinigameMoveManager.instance.cameraObject;
 		camera.isKinematic = true;

@@ -119,7 +119,11 @@ namespace UnityEngine
 		public Component GetComponent(string type) { return components.FirstOrDefault(x => x.GetType().Name == type); }
 		public Component[] GetComponents(Type type) { return components.Where(x => type.IsInstanceOfType(x)).ToArray(); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
+		// プレースホルダーでは、子にも無ければ自分に足す (GetComponent と同じ)
+		public T GetComponentInChildren<T>() {
+			T found = GetComponentsInChildren<T>().FirstOrDefault();
+			return found == null && placeholder && activeInHierarchy ? GetComponent<T>() : found;
+		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) {
 			var list = new List<T>();

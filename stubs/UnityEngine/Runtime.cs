@@ -35,6 +35,7 @@ namespace UnityEngine
 		// 入力 (次のフレームだけ)
 		public static void MouseDown(Vector3 pos) { Input.Press(pos); }
 		public static void MouseUp() { Input.Release(); }
+		public static void MouseMove(Vector3 pos) { Input.Move(pos); }
 		public static void KeyDown(KeyCode key) { Input.keysDown.Add(key); }
 
 		// すべてを捨てて最初からにする (テスト用)
@@ -88,12 +89,13 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static bool held, down, up;
+		static bool held, down, up, moved;
 		static Vector3 position;
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		internal static void Press(Vector3 pos) { position = pos; held = down = true; }
 		internal static void Release() { if (held) up = true; held = false; }
-		internal static void EndFrame() { down = up = false; keysDown.Clear(); }
+		internal static void Move(Vector3 pos) { if (held) { position = pos; moved = true; } }
+		internal static void EndFrame() { down = up = moved = false; keysDown.Clear(); }
 
 		public static Vector3 mousePosition { get { return position; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
@@ -105,7 +107,7 @@ namespace UnityEngine
 		// 一本指のタッチとしても見える
 		public static int touchCount { get { return held || up ? 1 : 0; } }
 		public static Touch GetTouch(int index) {
-			return new Touch { position = position, tapCount = 1, phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : TouchPhase.Stationary };
+			return new Touch { position = position, tapCount = 1, phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : moved ? TouchPhase.Moved : TouchPhase.Stationary };
 		}
 		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
 		public static bool multiTouchEnabled;
