@@ -88,10 +88,10 @@ namespace GameManager
 		//ヒロインのキー (CharacterType の並び)
 		public static readonly string[] CharacterKey = { "cha_hal", "cha_miy", "cha_sak", "cha_hib", "cha_kyo" };
 
-		//BGM
+		//BGM (1〜5: ヒロインごとのミニゲームの曲、CharacterType の並び)
 		public static readonly string[] BGMResourcePath = {
 			"Sound/BGM/bgm_title",
-			//1..5: ヒロインの BGM (タッチモード。CharacterType の並び)
+			//1..5: ヒロインの BGM (タッチモード・ミニゲーム。CharacterType の並び)
 			"Sound/BGM/bgm_hal", "Sound/BGM/bgm_miy", "Sound/BGM/bgm_sak", "Sound/BGM/bgm_hib", "Sound/BGM/bgm_kyo",
 		};
 

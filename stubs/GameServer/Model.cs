@@ -72,6 +72,9 @@ namespace GameServer
 		public List<string> TouchReactions { get; set; } = new List<string>();
 		// campaign rewards already put in the present box (campaign:heroine or total:kind:place)
 		public List<string> CampaignRewards { get; set; } = new List<string>();
+		// the minigame's run now open (its code, "": none) and the fukubiki points bet on it
+		public string RunCode { get; set; } = string.Empty;
+		public int RunBet { get; set; }
 	}
 
 	/// <summary>

@@ -126,6 +126,7 @@ namespace GameServer
 			AddOptionsHandlers();
 			AddItemsHandlers();
 			AddCampaignEventHandlers();
+			AddMinigamePlayHandlers();
 		}
 
 		/// <summary>
