@@ -105,13 +105,6 @@ namespace GameServer
 			return item != null ? item.ItemKey : string.Empty;
 		}
 
-		private static int Held(Player p, string itemKey)
-		{
-			int held;
-			p.Items.TryGetValue(itemKey, out held);
-			return held;
-		}
-
 		// moveitem_data {character_key, plus_probability} while an amulet works, else {} (item/start_item.php, adv/start_move.php)
 		public static JsonObject MoveItemData(Player p)
 		{

@@ -170,9 +170,7 @@ namespace GameServer
 			int free = Math.Min(p.FreeCoin, price);
 			p.FreeCoin -= free;
 			p.PayCoin -= price - free;
-			int held;
-			p.Items.TryGetValue("itm_a007", out held);
-			p.Items["itm_a007"] = held + 1;
+			AddItem(p, "itm_a007", 1);
 			JsonObject answer = AddRequested(Ok(), req, p);
 			answer["item_list"] = ItemList(p);
 			return answer;

@@ -77,9 +77,7 @@ namespace GameServer
 				MinigameReward reward = Minigame.RewardList[area - 1][s].FirstOrDefault(r => r.Rank == rank) ?? Minigame.RewardList[area - 1][s][0];
 				ItemData item = Items.Values.FirstOrDefault(i => i.Name == reward.Name);
 				if (item != null) {
-					int held;
-					p.Items.TryGetValue(item.ItemKey, out held);
-					p.Items[item.ItemKey] = held + 1;
+					AddItem(p, item.ItemKey, 1);
 				}
 				rewards.Add(new JsonObject { ["name"] = reward.Name, ["num"] = "1", ["rank"] = reward.Rank, ["get_flag"] = 0 });
 			}

@@ -203,9 +203,7 @@ namespace GameServer
 					ng++;
 					continue;
 				}
-				int held;
-				p.Items.TryGetValue(x.ItemKey, out held);
-				p.Items[x.ItemKey] = held + x.Num;
+				AddItem(p, x.ItemKey, x.Num);
 				x.Received = true;
 				x.Created = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 			}
@@ -278,9 +276,7 @@ namespace GameServer
 				return Error("EN_004", "シリアルコードエラー", "このシリアルコードはすでに使われています。");
 			}
 			p.UsedSerials.Add(code);
-			int held;
-			p.Items.TryGetValue(campaign.ItemKey, out held);
-			p.Items[campaign.ItemKey] = held + campaign.Num;
+			AddItem(p, campaign.ItemKey, campaign.Num);
 			JsonObject answer = Ok();
 			answer["achievement_data"] = new JsonArray(new JsonObject { ["name"] = ItemName(campaign.ItemKey), ["num"] = campaign.Num });
 			return answer;

@@ -57,9 +57,7 @@ namespace GameServer
 			if (int.Parse(m.Groups[2].Value) == h.ScenarioLevel + 1) {
 				h.ScenarioLevel++;
 				ScenarioReward reward = ScenarioSettings.ClearReward;
-				int held;
-				p.Items.TryGetValue(reward.ItemKey, out held);
-				p.Items[reward.ItemKey] = held + reward.Num;
+				AddItem(p, reward.ItemKey, reward.Num);
 				answer["clear_reward"] = new JsonArray(new JsonObject {
 					["title"] = reward.Title, ["item_key"] = reward.ItemKey, ["name"] = Items[reward.ItemKey].Name,
 					["num"] = reward.Num, ["msg"] = reward.Msg,

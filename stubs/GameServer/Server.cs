@@ -447,6 +447,20 @@ namespace GameServer
 			return playData;
 		}
 
+		// how many of an item the player holds
+		public static int Held(Player p, string itemKey)
+		{
+			int held;
+			p.Items.TryGetValue(itemKey, out held);
+			return held;
+		}
+
+		// num of an item go to the player's items
+		public static void AddItem(Player p, string itemKey, int num)
+		{
+			p.Items[itemKey] = Held(p, itemKey) + num;
+		}
+
 		public JsonArray ItemList(Player p)
 		{
 			var list = new JsonArray();

@@ -130,9 +130,7 @@ namespace GameServer
 			p.FreeCoin -= free;
 			p.PayCoin -= price - free;
 			foreach (string key in item.ItemList) {
-				int held;
-				p.Items.TryGetValue(key, out held);
-				p.Items[key] = held + num;
+				AddItem(p, key, num);
 			}
 			p.ShopPurchases[item.ShopitemId] = Purchases(p, item) + num;
 			return AddShopRequested(Ok(), req, p);
@@ -145,7 +143,7 @@ namespace GameServer
 			return count;
 		}
 
-		// the parts asked for, and play_data {cha_hal: {clear_flag, impression_level, piece}, ...} for get_playdata
+		// the parts asked for, and play_data (Server.PlayData) for get_playdata
 		private JsonObject AddShopRequested(JsonObject answer, Request req, Player p)
 		{
 			AddRequested(answer, req, p);

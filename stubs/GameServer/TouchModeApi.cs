@@ -91,7 +91,7 @@ namespace GameServer
 		//   each touch of a part takes its reactions not collected yet first,
 		// reactionkey_list [collected reaction keys], achievement_checkpoint "3,10,30",
 		// reaction_count_detail {"3".."7": {"not": reactions of the part collected at this rank}, "8": {place_key: talks}},
-		// get_playdata -> play_data {cha_hal: {impression_level, impression, clear_flag, scenario_level}, ...}
+		// get_playdata -> play_data (Server.PlayData)
 		private JsonObject StartTouchMode(Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -161,7 +161,7 @@ namespace GameServer
 			detail["8"] = talks;
 			answer["reaction_count_detail"] = detail;
 			if (req.Flag("get_playdata")) {
-				answer["play_data"] = TouchPlayData(p);
+				answer["play_data"] = PlayData(p);
 			}
 			return answer;
 		}
@@ -241,9 +241,7 @@ namespace GameServer
 		// the item added to the player's items -> the reward {title, item_key, name, num (number), msg}
 		private JsonObject GiveTouchItem(Player p, string itemKey, int num, string title, string msg)
 		{
-			int held;
-			p.Items.TryGetValue(itemKey, out held);
-			p.Items[itemKey] = held + num;
+			AddItem(p, itemKey, num);
 			return new JsonObject { ["title"] = title, ["item_key"] = itemKey, ["name"] = Items[itemKey].Name, ["num"] = num, ["msg"] = msg };
 		}
 
@@ -256,19 +254,6 @@ namespace GameServer
 			}
 			TouchVisits.Remove(p.PlayerId);
 			return Ok();
-		}
-
-		private JsonObject TouchPlayData(Player p)
-		{
-			var playData = new JsonObject();
-			foreach (string key in HeroineKeys) {
-				HeroineState h = Heroine(p, key);
-				playData[key] = new JsonObject {
-					["impression_level"] = h.ImpressionLevel.ToString(), ["impression"] = h.Impression.ToString(),
-					["clear_flag"] = h.ClearFlag.ToString(), ["scenario_level"] = h.ScenarioLevel.ToString(),
-				};
-			}
-			return playData;
 		}
 
 		//===============================================
@@ -311,7 +296,7 @@ namespace GameServer
 			}
 			answer["touchstatus_list"] = list;
 			if (req.Flag("get_playdata")) {
-				answer["play_data"] = TouchPlayData(p);
+				answer["play_data"] = PlayData(p);
 			}
 			return answer;
 		}
