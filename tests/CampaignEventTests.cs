@@ -13,10 +13,8 @@ public class CampaignEventTests : ServerTest
 
 	// マイルームの開催中のキャンペーン (cp001) のバナーから、キャンペーンのトップ (空のシーン) へ
 	void OpenEventTop() {
-		LogIn();
 		server.FindPlayer("100001").InfoRead = server.Settings.News.Count;
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom();
 		Command("send Scene_MyRoom OnClickCampaignBanner Scene_MyRoom/objGridCampaignBanner/prefabCampaignBanner(Clone)");
 		EngineHost.Run(1f);
 		Assert.Equal("Scene_EventTop", Application.loadedLevelName);

@@ -11,10 +11,7 @@ public class CheerleadingClubTests : ServerTest
 
 	// マイルームの応援部ボタンで TOP を開く (シーンデータでは閉じているウィンドウは閉じておく)
 	void OpenClubTop(string playerId) {
-		PlayerPrefs.SetString("UserId", playerId);
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom(playerId);
 		Command("send Scene_MyRoom CheeringButton");
 		EngineHost.Run(1f);
 		Assert.Equal(Top, Application.loadedLevelName);

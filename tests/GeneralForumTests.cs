@@ -57,10 +57,7 @@ public class GeneralForumTests : ServerTest
 	// 初めては規約を出し、同意はサーバーに残って一覧が開く。次からは規約なしで一覧へ
 	[Fact]
 	public void FirstVisitShowsRulesAgreeingIsKeptAndLaterVisitsGoStraightIn() {
-		PlayerPrefs.SetString("UserId", "100001");
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom();
 		Command("send Scene_MyRoom OnClickAllBlog");
 		EngineHost.Run(1f);
 		Assert.Equal("Scene_GeneralForumPortLate", Application.loadedLevelName);

@@ -24,9 +24,7 @@ public class HeroineInformationTests : ServerTest
 	// マイルームからロケーションへ行き、そのサイドメニューから開くと、ヒロインごとの恋愛レベルと感情値をサーバーから出し、戻るで元の画面へ
 	[Fact]
 	public void ViewFromLocationMenuShowsEachHeroinesLoveGaugeAndReturnGoesBack() {
-		LogIn();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom();
 		Command("send Scene_MyRoom LocationButton");
 		EngineHost.Run(5f);
 		Command("send Scene_LocationMove ClickHeroineInfoButton");

@@ -13,9 +13,7 @@ public class ItemsTests : ServerTest
 
 	// マイルームから (ボタンの無い画面はボタンがするように) 開く
 	Player Open(string send, string scene, string playerId = "100001") {
-		LogIn(playerId);
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom(playerId);
 		Command(send);
 		EngineHost.Run(2f);
 		Assert.Equal(scene, Application.loadedLevelName);

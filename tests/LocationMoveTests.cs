@@ -11,11 +11,7 @@ public class LocationMoveTests : ServerTest
 
 	// ログインしたプレイヤー (タイトルで日数を受け取り、チュートリアルのウィンドウは見た) でマイルームから場所移動へ
 	void OpenLocationMove(string playerId = "100001") {
-		PlayerPrefs.SetString("UserId", playerId);
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		GameParameterManegerScript.instance.LoginDays = server.FindPlayer(playerId).PlayDays;
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom(playerId);
 		Command("send Scene_MyRoom LocationButton");
 		EngineHost.Run(4f);
 		Assert.Equal("Scene_LocationMove", Application.loadedLevelName);

@@ -9,11 +9,7 @@ public class MemoryTests : ServerTest
 {
 	// ログインしたプレイヤーのマイルーム (遷移してきたことにする) から思い出ウィンドウのボタンで開く
 	void OpenMemory(string button, string scene) {
-		PlayerPrefs.SetString("UserId", "100001");
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		SceneManagerScript.instance.NowScene = "Scene_MyRoom";
-		EngineHost.Run(1.5f);
+		OpenMyRoom();
 		Command("send Scene_MyRoom " + button);
 		EngineHost.Run(3f);
 		Assert.Equal(scene, Application.loadedLevelName);

@@ -12,11 +12,8 @@ public class MemoryTouchModeTests : ServerTest
 
 	// 遙香のリアクションを集めたプレイヤーのマイルームから、思い出ウィンドウのタッチのボタンで開く
 	void OpenMemoryTouchMode() {
-		LogIn();
 		server.FindPlayer("100001").TouchReactions.AddRange(new[] { "hal_t01_0301", "hal_t02_0301", "hal_t02_0302", "hal_t02_0401" });
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		SceneManagerScript.instance.NowScene = "Scene_MyRoom";
-		EngineHost.Run(1.5f);
+		OpenMyRoom();
 		Command("send Scene_MyRoom OnClickMemoryWindowTouch");
 		EngineHost.Run(3f);
 		Assert.Equal(S, Application.loadedLevelName);

@@ -7,16 +7,6 @@ using Xunit;
 
 public class MyRoomTests : ServerTest
 {
-	// ログインしたプレイヤー (チュートリアルのウィンドウは見たことにする) でマイルームを開く
-	void OpenMyRoom(string playerId = "100001", bool tutorialSeen = true) {
-		PlayerPrefs.SetString("UserId", playerId);
-		if (tutorialSeen) GameParameterManegerScript.instance.SetTutorialFlgALL();
-		GameParameterManegerScript.instance.LoginDays = server.FindPlayer(playerId).PlayDays;
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
 	static int Counter(string name) {
 		return Program.Find("Scene_MyRoom/" + name).GetComponent<CreateGraphicFontNumberObjectForNGUIScript>().ValueForInt;
 	}

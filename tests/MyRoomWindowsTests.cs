@@ -13,10 +13,7 @@ public class MyRoomWindowsTests : ServerTest
 	Player OpenMyRoom() {
 		Player p = server.FindPlayer("100001");
 		p.InfoRead = 2;
-		PlayerPrefs.SetString("UserId", p.PlayerId);
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom(p.PlayerId);
 		return p;
 	}
 

@@ -13,11 +13,8 @@ public class OptionsTests : ServerTest
 
 	// タイトルでログインした (名前はサーバーのもの) プレイヤーでマイルームを開く
 	void OpenMyRoom(string playerId) {
-		LogIn(playerId);
 		GameParameterManegerScript.instance.HandleName = server.FindPlayer(playerId).Name;
-		SceneManagerScript.instance.NowScene = "Scene_MyRoom";
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		base.OpenMyRoom(playerId);
 	}
 
 	// マイルームの設定ボタンで設定画面を開く (シーンデータでは閉じているウィンドウは閉じておく)

@@ -9,10 +9,7 @@ public class RankingTests : ServerTest
 {
 	// マイルームから (応援部のランキングボタンのように) ランキングを開く
 	void OpenRanking(string playerId = "100001") {
-		PlayerPrefs.SetString("UserId", playerId);
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom(playerId);
 		Command("send SceneManagerScript ChangeNextScene Scene_Ranking");
 		EngineHost.Run(2f);
 		Assert.Equal("Scene_Ranking", Application.loadedLevelName);
@@ -100,10 +97,7 @@ public class RankingTests : ServerTest
 
 	// マイルームのプロフィールボタンで自分のプロフィールを開く
 	void OpenMyProfile() {
-		PlayerPrefs.SetString("UserId", "100001");
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom();
 		Command("send Scene_MyRoom OnClickProfile");
 		EngineHost.Run(3f);
 		Assert.Equal("Scene_Profile", Application.loadedLevelName);
@@ -177,11 +171,8 @@ public class RankingTests : ServerTest
 	// 居ないプレイヤーのプロフィールは知らせて前の画面へ
 	[Fact]
 	public void UnknownPlayerProfileSaysSoAndGoesBack() {
-		PlayerPrefs.SetString("UserId", "100001");
 		GameParameterManegerScript.instance.SetSearchUserID("999999");
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
-		SceneManagerScript.instance.NowScene = "Scene_MyRoom";
+		OpenMyRoom();
 		Command("send SceneManagerScript ChangeNextScene Scene_Profile");
 		EngineHost.Run(2f);
 		Assert.Equal("確認", SystemWindowTitle());

@@ -15,11 +15,7 @@ public class ScenarioModeTests : ServerTest
 
 	// マイルームにいるプレイヤーが、ロケーション移動の画面 (まだ作られていない) がするようにヒロインのシナリオへ進む
 	void OpenScenario(CharacterType heroine, string playerId = "100001") {
-		PlayerPrefs.SetString("UserId", playerId);
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		SceneManagerScript.instance.NowScene = "Scene_MyRoom";
-		EngineHost.Run(1.5f);
+		OpenMyRoom(playerId);
 		GameParameterManegerScript.instance.PlayerParameters.EncountHeroineType = heroine;
 		Command("send SceneManagerScript ChangeNextScene Scene_ScenarioMode");
 		EngineHost.Run(1f);

@@ -32,6 +32,15 @@ public abstract class ServerTest : GameTest
 		GameParameterManegerScript.instance.LoginDays = server.FindPlayer(playerId).PlayDays;
 	}
 
+	// ログインしてマイルームを開き、通信が落ち着くまで待つ (ほかの画面へはマイルームのボタンから行く)
+	protected void OpenMyRoom(string playerId = "100001", bool tutorialSeen = true) {
+		LogIn(playerId, tutorialSeen);
+		EngineHost.LoadFirstScene("Scene_MyRoom");
+		SceneManagerScript.instance.NowScene = "Scene_MyRoom";
+		EngineHost.Run(1.5f);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// シーンデータでは閉じているウィンドウを閉じておく
 	protected static void Hide(params string[] paths) {
 		foreach (string path in paths) Program.Find(path).SetActive(false);

@@ -12,10 +12,7 @@ public class ShopTests : ServerTest
 
 	// マイルームのショップボタンからショップを開く (シーンデータでは閉じているウィンドウを閉じておく)
 	Player OpenShop(string playerId = "100001") {
-		PlayerPrefs.SetString("UserId", playerId);
-		GameParameterManegerScript.instance.SetTutorialFlgALL();
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom(playerId);
 		Command("send Scene_MyRoom ShopButton");
 		EngineHost.Run(2f);
 		Assert.Equal("Scene_Shop", Application.loadedLevelName);

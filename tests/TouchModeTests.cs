@@ -13,11 +13,9 @@ public class TouchModeTests : ServerTest
 
 	// 場所移動で遙香に会い (おまじないで必ず)、教室からタッチモードへ。導入のシナリオが終わるまで待つ
 	void OpenTouchMode() {
-		LogIn();
 		server.FindPlayer("100001").MoveItemCharacter = "cha_hal";
 		server.FindPlayer("100001").MoveItemPlus = 100;
-		EngineHost.LoadFirstScene("Scene_MyRoom");
-		EngineHost.Run(1.5f);
+		OpenMyRoom();
 		Command("send Scene_MyRoom LocationButton");
 		EngineHost.Run(4f);
 		Command("send Scene_LocationMove ClassroomButton");
