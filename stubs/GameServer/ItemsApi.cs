@@ -35,10 +35,6 @@ namespace GameServer
 
 		private void AddItemsHandlers()
 		{
-			Trade = ReadFile<TradeData>("trade.json");
-			foreach (ItemData item in Trade.Items) {
-				Items[item.ItemKey] = item;
-			}
 			handlers["fragment/start_fragment.php"] = StartFragment;
 			handlers["fragment/process_fragment.php"] = ProcessFragment;
 		}

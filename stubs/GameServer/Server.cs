@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -140,8 +141,12 @@ namespace GameServer
 				foreach (Player p in ReadFile<List<Player>>("players.json")) {
 					Players[p.PlayerId] = p;
 				}
+				Shop = ReadFile<ShopData>("shop.json");
+				Trade = ReadFile<TradeData>("trade.json");
+				// the item table: items.json, the costumes, and the items the shop and the costume trade bring
 				Items = new Dictionary<string, ItemData>();
-				foreach (ItemData item in ReadFile<List<ItemData>>("items.json")) {
+				foreach (ItemData item in ReadFile<List<ItemData>>("items.json").Concat(ReadFile<List<ItemData>>("costumes.json"))
+						.Concat(Shop.Items).Concat(Trade.Items)) {
 					Items[item.ItemKey] = item;
 				}
 				Agreements = new Dictionary<string, Agreement>();
@@ -150,9 +155,6 @@ namespace GameServer
 				}
 				Threads = ReadFile<List<BbsThread>>("bbs.json");
 				ReadRankingData();
-				foreach (ItemData item in ReadFile<List<ItemData>>("costumes.json")) {
-					Items[item.ItemKey] = item;
-				}
 				RequestLog.Clear();
 			}
 		}

@@ -66,10 +66,6 @@ namespace GameServer
 
 		private void AddShopHandlers()
 		{
-			Shop = ReadFile<ShopData>("shop.json");
-			foreach (ItemData item in Shop.Items) {
-				Items[item.ItemKey] = item;
-			}
 			handlers["item/start_itemshop.php"] = StartItemShop;
 			handlers["item/process_itemshop.php"] = ProcessItemShop;
 			handlers["shop/start_shop.php"] = StartShop;
