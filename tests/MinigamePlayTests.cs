@@ -14,13 +14,13 @@ public class MinigamePlayTests : ServerTest
 	MinigameParameterManager Run { get { return MinigameParameterManager.instance; } }
 	GameServer.HeroineState Haruka { get { return server.FindPlayer("100001").Heroines["cha_hal"]; } }
 
-	// エリア選択で学校エリアのステージと賭けを決めて来たように、ステージを読み込む (ステージ2からはワープのアイテムを使う)
-	void Play(int stage = 1, int runPoint = 5) {
+	// エリア選択でエリア (学校など) のステージと賭けを決めて来たように、ステージを読み込む (ステージ2からはワープのアイテムを使う)
+	void Play(int stage = 1, int runPoint = 5, CheerleadingClubInfoScript.StageKind area = CheerleadingClubInfoScript.StageKind.学校) {
 		LogIn();
 		Haruka.RunPoint = runPoint;
 		if (stage > 1) server.FindPlayer("100001").Items["itm_b01" + (stage - 1)] = 1;
 		var player = GameParameterManegerScript.instance.PlayerParameters;
-		player.MiniGameStageKind = CheerleadingClubInfoScript.StageKind.学校;
+		player.MiniGameStageKind = area;
 		player.MinigameStageCount = stage;
 		player.MiniGameBetPoint = 1;
 		EngineHost.LoadFirstScene(M);
@@ -76,6 +76,22 @@ public class MinigamePlayTests : ServerTest
 		Assert.Equal(3, Haruka.RunPoint);
 		Assert.Equal(GameState.Play, Run.StateGame);
 		Assert.InRange(Run.LovePoint, Run.MaxLovePoint - 10, Run.MaxLovePoint);
+	}
+
+	// 商店街のステージ1: 雨雲がらぶを奪って終わり、コンティニューの後は地面の切れ目に落ちて終わる
+	[Fact]
+	public void RainCloudTakesTheLoveAndAGapInTheGroundIsAFall() {
+		Play(area: CheerleadingClubInfoScript.StageKind.商店街);
+		EngineHost.Run(11f);
+		Assert.Equal(GameState.GameOver, Run.StateGame);
+		Assert.Equal(0, Run.LovePoint);
+		Assert.False(Run.IsCharacterFall);
+		Command("send " + W + "/yesButton OnClick");
+		EngineHost.Run(0.5f);
+		Command("send " + W + "/centerOKButton OnClick");
+		EngineHost.Run(2f);
+		Assert.Equal(GameState.GameOver, Run.StateGame);
+		Assert.True(Run.IsCharacterFall);
 	}
 
 	[Fact]
