@@ -87,7 +87,9 @@ public class MinigamePlayTests : ServerTest
 		DrawLottery();
 		Assert.Equal(R, Application.loadedLevelName);
 		EngineHost.Run(1f);
-		Assert.Equal(new[] { "「お守り(小)」×1", "「お守り(中)」×1", "「お守り(大)」×1" }, Enumerable.Range(0, 3).Select(i => Program.Find(R + "/itemObjectList (" + i + ")").GetComponentInChildren<UILabel>().text));
+		Assert.Equal(new[] { "「体力回復ドリンク(小)」×1", "「体力回復ドリンク(中)」×1", "「体力回復ドリンク(大)」×1" }, Enumerable.Range(0, 3).Select(i => Program.Find(R + "/itemObjectList (" + i + ")").GetComponentInChildren<UILabel>().text));
+		// 知らせた景品はどれもアイテムに入る (3 + 1、1、1)
+		Assert.Equal(new[] { 4, 1, 1 }, new[] { "itm_a001", "itm_a002", "itm_a003" }.Select(k => server.FindPlayer("100001").Items[k]));
 		Assert.False(Active(R + "/itemObjectList (3)"));
 		long score = Program.Find(R + "/score").GetComponent<CreateGraphicFontNumberObjectForNGUIScript>().ValueForLong;
 		Assert.True(score > 0);

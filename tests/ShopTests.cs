@@ -39,7 +39,7 @@ public class ShopTests : ServerTest
 		Assert.True(Active(Window + "/top"));
 		Command("send " + Window + " ConsumableItemButton");
 		Assert.False(Active(Window + "/top"));
-		Assert.Equal(new[] { "お守り(小)", "お守り(中)", "お守り(大)", "福引券(銀)", "福引券(金)", "ルーペ", "お守りセット" }, Names(Window + "/uigrid"));
+		Assert.Equal(new[] { "体力回復ドリンク(小)", "体力回復ドリンク(中)", "体力回復ドリンク(大)", "福引券(銀)", "福引券(金)", "ルーペ", "体力回復ドリンクセット" }, Names(Window + "/uigrid"));
 		Assert.Equal("250コイン", Label(Window + "/uigrid/2/labelPrice"));
 		Assert.Equal("0", Centered());
 		Command("send " + Window + " NextButtonForShopList");
@@ -57,7 +57,7 @@ public class ShopTests : ServerTest
 		Command("send " + Window + " CGButton");
 		Assert.Equal(new[] { "遙香 CG1" }, Names(Window + "/uigrid"));
 		Command("send " + Window + " LimitOpenItemButton");
-		Assert.Equal(new[] { "お守り(大) 期間限定" }, Names(Window + "/uigrid"));
+		Assert.Equal(new[] { "体力回復ドリンク(大) 期間限定" }, Names(Window + "/uigrid"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

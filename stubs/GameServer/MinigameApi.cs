@@ -47,7 +47,6 @@ namespace GameServer
 			handlers["item/process_item.php"] = req => ProcessMinigameItem(req, other);
 			Handler login = handlers["title/check_login.php"];
 			handlers["title/check_login.php"] = req => AddRunGameParts(login(req), req);
-			handlers.TryAdd("item/process_itemshop.php", ProcessTicketShop);
 		}
 
 		//===============================================
@@ -149,30 +148,6 @@ namespace GameServer
 			if (req["get_campaign_rungame"].Length > 0) {
 				answer["campaign_rungame_state"] = new JsonObject { ["run_point"] = CampaignRunPoint(p, req["get_campaign_rungame"]) };
 			}
-			return answer;
-		}
-
-		// shopitem_id "6" (one gold ticket for 100 coins, the minigame's buy window) -> the coins go (free coins first),
-		// the ticket comes; answers the parts asked for. Other ids -> EN_003; too few coins -> EN_014
-		private JsonObject ProcessTicketShop(Request req)
-		{
-			Player p = FindPlayer(req["player_id"]);
-			if (p == null) {
-				return Error("EN_018");
-			}
-			const int price = 100;
-			if (req["shopitem_id"] != "6" || req["num"] != "1") {
-				return Error("EN_003");
-			}
-			if (p.FreeCoin + p.PayCoin < price) {
-				return Error("EN_014", "課金エラー", "コインが足りません。");
-			}
-			int free = Math.Min(p.FreeCoin, price);
-			p.FreeCoin -= free;
-			p.PayCoin -= price - free;
-			AddItem(p, "itm_a007", 1);
-			JsonObject answer = AddRequested(Ok(), req, p);
-			answer["item_list"] = ItemList(p);
 			return answer;
 		}
 
