@@ -90,6 +90,11 @@ public class MemoryTests : ServerTest
 		EngineHost.Run(AdvEngine.PlaySeconds);
 		Assert.True(Active("Scene_MemoryScenario/scenearioGallery/UI"));
 		Assert.Equal("Scene_MemoryScenario", Application.loadedLevelName);
+
+		// 美夢の章は遭遇表のとおり
+		Command("send Scene_MemoryScenario/scenearioGallery MiyuButtonTap");
+		EngineHost.Run(0.5f);
+		Assert.Equal("第2話 屋上の秘密", Label(grid + "/7/ScenarioName"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -105,7 +110,7 @@ public class MemoryTests : ServerTest
 		Command("send " + gallery + "/tabuigrid/1 OnTap");
 		EngineHost.Run(0.5f);
 		Assert.Equal("バレンタイン", Label(gallery + "/tabuigrid/1/TabName"));
-		Assert.Equal("7", Program.Find(gallery + "/uigrid").transform.Cast<Transform>().Single().name);
+		Assert.Equal("11", Program.Find(gallery + "/uigrid").transform.Cast<Transform>().Single().name);
 		Assert.Equal(0, Number(gallery + "/scenarioRateNow"));
 	}
 
