@@ -26,7 +26,7 @@ public class MinigameSelectTests : ServerTest
 		Command("send " + S + " OnClickStageButton2");
 		Assert.True(Active(S + "/window (2)"));
 		Assert.Equal("3pt消費して商店街エリアの\nステージ2に行きますか？", Label(S + "/checkStageSelectLabel"));
-		Assert.Equal("遙香の累計好感度　85", Label(S + "/checkStageSelectFavoriteLabel"));
+		Assert.Equal("遙香の累計好感度　385", Label(S + "/checkStageSelectFavoriteLabel"));
 		Command("send " + S + " OnClickCheckStageSelectWindowOk");
 		EngineHost.Run(1f);
 		var player = GameParameterManegerScript.instance.PlayerParameters;

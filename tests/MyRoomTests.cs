@@ -48,6 +48,21 @@ public class MyRoomTests : ServerTest
 		Assert.InRange(RecoveryTimerManager.instance.GetRecoveryTime(), 595, 600);
 	}
 
+	// 体力が減るとサーバーは次の1回復の時刻を持って残りの秒数を答え、経った時間の分を最大まで戻す
+	[Fact]
+	public void ServerGivesSpentActionPointsBackWithTime() {
+		server.Handle("adv/process_move.php", new System.Collections.Generic.Dictionary<string, string> { ["player_id"] = "100001", ["type"] = "0" });
+		OpenMyRoom();
+		Assert.Equal(8, Counter("numberStaminaCounterCurrent"));
+		Assert.InRange(RecoveryTimerManager.instance.GetRecoveryTime(), 170, 180);
+		Player p = server.FindPlayer("100001");
+		p.NextUpDate = System.DateTime.Now.AddSeconds(-5 * Server.RecoverSeconds);
+		Command("send SceneManagerScript ChangeNextScene Scene_MyRoom");
+		EngineHost.Run(1.5f);
+		Assert.Equal(10, Counter("numberStaminaCounterCurrent"));
+		Assert.Null(p.NextUpDate);
+	}
+
 	[Fact]
 	public void LoginBonusListHandsOnPastPanelOrGoesToTodaysBonus() {
 		OpenMyRoom();

@@ -73,8 +73,9 @@ public class TouchModeTests : ServerTest
 		Assert.Equal("Scene_LocationMove", Application.loadedLevelName);
 		Assert.Contains("touch/end_touchmode.php EN_000", server.RequestLog);
 		Assert.Equal(3, p.Hp);
-		Assert.Equal(5, p.Heroines["cha_hal"].ImpressionLevel);	// 85 + 3 + 6 + 10 + 3 + 6 = 113: レベルが上がって 13
-		Assert.Equal(13, p.Heroines["cha_hal"].Impression);
+		// 85 + 3 + 6 + 10 + 3 + 6 = 113: クリアした遙香のレベルは画面と同じく上がらず (ヒロイン情報で決める)、好感度は 100 で止まる
+		Assert.Equal(4, p.Heroines["cha_hal"].ImpressionLevel);
+		Assert.Equal(100, p.Heroines["cha_hal"].Impression);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

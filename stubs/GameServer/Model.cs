@@ -23,6 +23,8 @@ namespace GameServer
 		public int MaxHp { get; set; }
 		// seconds until the next hp point comes back
 		public int NextUptime { get; set; }
+		// when the next hp point comes back (null: hp is full; Server.Recover)
+		public System.DateTime? NextUpDate { get; set; }
 		public int PayCoin { get; set; }
 		public int FreeCoin { get; set; }
 		public int PlayDays { get; set; }

@@ -247,8 +247,15 @@ namespace GameServer
 					answer = Error("EN_002");
 				}
 				else {
+					Player player = FindPlayer(req["player_id"]);
 					try {
+						if (player != null) {
+							Recover(player);
+						}
 						answer = handler(req);
+						if (player != null) {
+							Recover(player);
+						}
 					}
 					catch (Exception e) {
 						answer = Error("EN_010", null, e.Message);
@@ -417,6 +424,7 @@ namespace GameServer
 
 		public JsonObject PlayerStatusData(Player p)
 		{
+			Recover(p);
 			return new JsonObject {
 				["hp"] = p.Hp.ToString(),
 				["max_hp"] = p.MaxHp.ToString(),
@@ -428,9 +436,31 @@ namespace GameServer
 			};
 		}
 
+		// seconds for one hp point to come back
+		public const int RecoverSeconds = 180;
+
+		// hp below max_hp comes back one point each RecoverSeconds: the points that time has earned are added (up to max_hp);
+		// NextUpDate keeps when the next one comes (the first after a full hp: next_uptime seconds if the seed has them),
+		// NextUptime its seconds left (0: hp is full)
+		public static void Recover(Player p)
+		{
+			DateTime now = DateTime.Now;
+			if (p.Hp >= p.MaxHp) {
+				p.NextUpDate = null;
+			}
+			else if (p.NextUpDate == null) {
+				p.NextUpDate = now.AddSeconds(p.NextUptime > 0 ? p.NextUptime : RecoverSeconds);
+			}
+			while (p.NextUpDate <= now) {
+				p.Hp++;
+				p.NextUpDate = p.Hp < p.MaxHp ? p.NextUpDate.Value.AddSeconds(RecoverSeconds) : null;
+			}
+			p.NextUptime = p.NextUpDate == null ? 0 : (int)Math.Ceiling((p.NextUpDate.Value - now).TotalSeconds);
+		}
+
 		// play_data {cha_hal: {...}, ...}: the player's state with each heroine, every field the client's scenes read (strings):
 		// clear_flag (her current chapter read to its end: 1), impression_level (love level), scenario_level (chapters seen),
-		// scenario21_flag, memory_cg_flag (her side story and CG memories open: 1), impression, impression_total (love points),
+		// scenario21_flag, memory_cg_flag (her side story and CG memories open: 1), impression (love points), impression_total (all ever got),
 		// piece (idol pieces), fanclub_flag (her cheering club: 0 may join, 1 member, 2 quitting),
 		// memory_touch_flag (her touch-mode memory open: 1), touch_percent (touch achievement rate 0..100; MemoryApi.cs)
 		public JsonObject PlayData(Player p)
@@ -442,7 +472,7 @@ namespace GameServer
 					["clear_flag"] = h.ClearFlag.ToString(), ["impression_level"] = h.ImpressionLevel.ToString(),
 					["scenario_level"] = h.ScenarioLevel.ToString(), ["scenario21_flag"] = h.Scenario21.ToString(),
 					["memory_cg_flag"] = h.MemoryCg.ToString(), ["impression"] = h.Impression.ToString(),
-					["impression_total"] = h.Impression.ToString(), ["piece"] = h.Piece.ToString(), ["fanclub_flag"] = h.FanclubFlag.ToString(),
+					["impression_total"] = h.ImpressionTotal.ToString(), ["piece"] = h.Piece.ToString(), ["fanclub_flag"] = h.FanclubFlag.ToString(),
 					["memory_touch_flag"] = MemoryTouchOpen(p, key) ? "1" : "0", ["touch_percent"] = TouchPercent(p, key).ToString(),
 				};
 			}

@@ -167,7 +167,8 @@ namespace GameServer
 		}
 
 		// touch_root_data {level: {type, time}} (the touches since the last call) -> each touch costs one action point,
-		// adds its up_point to her love points (at impression_max her love level goes up, to 20 at most) and collects its
+		// adds its up_point to her love points (at impression_max her love level goes up, to 20 at most, unless her story is
+		// cleared: then heroine information sets it, config/set_character_config.php) and collects its
 		// reaction; the touch that finds the surprise gives its item: surprise_data {type (number, 0), title, msg};
 		// a collected count that reaches an achievement_checkpoint gives the reward: achievement_data {clear_reward [...]}
 		// (answered again on the next call when the touch that reached it also found the surprise);
@@ -208,7 +209,7 @@ namespace GameServer
 				p.Hp = Math.Max(0, p.Hp - 1);
 				h.Impression += reaction.up;
 				h.ImpressionTotal += reaction.up;
-				while (h.Impression >= TouchSettings.ImpressionMax && h.ImpressionLevel < 20) {
+				while (h.Impression >= TouchSettings.ImpressionMax && h.ImpressionLevel < 20 && h.ClearFlag == 0) {
 					h.Impression -= TouchSettings.ImpressionMax;
 					h.ImpressionLevel++;
 				}
