@@ -81,6 +81,14 @@ public class CampaignEventTests : ServerTest
 		Assert.True(GameParameterManegerScript.instance.IsPlayCampaignScenario);
 		Assert.Equal("cp001_hal001", GameParameterManegerScript.instance.CampaignScenarioKey);
 		Assert.Equal(8, p.Hp);
+
+		// 見終えた章はキャンペーンとヒロインごとに残り、次は2話が廊下に (IzumiEncounterTableCp.json)
+		EngineHost.Run(Utage.AdvEngine.PlaySeconds + 4f);
+		Assert.Equal("Scene_EventLocMove", Application.loadedLevelName);
+		Assert.Equal(1, p.CampaignLevels["cp001"]["cha_hal"]);
+		Command("send Scene_EventLocMove CorridorButton");
+		EngineHost.Run(0.5f);
+		Assert.Equal("CP2話", Label("Scene_EventLocMove/objUICharaIcon (0)/Label"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

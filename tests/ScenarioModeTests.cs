@@ -35,6 +35,7 @@ public class ScenarioModeTests : ServerTest
 
 		EngineHost.Run(Utage.AdvEngine.PlaySeconds + 0.5f);
 		Assert.Equal(1, p.Heroines["cha_miy"].ScenarioLevel);
+		Assert.Contains("w_miy001", p.NewMemories);	//シナリオの思い出に New で加わる
 		Assert.Equal(amulets + 1, p.Items["itm_a001"]);
 		Assert.Equal(1, GameParameterManegerScript.instance.GetCharacterParameter(CharacterType.Miyu).ScenarioLevel);
 		Assert.True(Active(RewardWindow));

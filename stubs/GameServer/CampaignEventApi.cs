@@ -86,7 +86,7 @@ namespace GameServer
 		//===============================================
 
 		// campaign_key -> as adv/start_move.php (the parts asked for, play_data, moveitem_data), and
-		// character_list [{character_key, level (number, chapters of her campaign story seen: 0), point (number, the
+		// character_list [{character_key, level (number, chapters of her campaign story seen, adv/end_scenario.php), point (number, the
 		// player's campaign points with her; 100 a level)}]; a campaign the game does not have -> EN_003
 		private JsonObject StartCampaignMove(Request req)
 		{
@@ -99,8 +99,10 @@ namespace GameServer
 				return answer;
 			}
 			Dictionary<string, int> points = CampaignPoints(p, req["campaign_key"]);
+			p.CampaignLevels.TryGetValue(req["campaign_key"], out Dictionary<string, int> levels);
 			answer["character_list"] = new JsonArray(HeroineKeys.Select(key => (JsonNode)new JsonObject {
-				["character_key"] = key, ["level"] = 0, ["point"] = points.TryGetValue(key, out int point) ? point : 0,
+				["character_key"] = key, ["level"] = levels != null && levels.TryGetValue(key, out int level) ? level : 0,
+				["point"] = points.TryGetValue(key, out int point) ? point : 0,
 			}).ToArray());
 			return answer;
 		}

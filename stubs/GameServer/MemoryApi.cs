@@ -25,7 +25,8 @@ namespace GameServer
 		//===============================================
 
 		// start_cg_history: cg_datalist [{cg_key, new_flag}]; start_scenario_history: scenario_datalist [{scenario_key, new_flag}]
-		// (the unlocked ones, and for the scenarios also each heroine's chapters seen: w_hal001 ... up to her scenario_level);
+		// (the unlocked ones, with the scenarios ended since (adv/end_scenario.php), and for the scenarios also each heroine's
+		// chapters seen: w_hal001 ... up to her scenario_level);
 		// start_bgm_history: bgm_datalist [{bgm_key, new_flag}]. new_flag "1" until the gallery is left, else "0".
 		// get_playdata -> play_data (Server.PlayData)
 		private JsonObject StartHistory(Request req, string kind, string listName, string keyName)
@@ -44,7 +45,7 @@ namespace GameServer
 				}
 			}
 			JsonObject answer = Ok();
-			answer[listName] = new JsonArray(keys.Select(k => (JsonNode)new JsonObject {
+			answer[listName] = new JsonArray(keys.Distinct().Select(k => (JsonNode)new JsonObject {
 				[keyName] = k, ["new_flag"] = p.NewMemories.Contains(k) ? "1" : "0",
 			}).ToArray());
 			if (req.Flag("get_playdata")) {

@@ -65,6 +65,8 @@ namespace GameServer
 		// rankings and profile: best minigame run by area ("1".."5"), points by campaign key and heroine, the profile's look
 		public Dictionary<string, RunScore> RunScores { get; set; } = new Dictionary<string, RunScore>();
 		public Dictionary<string, Dictionary<string, int>> CampaignPoints { get; set; } = new Dictionary<string, Dictionary<string, int>>();
+		// campaign key -> heroine -> the chapters of her campaign story seen
+		public Dictionary<string, Dictionary<string, int>> CampaignLevels { get; set; } = new Dictionary<string, Dictionary<string, int>>();
 		public ProfileState Profile { get; set; } = new ProfileState();
 		// how many heroines' cheering clubs the player may be in at once
 		public int FanclubMax { get; set; } = 1;
