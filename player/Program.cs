@@ -62,7 +62,7 @@ public static class Program
 				Component c = target.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == method[0]);
 				var m = c?.GetType().GetMethod(method[1]);
 				if (m == null) output.WriteLine("not found: " + rest[0]);
-				else m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { rest.Length > 1 ? rest[1] : null });
+				else m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { rest.Length > 1 ? ButtonMessageArgument(target, method[1], rest[1]) : null });
 			}
 			EngineHost.Frame();
 			break;
@@ -70,6 +70,13 @@ public static class Program
 			GameObject field = Find(words[1]);
 			if (field == null) output.WriteLine("not found: " + words[1]);
 			else field.GetComponent<UIInput>().value = words.Length > 2 ? words[2] : "";
+			EngineHost.Frame();
+			break;
+		case "select":
+			// ポップアップリストで選ぶ: onChange が走る
+			GameObject list = Find(words[1]);
+			if (list == null) output.WriteLine("not found: " + words[1]);
+			else list.GetComponent<UIPopupList>().value = words[2];
 			EngineHost.Frame();
 			break;
 		case "slide":

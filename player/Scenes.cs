@@ -48,8 +48,11 @@ public static class Scenes
 		("Scene_Debug", "MinigameDebug", typeof(MinigameDebug)),
 	};
 
-	// シーンデータで決まっている値 (配列の長さ、色): シーン, スクリプト, フィールド, 値 (プレースホルダーの値から)
+	// シーンデータで決まっている値 (配列の長さ、色、文字列): シーン, スクリプト, フィールド, 値 (プレースホルダーの値から)
 	static readonly (string scene, Type type, string field, Func<object, object> value)[] fieldValues = {
+		("Scene_MyRoom", typeof(Scene_MyRoomInquiryScript), "mailAdress", v => "support@example.com"),
+		("Scene_MyRoom", typeof(Scene_MyRoomInviteFriendScript), "gameUrl", v => "https://example.com/hatsuuta/"),
+		("Scene_LocationMove", typeof(Scene_LocationMoveScript), "STR_SELECT_LOCATION_MASSAGE", v => "に移動しますか？"),
 		("Scene_Ranking", typeof(UserRanking), "tabFrontSprites", v => ((Array)v).Cast<object>().Take(5).Cast<UISprite>().ToArray()),
 		("Scene_Ranking", typeof(UserRanking), "tabBgButtons", v => ((Array)v).Cast<object>().Take(5).Cast<UIButton>().ToArray()),
 		("Scene_Profile", typeof(Scene_ProfileScript), "charaColor", v => new[] { Color.red, Color.blue, Color.green, Color.gray, Color.black }),
@@ -58,11 +61,30 @@ public static class Scenes
 		("Scene_MemoryTouchMode", typeof(Utage.AdvLayerManager), "Layers", v => { ((Dictionary<string, Utage.AdvLayer>)v)["中央"] = new Utage.AdvLayer(); return v; }),
 	};
 
+	// コードが開くまで閉じているウィンドウ: シーン (null はどのシーンでも), マネージャー (null はシーンのオブジェクト), 子のパス。
+	// マネージャーのものはプレハブから作られるときに閉じている
+	static readonly (string scene, Type manager, string[] paths)[] closedWindows = {
+		("Scene_MinigameResult", null, new[] { "newRecord", "overItemWindow" }),
+		("Scene_MyRoom", null, new[] { "otherMenuWindow", "recollectionWindow", "windowValidationEmptySerialCode" }),
+		("Scene_MyRoom", typeof(TutorialWindowManagerScript), new[] { "windowTutorial" }),
+		("Scene_MyRoom", typeof(RequestWriteReviewManagerScript), new[] { "windowRequestWriteReview" }),
+		("Scene_ContinuousLogin", null, new[] { "LoginCompAnime" }),
+		("Scene_Option", null, new[] { "scenarioSetting/QuestionWindowVoiceDataDownLoadAll", "scenarioSetting/CompleteWindowDownload", "scenarioSetting/NotWindowDownloadForNotWIFI",
+			"handleNameSetting/CheckEntryHandleNameWindow", "handleNameSetting/ConfirmChangeHandleNameWindow", "handleNameSetting/CheckResultWindow" }),
+		("Scene_StaffRollDebug", typeof(GameManager.StaffRollManagerScript), new[] { "staffCredit", "bgSprite", "bgStaffRollTapArea" }),
+		("Scene_HeroineInformation", null, new[] { "updateLoveLevelResultWindow" }),
+		("Scene_TouchDetail", null, new[] { "MainRate" }),
+		("Scene_MemoryCG", null, new[] { "cgGallery/CgView" }),
+		(null, typeof(GameManager.SystemWindowManagerScript), new[] { "windowGetScenarioClearRewardScript" }),
+	};
+
 	// ゲームのスクリプト (Assembly-CSharp)
 	static readonly System.Reflection.Assembly scripts = typeof(GameManager.SceneManagerScript).Assembly;
 
 	public static void Register() {
 		EngineHost.SceneScript = Find;
+		EngineHost.SceneLoaded -= CloseWindows;
+		EngineHost.SceneLoaded += CloseWindows;
 		EngineHost.SceneLoaded -= AddChildScripts;
 		EngineHost.SceneLoaded += AddChildScripts;
 		EngineHost.SceneLoaded -= WireLoveSliders;
@@ -77,10 +99,22 @@ public static class Scenes
 		EngineHost.SceneLoaded += AddMinigameStage;
 	}
 
+	// 閉じているウィンドウを閉じる。画面のマネージャー (プレハブ) の画面の向きは、作られるときの画面の向き
+	static void CloseWindows(string scene) {
+		foreach (var entry in closedWindows) {
+			if ((entry.scene ?? scene) != scene || (entry.manager != null && UnityEngine.Object.FindObjectOfType(entry.manager) != null)) continue;
+			Transform owner = entry.manager == null ? GameObject.Find(scene).transform
+				: ((Component)entry.manager.GetProperty("instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null)).transform;
+			foreach (string path in entry.paths) owner.Find(path).gameObject.SetActive(false);
+		}
+		if (UnityEngine.Object.FindObjectOfType<GameManager.ScreenManagerScript>() == null)
+			SetField(GameManager.ScreenManagerScript.instance, "screenorietntation", Screen.orientation);
+	}
+
 	//-------------------------------------------------
 	// シーンデータ: 設定画面とスタッフロール
 	//-------------------------------------------------
-	// 設定画面: タブは3つ (シナリオ設定・ハンドルネーム・コスチューム/プレイ設定) で点くのは1つ、変わると ToggleCheck。最初はシナリオ設定だけが見える。
+	// 設定画面: タブは3つ (シナリオ設定・ハンドルネーム・コスチューム/プレイ設定 (CostumePlaySettingScript)) で点くのは1つ、変わると ToggleCheck。最初はシナリオ設定だけが見える。
 	// シナリオ設定のスイッチは押すと SwitchXxx を呼んでから切り替わり、ハンドルネームの入力は変わると InputUpdate。
 	// スタッフロール: staffRoll はスタッフロールのマネージャー、絵のプレハブはフェードインとフェードアウトの TweenColor を持つ
 	static void OptionsSceneData(string scene) {
@@ -103,6 +137,7 @@ public static class Scenes
 			SetField(root, "SettingObj", new[] { scenario.gameObject, handleName.gameObject, settings[2] });
 			handleName.gameObject.SetActive(false);
 			settings[2].SetActive(false);
+			settings[2].AddComponent<CostumePlaySettingScript>();
 			foreach (string kind in new[] { "sound", "animation", "voiceSave", "highResolution", "femaleVoice", "maleVoice" })
 				((ToggleSpriteButton)Field(scenario, kind + "ToggleButton")).onClick.Add(new EventDelegate(scenario, "Switch" + char.ToUpper(kind[0]) + kind.Substring(1)));
 			handleName.inputLabel.onChange.Add(new EventDelegate(handleName, "InputUpdate"));
@@ -336,7 +371,28 @@ public static class Scenes
 			}
 		}
 		if (scene == "Scene_TouchMode" || scene == "Scene_EventTouchMode") AddTouchModeSceneData(GameObject.Find(scene));
+		if (scene == "Scene_Ranking") AddRankingTabsAndSort(GameObject.Find(scene).GetComponent<UserRanking>());
+		if (scene == "Scene_MemoryCG") GameObject.Find(scene).transform.Find("cgGallery/CgView").parent = GameObject.Find(scene).transform;	// CG ビューはギャラリーの外
+		if (scene == "Scene_GeneralForum") SetField(GameManager.PageNoManagerScript.instance, "rangePagingLinkRange", 2);	// ページリンクは前後2ページまで
 		if (scene == "Scene_MemoryTouchMode") GameManager.TextAdvManagerScript.instance.AdvEngine.gameObject.name = "AdvEngine";
+	}
+
+	// ランキング: ヒロインのタブ (tabBgButtons) はそれぞれのヒロインを持ち、押すとタブを OnClickSelectTabCharacter に渡す。
+	// 並べ替えのドロップリスト (好感度・スコア) は変わると OnValueChangeSortRankingDropList (そのリスト)
+	static void AddRankingTabsAndSort(UserRanking ranking) {
+		var tabs = (UIButton[])Field(ranking, "tabBgButtons");
+		for (int i = 0; i < tabs.Length; i++) {
+			tabs[i].gameObject.AddComponent<EventRankingCharacterInfo>().TabCharacterSelectKind = (GameManager.CharacterType)i;
+			var call = new EventDelegate(ranking, "OnClickSelectTabCharacter");
+			call.parameters[0].obj = tabs[i].gameObject;
+			tabs[i].onClick.Add(call);
+		}
+		foreach (string list in new[] { "objSortDropListTouchMode", "objSortDropListMiniGame" }) {
+			var popup = ((GameObject)Field(ranking, list)).AddComponent<UIPopupList>();
+			var call = new EventDelegate(ranking, "OnValueChangeSortRankingDropList");
+			call.parameters[0].obj = popup;
+			popup.onChange.Add(call);
+		}
 	}
 
 	// タッチモード: 画面の向きを見るマネージャーの oMainManager はシーンのオブジェクト、Utage のエンジンのオブジェクトの名前は AdvEngine、
