@@ -61,8 +61,8 @@ public static class Scenes
 		("Scene_MemoryTouchMode", typeof(Utage.AdvLayerManager), "Layers", v => { ((Dictionary<string, Utage.AdvLayer>)v)["中央"] = new Utage.AdvLayer(); return v; }),
 	};
 
-	// コードが開くまで閉じているウィンドウ: シーン (null はどのシーンでも), マネージャー (null はシーンのオブジェクト), 子のパス。
-	// マネージャーのものはプレハブから作られるときに閉じている
+	// コードが開くまで閉じているウィンドウ: シーン, マネージャー (null はシーンのオブジェクト), 子のパス。
+	// シーンが null のもの (マネージャーのプレハブのもの) はマネージャーが作られるときに閉じている
 	static readonly (string scene, Type manager, string[] paths)[] closedWindows = {
 		("Scene_MinigameResult", null, new[] { "newRecord", "overItemWindow" }),
 		("Scene_MyRoom", null, new[] { "otherMenuWindow", "recollectionWindow", "windowValidationEmptySerialCode" }),
@@ -102,7 +102,7 @@ public static class Scenes
 	// 閉じているウィンドウを閉じる。画面のマネージャー (プレハブ) の画面の向きは、作られるときの画面の向き
 	static void CloseWindows(string scene) {
 		foreach (var entry in closedWindows) {
-			if ((entry.scene ?? scene) != scene || (entry.manager != null && UnityEngine.Object.FindObjectOfType(entry.manager) != null)) continue;
+			if ((entry.scene ?? scene) != scene || (entry.scene == null && UnityEngine.Object.FindObjectOfType(entry.manager) != null)) continue;
 			Transform owner = entry.manager == null ? GameObject.Find(scene).transform
 				: ((Component)entry.manager.GetProperty("instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null)).transform;
 			foreach (string path in entry.paths) owner.Find(path).gameObject.SetActive(false);

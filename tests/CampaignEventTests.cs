@@ -38,7 +38,6 @@ public class CampaignEventTests : ServerTest
 		Command("send " + Window + " TouchYes");
 		EngineHost.Run(1f);
 		Assert.Equal("Scene_EventTouchMode", Application.loadedLevelName);
-		Hide(Reward);
 		EngineHost.Run(3f);
 	}
 

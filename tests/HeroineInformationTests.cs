@@ -11,7 +11,7 @@ public class HeroineInformationTests : ServerTest
 	void OpenHeroineInformation(string playerId = "100001") {
 		LogIn(playerId);
 		EngineHost.LoadFirstScene(Scene);
-		Hide(Scene + "/updateLoveLevelResultWindow", Scene + "/objWindowScenarioCompleMessage", Scene + "/buttonUpdate");
+		Hide(Scene + "/objWindowScenarioCompleMessage", Scene + "/buttonUpdate");
 		EngineHost.Run(1f);
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -38,10 +38,12 @@ public class MemoryTests : ServerTest
 		Assert.Equal(2, Number("Scene_MemoryCG/cgGallery/cgRateNow"));
 		Assert.Equal(4, Number("Scene_MemoryCG/cgGallery/cgRateMax"));
 
+		Assert.False(Active("Scene_MemoryCG/CgView"));
 		Command("send Scene_MemoryCG/cgGallery OnTap " + grid + "/1");
 		EngineHost.Run(0.5f);
-		UtageUiCgGalleryViewer viewer = Program.Find("Scene_MemoryCG/cgGallery/CgView").GetComponent<UtageUiCgGalleryViewer>();
+		UtageUiCgGalleryViewer viewer = Program.Find("Scene_MemoryCG/CgView").GetComponent<UtageUiCgGalleryViewer>();
 		Assert.Equal("cg_hal_02", viewer.Data.ThumbnailPath);
+		Assert.True(Active("Scene_MemoryCG/CgView"));
 		Assert.False(Active("Scene_MemoryCG/cgGallery/UI"));
 
 		// 戻ると終わりを伝え、新しい CG は新しくなくなる

@@ -100,6 +100,19 @@ public class MinigamePlayTests : ServerTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// 最高記録に届かず、アイテムもあふれない走りのリザルトは新記録もあふれのウィンドウも出さない
+	[Fact]
+	public void ResultWithoutNewRecordOrOverflowKeepsThoseWindowsClosed() {
+		Play(stage: 3);
+		server.FindPlayer("100001").RunScores["1"].HighScore = 99999;
+		EngineHost.Run(11f);
+		DrawLottery();
+		EngineHost.Run(1f);
+		Assert.Equal(R, Application.loadedLevelName);
+		Assert.False(Active(R + "/newRecord"));
+		Assert.False(Active(R + "/overItemWindow"));
+	}
+
 	[Fact]
 	public void DebugWindowPlaysTheStageAndQTogglesThePanel() {
 		LogIn();

@@ -146,8 +146,6 @@ public class MyRoomTests : ServerTest
 	public void ReviewRequestShownWhenOutOfActionPointsAndNeverShowIsKept() {
 		server.FindPlayer("100001").Hp = 0;
 		server.FindPlayer("100001").InfoRead = 2;
-		RequestWriteReviewManagerScript review = RequestWriteReviewManagerScript.instance;
-		Hide("RequestWriteReviewManagerScript/windowRequestWriteReview");
 		Random.InitState(0);
 		for (int i = 0; i < 30 && !Active("RequestWriteReviewManagerScript/windowRequestWriteReview"); i++) OpenMyRoom();
 		Assert.True(Active("RequestWriteReviewManagerScript/windowRequestWriteReview"));
@@ -156,7 +154,7 @@ public class MyRoomTests : ServerTest
 		Assert.Contains("review_002", server.FindPlayer("100001").DefaultPresents);
 		Assert.False(Active("RequestWriteReviewManagerScript/windowRequestWriteReview"));
 
-		review.CheckRequestReviewWriteState();
+		RequestWriteReviewManagerScript.instance.CheckRequestReviewWriteState();
 		EngineHost.Run(0.5f);
 		Assert.False(Active("RequestWriteReviewManagerScript/windowRequestWriteReview"));
 	}

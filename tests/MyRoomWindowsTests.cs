@@ -78,7 +78,6 @@ public class MyRoomWindowsTests : ServerTest
 		Player p = OpenMyRoom();
 		Command("send Scene_MyRoom InputInvitationCodeButton");
 		EngineHost.Run(0.5f);
-		Hide(Room + "windowValidationEmptySerialCode");
 		server.RequestLog.Clear();
 		Command("send Scene_MyRoom OnClickButtonInputSerialCodeOk");
 		Assert.True(Active(Room + "windowValidationEmptySerialCode"));

@@ -24,15 +24,13 @@ public class OptionsTests : ServerTest
 		EngineHost.Run(1.5f);
 		Assert.Equal(Option, Application.loadedLevelName);
 		Hide(Scenario + "/QuestionWindowChangeVoiceDataStyleForNoData", Scenario + "/QuestionWindowChangeVoiceDataStyleForSaveData",
-			Scenario + "/QuestionWindowVoiceDataDownLoadAll", Scenario + "/OKWindowChangeVoiceDataStyleForNoData",
-			Scenario + "/OKWindowChangeVoiceDataStyleForSaveData", Scenario + "/NotWindowDownloadForNotWIFI", Scenario + "/CompleteWindowDownload");
+			Scenario + "/OKWindowChangeVoiceDataStyleForNoData", Scenario + "/OKWindowChangeVoiceDataStyleForSaveData");
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	// ハンドルネームのタブを開く
 	void OpenNameTab() {
 		Command("send " + Option + "/toggleHandleNameSetting OnClick");
-		Hide(Name + "/CheckEntryHandleNameWindow", Name + "/CheckResultWindow", Name + "/ConfirmChangeHandleNameWindow");
 	}
 
 	static bool IsOn(string toggle) {

@@ -21,11 +21,9 @@ public class RankingTests : ServerTest
 		return Program.Find("Scene_Ranking/objGridRanking").GetComponentsInChildren<UserRankingCell>().Select(c => c.HandleName).ToArray();
 	}
 
-	// ドロップリストで選ぶ (リストの onChange がするように)
+	// ドロップリストで選ぶ
 	static void Sort(string value) {
-		UIPopupList popup = Program.Find("Scene_Ranking/objSortDropListTouchMode").GetComponent<UIPopupList>();
-		popup.value = value;
-		Scene_Ranking.instance.GetComponent<UserRanking>().OnValueChangeSortRankingDropList(popup);
+		Command("select Scene_Ranking/objSortDropListTouchMode " + value);
 		EngineHost.Run(0.5f);
 	}
 
@@ -43,10 +41,8 @@ public class RankingTests : ServerTest
 		Assert.Equal("自分の順位", Label("Scene_Ranking/uiLabelSortDropListTouchMode"));
 		Assert.Equal("ranking/start_impression_ranking.php EN_000", server.RequestLog.Last());
 
-		// 美夢のタブ、ミニゲームのスコア
-		var tab = new GameObject("tabMiyu").AddComponent<EventRankingCharacterInfo>();
-		tab.TabCharacterSelectKind = CharacterType.Miyu;
-		Scene_Ranking.instance.GetComponent<UserRanking>().OnClickSelectTabCharacter(tab.gameObject);
+		// 美夢のタブ (ボタンがタブを渡す)、ミニゲームのスコア
+		Command("send Scene_Ranking UserRanking.OnClickSelectTabCharacter Scene_Ranking/tabBgButtons (1)");
 		EngineHost.Run(0.5f);
 		Assert.Equal(new[] { "ファン02", "ファン07", "ファン12", "ファン17", "ファン22", "ファン27", "Miyu fan" }, Names());
 		Command("send Scene_Ranking UserRanking.OnClickButtonScoreRanking");

@@ -29,7 +29,6 @@ public class ScenarioModeTests : ServerTest
 		p.Heroines["cha_miy"].ScenarioLevel = 0;
 		int amulets = p.Items["itm_a001"];
 		OpenScenario(CharacterType.Miyu);
-		Hide(RewardWindow);
 		Assert.Equal("w_miy001", Engine.Played.Last());
 		Assert.False(Engine.IsEndScenario);
 
@@ -106,7 +105,6 @@ public class ScenarioModeTests : ServerTest
 		server.FindPlayer("100001").Heroines["cha_hal"].ScenarioLevel = 20;
 		GameParameterManegerScript.instance.GetCharacterParameter(CharacterType.Haruka).ScenarioLevel = 20;
 		OpenScenario(CharacterType.Haruka);
-		Hide(RewardWindow);
 		Assert.Equal("w_hal020", Engine.Played.Last());
 		EngineHost.Run(Utage.AdvEngine.PlaySeconds + 1.5f);
 		Assert.Equal("Scene_MyRoom", Application.loadedLevelName);
@@ -135,7 +133,6 @@ public class ScenarioModeTests : ServerTest
 		p.Tutorial = (int)TutorialProgressState.TouchModeEnd;
 		OpenScenario(CharacterType.Haruka);
 		Assert.Equal((int)TutorialProgressState.FirstPlayScenario, p.Tutorial);
-		Hide(RewardWindow);
 		EngineHost.Run(Utage.AdvEngine.PlaySeconds + 0.5f);
 		Command("send " + RewardWindow + " TouchOK");
 		EngineHost.Run(1f);

@@ -23,7 +23,6 @@ public class TouchModeTests : ServerTest
 		Command("send " + Window + " TouchYes");
 		EngineHost.Run(1f);
 		Assert.Equal("Scene_TouchMode", Application.loadedLevelName);
-		Hide(Reward);
 		EngineHost.Run(3f);
 	}
 
@@ -39,7 +38,9 @@ public class TouchModeTests : ServerTest
 
 	[Fact]
 	public void TouchingHeroineCountsReactionsSurpriseAndEndsBackToLocationMove() {
+		Screen.orientation = ScreenOrientation.Portrait;	// 端末は縦で始まり、タッチモードは初めから横
 		OpenTouchMode();
+		Assert.True(Active("Scene_TouchMode/MoveButton"));
 		Player p = server.FindPlayer("100001");
 		Assert.Contains("touch/start_touchmode.php EN_000", server.RequestLog);
 		Assert.Equal(8, Number("Scene_TouchMode/ObjLifePoit"));
@@ -121,6 +122,7 @@ public class TouchModeTests : ServerTest
 		Assert.False(Active("Scene_TouchDetail/oUI_FACE/oHarts (1)"));
 		Assert.Equal(2, Number("Scene_TouchDetail/RatePercent"));
 
+		Assert.False(Active("Scene_TouchDetail/MainRate"));
 		Command("send Scene_TouchDetail onClickChangeMode");
 		Assert.True(Active("Scene_TouchDetail/MainRate"));
 		Assert.False(Active("Scene_TouchDetail/MainDetail"));
