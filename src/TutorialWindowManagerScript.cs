@@ -61,6 +61,7 @@ public class TutorialWindowManagerScript : SingletonMonoBehaviourScript<Tutorial
 	/// 次へ (最後のページなら閉じる)
 	/// </summary>
 	public void OnClickButtonNext() {
+		if (!isOpend) return;	// 閉じているウィンドウのボタンは押せない
 		pageNo++;
 		if (pageNo < jsonPages.Count) {
 			SetPage();

@@ -20,6 +20,9 @@ public class MyRoomTests : ServerTest
 		Assert.Equal(0, Counter("presentNumberCounter"));
 		Assert.Equal("02:59", Label("Scene_MyRoom/uiMaster/RecoveryTimer"));
 		Assert.True(CharacterManager.instance.GetDisp("遙香", "制服"));
+		Assert.False(Active("TutorialWindowManagerScript/windowTutorial"));
+		Command("send TutorialWindowManagerScript OnClickButtonNext");	// 閉じたウィンドウのボタン
+		Assert.Empty(EngineHost.Exceptions);
 
 		// バナーは左右に送れる
 		UICenterOnChild center = Program.Find("Scene_MyRoom/uiCenterOnChildBanner").GetComponent<UICenterOnChild>();
