@@ -157,9 +157,8 @@ public class CheerleadingClubTests : ServerTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// コスプレ設定: タイトルでログインして持っている衣装を知り、遙香の制服を選んで更新すると set_cosplay_config.php でサーバーが覚え、OK のウィンドウが出る
-	[Fact]
-	public void CostumePlaySettingChoosesCostumeAndServerKeepsIt() {
+	// タイトルでログインし (持っている衣装と着ている衣装を知る)、応援部からコスプレ設定のある設定を開く
+	void LogInAndOpenClubSetting() {
 		PlayerPrefs.SetString("UserId", "100001");
 		GameParameterManegerScript.instance.SetTutorialFlgALL();
 		OpenTitle();
@@ -168,6 +167,12 @@ public class CheerleadingClubTests : ServerTest
 		Command("send SceneManagerScript ChangeNextScene Scene_CheerleadingClubTop");
 		EngineHost.Run(2f);
 		OpenClubSetting();
+	}
+
+	// コスプレ設定: タイトルでログインして持っている衣装を知り、遙香の制服を選んで更新すると set_cosplay_config.php でサーバーが覚え、OK のウィンドウが出る
+	[Fact]
+	public void CostumePlaySettingChoosesCostumeAndServerKeepsIt() {
+		LogInAndOpenClubSetting();
 		string tab = Setting + "/costumePlaySetting";
 		Assert.False(Program.Find(tab + "/updateCostumeButton").GetComponent<UIButton>().isEnabled);
 
@@ -186,5 +191,22 @@ public class CheerleadingClubTests : ServerTest
 		Command("send " + tab + " OKButtonForOKWindowForUpdateButton");
 		Assert.False(Program.Find(tab + "/updateCostumeButton").GetComponent<UIButton>().isEnabled);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// 着ている衣装はログインでサーバーから知ってタブに出る。美夢の私服だけ変えて更新しても、ほかのヒロインの衣装 (クライアントの知らないものも) は残る
+	[Fact]
+	public void WornCostumesComeWithLoginAndUpdateKeepsOthers() {
+		GameServer.Player p = server.FindPlayer("100001");
+		p.Heroines["cha_hal"].Uniform = "itm_d021";
+		LogInAndOpenClubSetting();
+		string tab = Setting + "/costumePlaySetting";
+		Assert.Equal("遙香の私服", Label(tab + "/LabelHarukaButtonForUniform"));
+		p.Heroines["cha_kyo"].StandardCloth = "itm_d025";
+		Command("send " + tab + " MiyuButtonForStandardCloth");
+		EngineHost.Run(0.5f);
+		Command("send " + tab + " OKButtonForChangeCostumeWindow");
+		Command("send " + tab + " UpdateCostumeButton");
+		EngineHost.Run(1f);
+		Assert.Equal(new[] { "itm_d021", "itm_d022", "itm_d025" }, new[] { p.Heroines["cha_hal"].Uniform, p.Heroines["cha_miy"].StandardCloth, p.Heroines["cha_kyo"].StandardCloth });
 	}
 }

@@ -437,6 +437,9 @@ namespace GameManager
 				//回想のタッチモード: 開いているか・達成率
 				param.IsOpenMemoryTouchFflg = Field(character, "memory_touch_flag") == "1";
 				param.TouchAchievementRate = CalcManagerScript.GetIntFromString(Field(character, "touch_percent"));
+				//コスプレ設定: 制服・私服として着ている衣装
+				param.ItemIdForUniform = Field(character, "cosplay_2");
+				param.ItemIdForStandardCloth = Field(character, "cosplay_3");
 			}
 			return true;
 		}

@@ -121,7 +121,7 @@ namespace GameServer
 		}
 
 		// cosplay_2[cha_hal] (uniform), cosplay_3[cha_hal] (standard cloth), ... for each heroine: the costume she wears
-		// ("" none) -> kept as HeroineState.Uniform / StandardCloth; nothing more
+		// ("" keeps what she wears) -> kept as HeroineState.Uniform / StandardCloth; nothing more
 		// a costume the player does not hold, or not hers -> EN_003 (nothing kept)
 		private JsonObject SetCosplayConfig(Request req)
 		{
@@ -137,10 +137,10 @@ namespace GameServer
 				}
 			}
 			foreach (string key in HeroineKeys) {
-				if (req.Form.ContainsKey("cosplay_2[" + key + "]")) {
+				if (req["cosplay_2[" + key + "]"].Length > 0) {
 					Heroine(p, key).Uniform = req["cosplay_2[" + key + "]"];
 				}
-				if (req.Form.ContainsKey("cosplay_3[" + key + "]")) {
+				if (req["cosplay_3[" + key + "]"].Length > 0) {
 					Heroine(p, key).StandardCloth = req["cosplay_3[" + key + "]"];
 				}
 			}

@@ -433,6 +433,7 @@ namespace GameServer
 		// scenario21_flag, memory_cg_flag (her side story and CG memories open: 1), impression, impression_total (love points),
 		// piece (idol pieces), fanclub_flag (her cheering club: 0 may join, 1 member, 2 quitting),
 		// memory_touch_flag (her touch-mode memory open: 1), touch_percent (touch achievement rate 0..100; MemoryApi.cs)
+		// cosplay_2, cosplay_3 (item keys of the costumes she wears as uniform and standard cloth, "" none)
 		public JsonObject PlayData(Player p)
 		{
 			var playData = new JsonObject();
@@ -444,6 +445,7 @@ namespace GameServer
 					["memory_cg_flag"] = h.MemoryCg.ToString(), ["impression"] = h.Impression.ToString(),
 					["impression_total"] = h.Impression.ToString(), ["piece"] = h.Piece.ToString(), ["fanclub_flag"] = h.FanclubFlag.ToString(),
 					["memory_touch_flag"] = MemoryTouchOpen(p, key) ? "1" : "0", ["touch_percent"] = TouchPercent(p, key).ToString(),
+					["cosplay_2"] = h.Uniform, ["cosplay_3"] = h.StandardCloth,
 				};
 			}
 			return playData;

@@ -403,6 +403,7 @@ public class Scene_TitleScript : BaseClass.Scene_BaseScript<Scene_TitleScript>
         param.Add("get_playerstatus", "1");
         param.Add("get_itemlist", "1");
         param.Add("get_config", "1");
+        param.Add("get_playdata", "1");
         //HTTP アクセス スタート
         HttpAccessApiManagerScript.instance.HttpAccessStart(GameManager.HTTPAccessType.CheckLogin,
                                                               param,
@@ -432,7 +433,8 @@ public class Scene_TitleScript : BaseClass.Scene_BaseScript<Scene_TitleScript>
             if (GameParameterManegerScript.instance.SetPlayerDataFromJson(player_data) &&
                 GameParameterManegerScript.instance.SetPlayerStatusDataFromJson(playerstatus_data, false) &&
                 GameParameterManegerScript.instance.CreateItemList(item_list) &&
-                GameParameterManegerScript.instance.SetConfigDataFromJson(config_list))
+                GameParameterManegerScript.instance.SetConfigDataFromJson(config_list) &&
+                GameParameterManegerScript.instance.SetCharcterDataFromJson(json.GetField("play_data")))
             {
 
 
