@@ -25,7 +25,7 @@ public class ItemListItemPrefabScript : MonoBehaviour
 	public void CreateView(stItemsParameters param, bool isBuy) {
 		itemParameter = param;
 		labelName.text = param.ItemName;
-		labelNum.text = isBuy ? param.CoinPrice.ToString() + "コイン" : param.Num.ToString() + "個";
+		labelNum.text = !isBuy ? param.Num.ToString() + "個" : param.CategoryId == Items_CategoryId.Coin ? "￥" + param.YenPrice.ToString() : param.CoinPrice.ToString() + "コイン";
 		Select(false);
 	}
 

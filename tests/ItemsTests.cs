@@ -61,6 +61,17 @@ public class ItemsTests : ServerTest
 		Assert.Equal(2, Value(Status + "/NumNow_ValueViewForNoraml"));
 	}
 
+	// ショップのコインのタブは、コインの商品をコインストアと同じ円の値段で並べる
+	[Fact]
+	public void CoinTabShowsYenPrices() {
+		Open("send Scene_MyRoom ItemButton", "Scene_Items");
+		Command("send Scene_Items ShopButton");
+		EngineHost.Run(1f);
+		Command("send Scene_Items BuyCoinButton");
+		EngineHost.Run(1f);
+		Assert.Equal(new[] { "￥120", "￥480", "￥1800" }, Program.Find("Scene_Items/uigrid").transform.Cast<Transform>().Select(t => t.Find("labelNum").GetComponent<UILabel>().text));
+	}
+
 	// プレゼントは対象のヒロインの好感度を上げ、お守りはヒロインを送る。使い切ると一覧から消え、何も選ばれていなければ使えない
 	[Fact]
 	public void TargetedItemsGoToTheirHeroineAndNoneLeftCannotBeUsed() {
