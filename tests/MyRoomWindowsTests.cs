@@ -72,6 +72,21 @@ public class MyRoomWindowsTests : ServerTest
 		Assert.Equal("30コイン", Label(Room + "uiLabelCoinCountTotalFree"));
 	}
 
+	// 履歴は12か月ずつのページ: 空でも開き、12か月ちょうどは1ページ (次へでも同じ12か月)、13か月目は2ページ目に1つ
+	[Fact]
+	public void CoinHistoryPagesTwelveMonthsEach() {
+		Player p = OpenMyRoom();
+		p.CoinHistory.Clear();
+		foreach (int months in new[] { 0, 12, 13 }) {
+			while (p.CoinHistory.Count < months) p.CoinHistory.Add(new CoinRecord { Date = (2000 + p.CoinHistory.Count) + "-01-01 00:00:00", Coin = 1 });
+			Command("send Scene_MyRoom CoinPurchaseHistoryButton");
+			EngineHost.Run(0.5f);
+			Command("send Scene_MyRoom OnClickButtonPageNext Scene_MyRoom");
+			Assert.Equal(months == 12 ? 12 : months % 12, Program.Find(Room + "gridCoinHistoryDate").transform.childCount);
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// 空のコードはサーバーへ送らず確認ウィンドウ、知らないコードと二度目はサーバーのメッセージで断られる
 	[Fact]
 	public void SerialCodeGivesRewardOnceAndEmptyOrUnknownIsRefused() {

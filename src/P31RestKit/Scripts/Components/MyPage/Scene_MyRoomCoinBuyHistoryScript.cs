@@ -304,7 +304,7 @@ public class Scene_MyRoomCoinBuyHistoryScript : MonoBehaviour
 
         if (elementCount > 0)
         {
-            allPageCount = (elementCount / onePageElementCount) + 1;
+            allPageCount = ((elementCount - 1) / onePageElementCount) + 1;
         }
         else
         {
@@ -832,7 +832,7 @@ public class Scene_MyRoomCoinBuyHistoryScript : MonoBehaviour
         SingletonMonoBehaviourScript<GameManager.PageNoManagerScript>.instance.DetachGridRootChildObject(gridCoinHistoryDate, true);
 
         // 開始ページ番号と、一ページあたりのリンク数から、開始位置を取得する
-        int StartRef = (StartPageNo - 1) / ONE_PAGE_LINK_COUNT;
+        int StartRef = Mathf.Max(pageNoCurrentCoinHistoryDate - 1, 0) * ONE_PAGE_LINK_COUNT;
         int EndRef = StartRef + ONE_PAGE_LINK_COUNT;
 
         if (EndRef > listCoinHistoryDate.Count)
