@@ -61,6 +61,15 @@ public class ShopTests : ServerTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// 商品は sort の大きい順に並ぶ
+	[Fact]
+	public void ItemsAreOrderedBySortGreaterFirst() {
+		server.Shop.ShopItems.Single(s => s.ShopitemKey == "itm_a008").Sort = "99";
+		OpenShop();
+		Command("send " + Window + " ConsumableItemButton");
+		Assert.Equal("ルーペ", Names(Window + "/uigrid")[0]);
+	}
+
 	// 商品を選ぶと購入確認、OK でサーバーがコインを取ってアイテムを足し、コインの表示が追い、完了ウィンドウが開く
 	[Fact]
 	public void BuyingWithCoinsTakesCoinsAndAddsItem() {

@@ -93,7 +93,7 @@ namespace GameManager
 							{
 								if(  shopparam.SortID > shopList[cnt].SortID )
 								{
-									target = i;
+									target = cnt;
 									break;
 								}
 							}
