@@ -115,6 +115,18 @@ public class GeneralForumTests : ServerTest
 		Assert.Equal(new[] { "遙香ちゃんについて語ろう(21)" }, Titles());
 	}
 
+	// 2ページ目で検索しても結果の1ページ目から出す
+	[Fact]
+	public void SearchFromSecondPageStartsAtFirstPage() {
+		OpenForum();
+		Command("send " + Forum + "buttonPagingNext OnClick");
+		EngineHost.Run(0.5f);
+		Command("type " + Forum + "inputSearchWord 遙香");
+		Command("send Scene_GeneralForum OnClickButtonSearchWord");
+		EngineHost.Run(0.5f);
+		Assert.Equal(new[] { "遙香ちゃんについて語ろう(21)" }, Titles());
+	}
+
 	// スレッドを開くと書き込みが20件ずつ並び、書き込み・返信はサーバーと一覧に増え、スタンプのウィンドウが開く
 	[Fact]
 	public void ThreadListsPostsInPagesAndTakesPostsRepliesAndStamps() {

@@ -396,6 +396,7 @@ public class Scene_GeralForumAllBbsThreadScript : MonoBehaviour {
 	/// <param name="searchWord">検索ワード.</param>
 	public void SearchThreadList(string searchWord){
 		searchThreadWord = searchWord;
+		currentThreadPageNo = DEFAULT_PAGE_NO_THRED_EXISTS;
 		StartCoroutine(APIRequestAllBbsThread(currentThreadPageNo));
 	}
 
