@@ -25,6 +25,7 @@ public class MyRoomCharacterManager : MonoBehaviour
 		}
 		string charaId = CharacterManager.instance.CharaType2ID(MYROOM_CHARACTER);
 		if (CharacterManager.instance.GetCharaObject(charaId, MYROOM_COSTUME) == null) {
+			CharacterManager.instance.Delete_Chara(charaId);	//前にマイルームで読み込んだ枠 (シーンと一緒に消えた) を空ける
 			CharacterManager.instance.Load_Chara(charaId, MYROOM_COSTUME);
 		}
 		CharacterManager.instance.SetDisp(charaId, MYROOM_COSTUME, true);

@@ -78,6 +78,20 @@ public class TouchModeTests : ServerTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// マイルームに何度入っても (入るたびに遙香を読み込む)、次のタッチモードで会ったヒロインを読み込んで触れる
+	[Fact]
+	public void ManyMyRoomEntriesLeaveRoomForTheHeroineMet() {
+		OpenMyRoom();
+		for (int i = 0; i < 5; i++) {
+			Command("send SceneManagerScript ChangeNextScene Scene_MyRoom");
+			EngineHost.Run(1.5f);
+		}
+		OpenTouchMode();
+		TapHead();
+		Assert.Empty(EngineHost.Exceptions);
+		Assert.Equal("+3", Label("Scene_TouchMode/objPointUI"));
+	}
+
 	[Fact]
 	public void ItemWindowLifeAndAmuletItemsAndShopButton() {
 		OpenTouchMode();
