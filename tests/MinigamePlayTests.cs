@@ -211,6 +211,12 @@ public class MinigamePlayTests : ServerTest
 		Command("send " + W + "/yesButton OnClick");
 		Assert.True(Active(M + "/MinigameFukubikiTicketManager/fukubikiTicketWindow"));
 		Assert.Equal(0, Haruka.RunPoint);
+		// 金の福引券はショップの商品6を100コインで買う
+		Command("send " + M + "/MinigameFukubikiTicketManager OnClickBuyYesButton");
+		EngineHost.Run(1f);
+		Assert.Equal("金の福引券を1つ購入しました", Label(W + "/labelList (0)"));
+		Assert.Equal(200, server.FindPlayer("100001").FreeCoin);
+		Assert.Equal(2, server.FindPlayer("100001").Items["itm_a007"]);
 	}
 
 	// 終わりの報告は開いたランのコードでなければ断る

@@ -102,8 +102,8 @@ namespace GameServer
 		}
 
 		// shopitem_id, num -> the coins go (free coins first), the items come, the purchase is counted;
-		// answers the parts asked for (get_playerstatus, get_itemlist, get_playdata)
-		// unknown or not on sale -> EN_003; too few coins or the buy limit reached -> EN_014
+		// answers the parts asked for (get_playerstatus, get_itemlist, get_playdata) and item_list always (the minigame's
+		// gold ticket window, shopitem_id 6, reads it without asking); unknown or not on sale -> EN_003; too few coins or the buy limit reached -> EN_014
 		private JsonObject ProcessItemShop(Request req)
 		{
 			Player p = FindPlayer(req["player_id"]);
@@ -129,7 +129,9 @@ namespace GameServer
 				AddItem(p, key, num);
 			}
 			p.ShopPurchases[item.ShopitemId] = Purchases(p, item) + num;
-			return AddShopRequested(Ok(), req, p);
+			JsonObject answer = AddShopRequested(Ok(), req, p);
+			answer["item_list"] = ItemList(p);
+			return answer;
 		}
 
 		private static int Purchases(Player p, ShopItem item)
