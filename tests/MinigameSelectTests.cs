@@ -112,6 +112,13 @@ public class MinigameSelectTests : ServerTest
 		Assert.True(Program.Find(S + "/betWindowButtons (4)").GetComponent<BoxCollider>().enabled);
 	}
 
+	// 初期データの福引ptも上限 (5) まで: 金の福引券が見えて効く
+	[Fact]
+	public void SeededPointsStayWithinTheMaximum() {
+		foreach (var p in server.Players.Values)
+			foreach (var h in p.Heroines.Values) Assert.InRange(h.RunPoint, 0, 5);
+	}
+
 	// 券が無ければ使えない印が出て、それでも使うとサーバーが断る
 	[Fact]
 	public void WithoutTicketTheWindowSaysSoAndTheServerRefuses() {
