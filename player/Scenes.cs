@@ -53,6 +53,7 @@ public static class Scenes
 		("Scene_MyRoom", typeof(Scene_MyRoomInquiryScript), "mailAdress", v => "support@example.com"),
 		("Scene_MyRoom", typeof(Scene_MyRoomInviteFriendScript), "gameUrl", v => "https://example.com/hatsuuta/"),
 		("Scene_LocationMove", typeof(Scene_LocationMoveScript), "STR_SELECT_LOCATION_MASSAGE", v => "に移動しますか？"),
+		("Scene_EventLocMove", typeof(Event_LocMoveScript), "STR_SELECT_LOCATION_MASSAGE", v => "に移動しますか？"),
 		("Scene_Ranking", typeof(UserRanking), "tabFrontSprites", v => ((Array)v).Cast<object>().Take(5).Cast<UISprite>().ToArray()),
 		("Scene_Ranking", typeof(UserRanking), "tabBgButtons", v => ((Array)v).Cast<object>().Take(5).Cast<UIButton>().ToArray()),
 		("Scene_Profile", typeof(Scene_ProfileScript), "charaColor", v => new[] { Color.red, Color.blue, Color.green, Color.gray, Color.black }),

@@ -61,6 +61,7 @@ public class CampaignEventTests : ServerTest
 		Command("send Scene_EventLocMove CorridorButton");
 		EngineHost.Run(0.5f);
 		Assert.Equal("場所選択の確認", SystemWindowTitle());
+		Assert.Equal("「廊下」に移動しますか？", Label(Window + "/MessageText"));
 		Command("send " + Window + " TouchYes");
 		EngineHost.Run(1f);
 		Assert.Equal("Scene_EventTouchMode", Application.loadedLevelName);
