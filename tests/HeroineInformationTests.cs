@@ -7,11 +7,10 @@ public class HeroineInformationTests : ServerTest
 {
 	const string Scene = "Scene_HeroineInformation";
 
-	// ログインしたプレイヤーでヒロイン情報を開く (シーンデータでは閉じているウィンドウとボタンは閉じておく)
+	// ログインしたプレイヤーでヒロイン情報を開く
 	void OpenHeroineInformation(string playerId = "100001") {
 		LogIn(playerId);
 		EngineHost.LoadFirstScene(Scene);
-		Hide(Scene + "/objWindowScenarioCompleMessage", Scene + "/buttonUpdate");
 		EngineHost.Run(1f);
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -88,6 +88,7 @@ public class LocationMoveTests : ServerTest
 		Player p = server.FindPlayer("100001");
 		p.Hp = 4;
 		OpenLocationMove();
+		Assert.False(Active("EncountCharacterLateManagerScript/objEncountCharacterLateManager"));	// チュートリアルが Complete でなければ出ない
 		Tap("send Scene_LocationMove OnClicLifeItmeUsed");
 		Tap("send Scene_LocationMove OnClic_itm_a001");
 		Assert.Equal("体力回復ドリンク(小)を使用しますか?", Label(Window + "/MessageText"));
@@ -107,6 +108,7 @@ public class LocationMoveTests : ServerTest
 		Assert.Equal(0, p.Items["itm_b001"]);
 		Assert.Equal("cha_hal", p.MoveItemCharacter);
 		Assert.True(Active("Scene_LocationMove/UPSprite"));
+		Assert.True(Active("EncountCharacterLateManagerScript/objEncountCharacterLateManager"));
 		Assert.Equal("50%", Label("EncountCharacterLateManagerScript/labelEncountLate (0)"));
 		Assert.Equal("12%", Label("EncountCharacterLateManagerScript/labelEncountLate (1)"));
 	}
