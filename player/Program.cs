@@ -56,6 +56,7 @@ public static class Program
 			string[] rest = words[2].Split(new[] { ' ' }, 2);
 			string[] method = rest[0].Split('.');
 			if (target == null) output.WriteLine("not found: " + words[1]);
+			else if (!target.activeInHierarchy) output.WriteLine("not active: " + words[1]);	// 閉じているウィンドウのボタンは押せない
 			else if (method.Length == 1) target.SendMessage(rest[0], rest.Length > 1 ? ButtonMessageArgument(target, rest[0], rest[1]) : null, SendMessageOptions.DontRequireReceiver);
 			else {
 				// 部品.メソッド: ボタンが1つの部品だけを呼ぶとき (同じ名前のメソッドを持つ部品が並んでいる)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public static class Scenes
@@ -62,22 +63,34 @@ public static class Scenes
 		("Scene_MemoryTouchMode", typeof(Utage.AdvLayerManager), "Layers", v => { ((Dictionary<string, Utage.AdvLayer>)v)["中央"] = new Utage.AdvLayer(); return v; }),
 	};
 
-	// コードが開くまで閉じているウィンドウ: シーン, マネージャー (null はシーンのオブジェクト), 子のパス。
-	// シーンが null のもの (マネージャーのプレハブのもの) はマネージャーが作られるときに閉じている
+	// コードが開け閉めするウィンドウは、シーンデータでは閉じている: 名前が window で始まる (obj の後でも) か終わるもの、Question・OK で始まり window を持つもの
+	// (スクリプトのフィールドなら GameObject のもの。画面の部品の、枠 objUIWindow と掲示板の本体 objPanelMainWindow は開いている)。
+	// ウィンドウのスクリプト (システムウィンドウ・ダウンロードの進み具合・シナリオクリア報酬) の付いたものも閉じている
+	static readonly Regex windowName = new Regex(@"^(obj)?window(?![0-9_])|window$|^(Question|OK)\w*window", RegexOptions.IgnoreCase);
+	static readonly string[] screenParts = { "objUIWindow", "objPanelMainWindow" };
+	static readonly Type[] windowScripts = { typeof(SystemWindowScript), typeof(DownLoadProgressWindowScript), typeof(WindowGetScenarioClearRewardScript) };
+
+	static bool PlaceholderActive(string name, Type type) {
+		if (windowScripts.Contains(type)) return false;
+		return !(type == typeof(GameObject) || type == typeof(Transform)) || !windowName.IsMatch(name) || screenParts.Contains(name);
+	}
+
+	// ほかにコードが開くまで閉じているもの: シーン, マネージャー (null はシーンのオブジェクト), 子のパス
 	static readonly (string scene, Type manager, string[] paths)[] closedWindows = {
-		("Scene_MinigameResult", null, new[] { "newRecord", "overItemWindow" }),
-		("Scene_MyRoom", null, new[] { "otherMenuWindow", "recollectionWindow", "windowValidationEmptySerialCode" }),
-		("Scene_MyRoom", typeof(TutorialWindowManagerScript), new[] { "windowTutorial" }),
-		("Scene_MyRoom", typeof(RequestWriteReviewManagerScript), new[] { "windowRequestWriteReview" }),
+		("Scene_Title", null, new[] { "inputInvitationIDWindow/inputInvitationIDResultSuccess", "inputInvitationIDWindow/inputInvitationIDResultFailed" }),
+		("Scene_MinigameResult", null, new[] { "newRecord" }),
+		("Scene_Minigame", null, new[] { "MinigameDebugManager/debugObject" }),
 		("Scene_ContinuousLogin", null, new[] { "LoginCompAnime" }),
-		("Scene_Option", null, new[] { "scenarioSetting/QuestionWindowVoiceDataDownLoadAll", "scenarioSetting/CompleteWindowDownload", "scenarioSetting/NotWindowDownloadForNotWIFI",
-			"handleNameSetting/CheckEntryHandleNameWindow", "handleNameSetting/ConfirmChangeHandleNameWindow", "handleNameSetting/CheckResultWindow" }),
+		("Scene_Option", null, new[] { "scenarioSetting/CompleteWindowDownload", "scenarioSetting/NotWindowDownloadForNotWIFI" }),
 		("Scene_StaffRollDebug", typeof(GameManager.StaffRollManagerScript), new[] { "staffCredit", "bgSprite", "bgStaffRollTapArea" }),
-		("Scene_HeroineInformation", null, new[] { "updateLoveLevelResultWindow", "objWindowScenarioCompleMessage" }),
 		("Scene_LocationMove", typeof(EncountCharacterLateManagerScript), new[] { "objEncountCharacterLateManager" }),
+		("Scene_EventLocMove", typeof(EncountCharacterLateManagerScript), new[] { "objEncountCharacterLateManager" }),
+		("Scene_EventLocMove", null, new[] { "objMaster" }),	// 場所・アイテムのウィンドウ (Scene_LocationWindow, Scene_LocationWindowItem)
+		("Scene_TouchMode", null, new[] { "objMaster" }),
+		("Scene_EventTouchMode", null, new[] { "objMaster" }),
 		("Scene_TouchDetail", null, new[] { "MainRate" }),
 		("Scene_MemoryCG", null, new[] { "cgGallery/CgView" }),
-		(null, typeof(GameManager.SystemWindowManagerScript), new[] { "windowGetScenarioClearRewardScript" }),
+		("Scene_CheerleadingClubSetting", null, new[] { "fukidashiDressUp" }),
 	};
 
 	// ゲームのスクリプト (Assembly-CSharp)
@@ -85,6 +98,7 @@ public static class Scenes
 
 	public static void Register() {
 		EngineHost.SceneScript = Find;
+		EngineHost.PlaceholderActive = PlaceholderActive;
 		EngineHost.SceneLoaded -= CloseWindows;
 		EngineHost.SceneLoaded += CloseWindows;
 		EngineHost.SceneLoaded -= AddChildScripts;
@@ -104,7 +118,7 @@ public static class Scenes
 	// 閉じているウィンドウを閉じる。画面のマネージャー (プレハブ) の画面の向きは、作られるときの画面の向き
 	static void CloseWindows(string scene) {
 		foreach (var entry in closedWindows) {
-			if ((entry.scene ?? scene) != scene || (entry.scene == null && UnityEngine.Object.FindObjectOfType(entry.manager) != null)) continue;
+			if (entry.scene != scene) continue;
 			Transform owner = entry.manager == null ? GameObject.Find(scene).transform
 				: ((Component)entry.manager.GetProperty("instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null)).transform;
 			foreach (string path in entry.paths) owner.Find(path).gameObject.SetActive(false);
@@ -360,7 +374,9 @@ public static class Scenes
 		foreach (var entry in childScripts) {
 			if (entry.scene == scene) {
 				Transform root = GameObject.Find(scene).transform;
-				(entry.path.Length == 0 ? root : root.Find(entry.path)).gameObject.AddComponent(entry.type);
+				GameObject host = (entry.path.Length == 0 ? root : root.Find(entry.path)).gameObject;
+				host.SetActive(true);	// スクリプトを持つオブジェクトは開いている (招待IDのスクリプトが開け閉めするウィンドウはその中)
+				host.AddComponent(entry.type);
 			}
 		}
 		if (scene == "Scene_ScenarioMode") AddScenarioButtons(GameObject.Find(scene).transform);

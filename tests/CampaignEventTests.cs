@@ -180,7 +180,6 @@ public class CampaignEventTests : ServerTest
 	public void EventMoveWithTooFewActionPointsOpensItemWindow() {
 		server.FindPlayer("100001").Hp = 1;
 		OpenEventLocMove();
-		Hide("Scene_EventLocMove/objMaster");
 		Command("send Scene_EventLocMove CorridorButton");
 		EngineHost.Run(0.5f);
 		Assert.Null(SystemWindowTitle());

@@ -15,8 +15,6 @@ public class CheerleadingClubTests : ServerTest
 		Command("send Scene_MyRoom CheeringButton");
 		EngineHost.Run(1f);
 		Assert.Equal(Top, Application.loadedLevelName);
-		Hide(Top + "/windowCheckJoinClub", Top + "/windowOverlabJoinClub", Top + "/windowResultJoinClub", Top + "/windowCheckQuittingClub",
-			Top + "/windowResultQuitClub", Top + "/objWindowNotJoinClubQuitingProcedure", Top + "/windowCheckUsePermit");
 		EngineHost.Run(1f);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -99,7 +97,6 @@ public class CheerleadingClubTests : ServerTest
 		PlayerPrefs.SetString("UserId", "100002");
 		GameParameterManegerScript.instance.SetTutorialFlgALL();
 		EngineHost.LoadFirstScene(Top);
-		Hide(Top + "/windowTutorialClubSummary", Top + "/windowResultJoinClub", Top + "/objWindowTutorialComplete", Top + "/windowCheckJoinClub", Top + "/touchBlockButtonReturn");
 		EngineHost.Run(1.5f);
 		Assert.Equal((int)TutorialProgressState.FirstCheerleadingClub, server.FindPlayer("100002").Tutorial);
 		Assert.True(Active(Top + "/windowTutorialClubSummary"));
@@ -123,8 +120,6 @@ public class CheerleadingClubTests : ServerTest
 		Assert.Equal("Scene_CheerleadingClubInformation", Application.loadedLevelName);
 		Command("send SceneManagerScript ChangeNextScene " + Setting);
 		EngineHost.Run(0.5f);
-		Hide(Setting + "/windowCheckCosutumeChange", Setting + "/windowResultCosutumeChange", Setting + "/fukidashiDressUp",
-			Setting + "/costumePlaySetting/ChangeCostumeWindow", Setting + "/costumePlaySetting/OKWindowForUpdateButton");
 		EngineHost.Run(1f);
 		Assert.Equal(Setting, Application.loadedLevelName);
 	}

@@ -63,7 +63,6 @@ public class GeneralForumTests : ServerTest
 		Assert.Equal("Scene_GeneralForumPortLate", Application.loadedLevelName);
 		Command("send SceneManagerScript ChangeNextScene Scene_GeneralForum");
 		EngineHost.Run(1f);
-		Hide(Forum + "windowUseAllAgreementBbs");
 		Command("send Scene_GeneralForum OnClickButtonseNavigateGeneralFormOk");
 		EngineHost.Run(1f);
 		Assert.True(Active(Forum + "windowUseAllAgreementBbs"));
@@ -100,7 +99,6 @@ public class GeneralForumTests : ServerTest
 		Command("send Scene_GeneralForum OnClickButtonStandNewThread");
 		Command("type " + Forum + "uiInputTitleNewThread 新しいスレッド");
 		Command("type " + Forum + "uiInputSubmitNewThread よろしく");
-		Hide(Forum + "windowResultCreateNewThread");
 		Command("send Scene_GeneralForum OnClickButtonCreatelNewThread");
 		EngineHost.Run(0.5f);
 		Assert.True(Active(Forum + "windowResultCreateNewThread"));
@@ -161,7 +159,6 @@ public class GeneralForumTests : ServerTest
 		Assert.Equal(">>1\nこちらこそ", server.Threads[0].Posts[3].Comments);
 		Assert.Equal(">>1", Child("gridSubmissionList", 3).Find("GridSubmissionReplyNo").GetChild(0).GetComponent<UILabel>().text);
 
-		Hide(Forum + "windowStamp");
 		Command("send Scene_GeneralForum Scene_GeneralForumSubmissionScript.OnClickStamp");
 		EngineHost.Run(0.5f);
 		Assert.True(Active(Forum + "windowStamp"));
@@ -197,7 +194,6 @@ public class GeneralForumTests : ServerTest
 		Player p = server.FindPlayer("100002");
 		p.Name = "";
 		LoadForum("100002");
-		Hide(Forum + "windowUseNavigateGeneralForm", Handle + "windowNotInputHandleName", Handle + "windowResultEntryHandleName");
 		Assert.True(Active(Handle + "windowCheckSettingHandleName"));
 		Command("send HandleNameSettingManagerScript OnClickWindowCheckSettingHandleNameOk");
 		Command("send HandleNameSettingManagerScript OnClickWindowInputHandleNameOk");
@@ -244,7 +240,6 @@ public class GeneralForumTests : ServerTest
 	public void EmptyInputIsNotSentAndOthersPostsCannotBeDeleted() {
 		OpenForum();
 		server.RequestLog.Clear();
-		Hide(Forum + "windowNotInputNewThread", Forum + "windowNotSubmission");
 		Command("send Scene_GeneralForum OnClickButtonStandNewThread");
 		Command("type " + Forum + "uiInputTitleNewThread タイトルだけ");
 		Command("send Scene_GeneralForum OnClickButtonCreatelNewThread");
@@ -271,7 +266,6 @@ public class GeneralForumTests : ServerTest
 	public void ReplyNumberLinkShowsThePostOrNotFound() {
 		OpenForum();
 		OpenThread(0);
-		Hide(Forum + "objWindowPopUpSubmissionNoReply", Forum + "objWindowNotFoundSubmission");
 		Transform link = Child("gridSubmissionList", 1).Find("GridSubmissionReplyNo").GetChild(0);
 		link.gameObject.SendMessage("OnClick");
 		EngineHost.Run(0.5f);

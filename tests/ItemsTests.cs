@@ -48,7 +48,6 @@ public class ItemsTests : ServerTest
 
 		Command("send Scene_Items ItemButton");
 		EngineHost.Run(0.5f);
-		Hide(Status + "/IsUseIItemWindow", Status + "/OKUseItemwindow");
 		Command("send Scene_Items UseButton");
 		Assert.True(Active(Status + "/IsUseIItemWindow"));
 		Assert.Equal("体力を回復しますか?", Label(Status + "/QuestionUseItemLabel"));
@@ -92,8 +91,8 @@ public class ItemsTests : ServerTest
 		Assert.Equal(System.Math.Min(100, love + 5), Server.Heroine(p, "cha_hal").Impression);
 		Assert.Equal(0, p.Items["itm_p002"]);
 		Assert.Empty(Names("Scene_Items/uigrid"));
+		Command("send " + Status + " OKUseItemOKButton");
 		int requests = server.RequestLog.Count;
-		Hide(Status + "/IsUseIItemWindow");
 		Command("send Scene_Items UseButton");
 		EngineHost.Run(0.5f);
 		Assert.False(Active(Status + "/IsUseIItemWindow"));
@@ -112,7 +111,6 @@ public class ItemsTests : ServerTest
 		const string drink = "gridItemListUse/prefabGridLine(Clone)/prefabBaseItem(Clone)";
 		Assert.Equal("[1e72fb]3個[-]", StockCount(drink));
 		Assert.Equal("[1e72fb]0個[-]", StockCount("gridItemListUse/prefabGridLine(Clone)/prefabBaseItem(Clone)#1"));
-		Hide(Stock + "/windowItemStock", Stock + "/windowResultUseItem");
 		Command("send " + Stock + "/" + drink + "/ButtonItem OnClick");
 		Assert.True(Active(Stock + "/windowItemStock"));
 		Assert.Equal("[ff0000]体力回復ドリンク(小)[-]", Label(Stock + "/uiLabelItemStockName"));
@@ -144,7 +142,6 @@ public class ItemsTests : ServerTest
 		server.FindPlayer("100001").MoveItemCharacter = "cha_miy";
 		server.FindPlayer("100001").MoveItemPlus = 50;
 		Player p = Open("send SceneManagerScript ChangeNextScene Scene_StockItmes", Stock);
-		Hide(Stock + "/windowItemStock", Stock + "/windowCheckUseItemAmulet", Stock + "/windowResultUseItem");
 		Command("send " + Stock + "/gridItemListUse/prefabGridLine(Clone)#1/prefabBaseItem(Clone)/ButtonItem OnClick");
 		Command("send " + Stock + " OnClickWindowUseItem");
 		EngineHost.Run(0.5f);
@@ -162,7 +159,6 @@ public class ItemsTests : ServerTest
 	[Fact]
 	public void ItemNotHeldLeadsToShopOrTrade() {
 		Open("send SceneManagerScript ChangeNextScene Scene_StockItmes", Stock);
-		Hide(Stock + "/windowItemStock", Stock + "/windowItemNotStock");
 		Command("send " + Stock + "/gridItemListUse/prefabGridLine(Clone)/prefabBaseItem(Clone)#1/ButtonItem OnClick");
 		Assert.True(Active(Stock + "/windowItemNotStock"));
 		Assert.False(Active(Stock + "/windowItemStock"));
@@ -186,7 +182,6 @@ public class ItemsTests : ServerTest
 		Assert.Equal("30", Label(Trade + "/uiLabelFragmentStock"));
 		Assert.True(Active(Trade + "/gridExchangeItemHaruka/prefabGridLine(Clone)/prefabExchangeItem(Clone)/ExchangeAlready"));
 		Assert.Equal("30カケラ", Label(pajamas + "/Enable/FragmentCount"));
-		Hide(Trade + "/windowItemInfo", Trade + "/windowResultExchangeItem", Trade + "/windowNotExchangeFragmentItem");
 		Command("send " + pajamas + "/Enable/ButtonItem OnClick");
 		Assert.True(Active(Trade + "/windowItemInfo"));
 		Assert.Equal("[ff0000]遙香のパジャマ[-]", Label(Trade + "/uiLabelItemExchangeName"));
@@ -209,7 +204,6 @@ public class ItemsTests : ServerTest
 		Command("send " + Trade + " OnClickTabButtonMiyu");
 		EngineHost.Run(0.5f);
 		Assert.Equal("5", Label(Trade + "/uiLabelFragmentStock"));
-		Hide(Trade + "/windowItemInfo", Trade + "/windowNotExchangeFragmentItem");
 		Command("send " + Trade + "/gridExchangeItemMiyu/prefabGridLine(Clone)/prefabExchangeItem(Clone)/Enable/ButtonItem OnClick");
 		Assert.True(Active(Trade + "/windowNotExchangeFragmentItem"));
 		Assert.False(Active(Trade + "/windowItemInfo"));

@@ -113,6 +113,17 @@ public class LocationMoveTests : ServerTest
 		Assert.Equal("12%", Label("EncountCharacterLateManagerScript/labelEncountLate (1)"));
 	}
 
+	// システムウィンドウはシーンデータでは閉じていて、そのボタンは押せない: おまじないは確かめてから使う
+	[Fact]
+	public void ClosedSystemWindowCannotBeAnsweredAndAmuletAsksFirst() {
+		OpenLocationMove();
+		Assert.Equal("not active: " + Window + "\n", Command("send " + Window + " TouchOK").Replace("\r", ""));
+		Tap("send Scene_LocationMove OnClicAmuletItmeUsed");
+		Tap("send Scene_LocationMove OnClic_itm_b001");
+		Assert.Equal("遙香のおまじないを使用しますか?", Label(Window + "/MessageText"));
+		Assert.Equal(1, server.FindPlayer("100001").Items["itm_b001"]);
+	}
+
 	// 持っていないアイテムのウィンドウ。キャンセルすれば何も使わない
 	[Fact]
 	public void AmuletWindowSaysNoneInStockAndCancelUsesNothing() {

@@ -48,6 +48,8 @@ public class MemoryTests : ServerTest
 
 		// 戻ると終わりを伝え、新しい CG は新しくなくなる
 		Assert.Contains("cg_hal_02", server.FindPlayer("100001").NewMemories);
+		Command("send Scene_MemoryCG/CgView Back");
+		EngineHost.Run(0.5f);
 		Command("send Scene_MemoryCG/cgGallery ReturnButton");
 		EngineHost.Run(2f);
 		Assert.Equal("Scene_MyRoom", Application.loadedLevelName);

@@ -50,7 +50,6 @@ public class MemoryTouchModeTests : ServerTest
 		Assert.False(Active(S + "/oBlockWindow"));
 
 		// 衣装: ウィンドウの間は隠れ、持っている衣装 (私服, 制服, 水着, メイド服) から水着を選ぶと着替えて出る
-		Hide(S + "/ChangeCostumeWindow");
 		Command("send " + S + " OnClicCostume");
 		Assert.True(Active(S + "/ChangeCostumeWindow"));
 		Assert.False(Heroine().GetVisible());

@@ -63,7 +63,6 @@ public class MinigamePlayTests : ServerTest
 	[Fact]
 	public void CarEndsTheGameAndRunPointsBuyAContinue() {
 		Play(stage: 2);
-		Hide(W + "/window");
 		EngineHost.Run(6f);
 		Assert.Equal(GameState.GameOver, Run.StateGame);
 		Assert.True(Active(W + "/window"));
@@ -144,7 +143,6 @@ public class MinigamePlayTests : ServerTest
 		Assert.Equal(M, Application.loadedLevelName);
 		Assert.Equal(GameState.Play, Run.StateGame);
 		const string D = M + "/MinigameDebugManager";
-		Hide(D + "/debugObject");
 		Command("key Q");
 		Assert.True(Active(D + "/debugObject"));
 		Command("send " + D + " NowSpeed");
@@ -159,7 +157,6 @@ public class MinigamePlayTests : ServerTest
 	[Fact]
 	public void PauseStopsTheScrollAndResumeRestartsIt() {
 		Play();
-		Hide(W + "/window");
 		Command("send " + M + "/MiniGameManager Pause");
 		Assert.True(Active(W + "/window"));
 		Transform camera = MinigameMoveManager.instance.cameraObject.transform;
@@ -205,7 +202,6 @@ public class MinigamePlayTests : ServerTest
 		Assert.Equal("Scene_MinigameStageSelect", Application.loadedLevelName);
 
 		Play(stage: 2, runPoint: 1);
-		Hide(M + "/MinigameFukubikiTicketManager/fukubikiTicketWindow");
 		EngineHost.Run(6f);
 		Assert.Equal("コンティニューしますか？\n残り福引ポイント：0ポイント\n必要ポイント：1", Label(W + "/labelList (0)"));
 		Command("send " + W + "/yesButton OnClick");

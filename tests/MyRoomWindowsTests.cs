@@ -119,7 +119,6 @@ public class MyRoomWindowsTests : ServerTest
 	[Fact]
 	public void InquiryOpensHelpWithPlayerIdAndMailsOnlyWhenAgreed() {
 		OpenMyRoom();
-		Hide(Room + "windowSelectInquiry");
 		Command("send Scene_MyRoom ContactButton");
 		EngineHost.Run(0.5f);
 		Assert.True(Active(Room + "windowSelectInquiry"));

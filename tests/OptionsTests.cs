@@ -23,8 +23,6 @@ public class OptionsTests : ServerTest
 		Command("send Scene_MyRoom OptionButton");
 		EngineHost.Run(1.5f);
 		Assert.Equal(Option, Application.loadedLevelName);
-		Hide(Scenario + "/QuestionWindowChangeVoiceDataStyleForNoData", Scenario + "/QuestionWindowChangeVoiceDataStyleForSaveData",
-			Scenario + "/OKWindowChangeVoiceDataStyleForNoData", Scenario + "/OKWindowChangeVoiceDataStyleForSaveData");
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

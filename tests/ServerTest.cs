@@ -41,11 +41,6 @@ public abstract class ServerTest : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// シーンデータでは閉じているウィンドウを閉じておく
-	protected static void Hide(params string[] paths) {
-		foreach (string path in paths) Program.Find(path).SetActive(false);
-	}
-
 	protected static bool Active(string path) {
 		GameObject go = Program.Find(path);
 		return go != null && go.activeInHierarchy;

@@ -16,7 +16,6 @@ public class ShopTests : ServerTest
 		Command("send Scene_MyRoom ShopButton");
 		EngineHost.Run(2f);
 		Assert.Equal("Scene_Shop", Application.loadedLevelName);
-		Hide(Window + "/QuestionBuyWindow", Window + "/QuestionOKBuyWindow", Window + "/QuestionCoinChargeWindow");
 		return server.FindPlayer(playerId);
 	}
 
@@ -97,10 +96,9 @@ public class ShopTests : ServerTest
 	public void CoinStoreListsProductsAndTermsAndPurchaseStaysUnpaid() {
 		Player p = OpenShop();
 		Assert.NotNull(BillingManagerScript.instance);
-		Hide(Billing + "/bg", Billing + "/ruleWindow");
 		Command("send " + Window + " CoinChargeButton");
 		EngineHost.Run(0.5f);
-		Assert.True(Active(Billing + "/bg"));
+		Assert.True(BillingManagerScript.instance.GetComponentInChildren<BillingWindowScript>().IsOpen);
 		Assert.Equal(new[] { "50コイン", "250コイン", "1000コイン" }, Names(Billing + "/uigrid"));
 		Assert.Equal("￥480", Label(Billing + "/uigrid/1/labelPrice"));
 		Command("send " + Billing + " RuleButton");
@@ -135,7 +133,6 @@ public class ShopTests : ServerTest
 	public void TooFewCoinsAsksToBuyCoins() {
 		OpenShop("100002");
 		Assert.NotNull(BillingManagerScript.instance);
-		Hide(Billing + "/bg");
 		Command("send " + Window + " ConsumableItemButton");
 		Command("send " + Window + "/uigrid/0 OnClick");
 		server.RequestLog.Clear();
@@ -147,7 +144,7 @@ public class ShopTests : ServerTest
 		Command("send " + Window + " OKButtonForCoinQuestionCoinChargeWindow");
 		EngineHost.Run(0.5f);
 		Assert.False(Active(Window + "/QuestionCoinChargeWindow"));
-		Assert.True(Active(Billing + "/bg"));
+		Assert.True(BillingManagerScript.instance.GetComponentInChildren<BillingWindowScript>().IsOpen);
 	}
 
 	// 買える数に達した商品は押せない (買ったあとも)。本編シナリオは買うと無料の販売しない商品になる。サーバーも上限を断る
@@ -162,7 +159,6 @@ public class ShopTests : ServerTest
 		Command("send " + Window + " OKButtonForQuestionOKBuyWindow");
 		Assert.Equal(1, p.ShopPurchases["12"]);
 		Assert.True(Active(Window + "/uigrid/11/objSoldOut"));
-		Hide(Window + "/QuestionBuyWindow");
 		Command("send " + Window + "/uigrid/11 OnClick");
 		Assert.False(Active(Window + "/QuestionBuyWindow"));
 		var again = server.Handle("item/process_itemshop.php", new System.Collections.Generic.Dictionary<string, string> {

@@ -44,7 +44,6 @@ public class TitleTests : ServerTest
 	public void UnknownSavedPlayerIsAskedToPlayAnew() {
 		PlayerPrefs.SetString("UserId", "555555");
 		OpenTitle();
-		Hide("Scene_Title/QuestionWindowForNewPlaying");
 		Command("send Scene_Title StartButton");
 		EngineHost.Run(1f);
 		Assert.Null(SystemWindowTitle());
@@ -77,7 +76,6 @@ public class TitleTests : ServerTest
 	[Fact]
 	public void TakeOverUnknownOrEmptyIdShowsFailure() {
 		OpenTitle();
-		Hide("Scene_Title/FailedTakeOverWindow");
 		Command("send Scene_Title TakeOverButton");
 		Command("type Scene_Title/inputTakeOver 999999");
 		Command("send Scene_Title OnOkTakeOverWindow");
@@ -128,7 +126,6 @@ public class TitleTests : ServerTest
 	[Fact]
 	public void EmptyInvitationIdOpensNotInputWindowWithoutServer() {
 		OpenTitle();
-		Hide("Scene_Title/inputInvitationIDWindow/windowNotInputInviteCode");
 		server.RequestLog.Clear();
 		Command("send Scene_Title/inputInvitationIDWindow OnPressOkinputInvitationIDWindow");
 		Assert.True(Active("Scene_Title/inputInvitationIDWindow/windowNotInputInviteCode"));
@@ -141,7 +138,6 @@ public class TitleTests : ServerTest
 		PlayerPrefs.SetString("UserId", "100002");
 		OpenTitle();
 		HandleNameSettingManagerScript manager = HandleNameSettingManagerScript.instance;
-		Hide("HandleNameSettingManagerScript/windowNotInputHandleName", "HandleNameSettingManagerScript/windowResultEntryHandleName");
 		server.RequestLog.Clear();
 		Command("send HandleNameSettingManagerScript OnClickWindowInputHandleNameOk");
 		Assert.True(Active("HandleNameSettingManagerScript/windowNotInputHandleName"));

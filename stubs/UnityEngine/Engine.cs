@@ -275,9 +275,13 @@ namespace UnityEngine
 		//-------------------------------------------------
 		// プレースホルダー (書かれていないシーンデータの代わり)
 		//-------------------------------------------------
-		internal static GameObject MakePlaceholder(string name, Transform parent, int depth) {
+		internal static GameObject MakePlaceholder(string name, Transform parent, int depth, Type type = null) {
 			var go = new GameObject(name, false) { placeholder = true, placeholderDepth = depth };
-			if (parent != null) { go.transform.parentValue = parent; parent.children.Add(go.transform); }
+			if (parent != null) {
+				go.transform.parentValue = parent;
+				parent.children.Add(go.transform);
+				go.activeSelfValue = EngineHost.PlaceholderActive?.Invoke(name, type ?? typeof(GameObject)) ?? true;
+			}
 			return go;
 		}
 		internal static FieldInfo[] SerializedFields(Type type) {
@@ -304,7 +308,7 @@ namespace UnityEngine
 				Component root = roots.FirstOrDefault(r => r.name == Application.loadedLevelName)?.components.FirstOrDefault(t.IsInstanceOfType);
 				if (root != null) return root;
 			}
-			GameObject go = parent.children.Select(c => c.go).FirstOrDefault(c => c.placeholder && c.name == name) ?? MakePlaceholder(name, parent, depth);
+			GameObject go = parent.children.Select(c => c.go).FirstOrDefault(c => c.placeholder && c.name == name) ?? MakePlaceholder(name, parent, depth, t);
 			if (t == typeof(GameObject)) return go;
 			if (t == typeof(Transform)) return go.transform;
 			return go.components.FirstOrDefault(t.IsInstanceOfType) ?? AddComponent(go, t);

@@ -14,6 +14,8 @@ namespace UnityEngine
 	{
 		// シーン名からルートスクリプトの型を返す (player が登録する)
 		public static Func<string, Type> SceneScript;
+		// 子のプレースホルダー (名前, フィールドの型) がシーンデータで開いているか (player が登録する。無ければ開いている)
+		public static Func<string, Type, bool> PlaceholderActive;
 		public static event Action<string> SceneLoaded;
 		public static event Action<string> Logged;
 		public static event Action FrameEnded;
