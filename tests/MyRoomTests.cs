@@ -57,7 +57,7 @@ public class MyRoomTests : ServerTest
 		server.Handle("adv/process_move.php", new System.Collections.Generic.Dictionary<string, string> { ["player_id"] = "100001", ["type"] = "0" });
 		OpenMyRoom();
 		Assert.Equal(8, Counter("numberStaminaCounterCurrent"));
-		Assert.InRange(RecoveryTimerManager.instance.GetRecoveryTime(), 170, 180);
+		Assert.InRange(RecoveryTimerManager.instance.GetRecoveryTime(), 590, 600);
 		Player p = server.FindPlayer("100001");
 		p.NextUpDate = System.DateTime.Now.AddSeconds(-5 * Server.RecoverSeconds);
 		Command("send SceneManagerScript ChangeNextScene Scene_MyRoom");

@@ -436,8 +436,8 @@ namespace GameServer
 			};
 		}
 
-		// seconds for one hp point to come back
-		public const int RecoverSeconds = 180;
+		// seconds for one hp point to come back (the game counts 600 s: Scene_LocationMoveScript, Scene_TouchMode)
+		public const int RecoverSeconds = 600;
 
 		// hp below max_hp comes back one point each RecoverSeconds: the points that time has earned are added (up to max_hp);
 		// NextUpDate keeps when the next one comes (the first after a full hp: next_uptime seconds if the seed has them),
