@@ -22,12 +22,12 @@ public static class Store
 	public static bool Purchase(string productId) { PurchaseRequests.Add(productId); return false; }
 }
 
-// SNS 共有の代役: 頼まれたものを記録する
+// SNS 共有の代役: 頼まれたものを記録し、ログに出す (Application.OpenURL の代役と同じく)
 public static class SocialConnector
 {
 	public enum ServiceType { Twitter, Facebook, Line }
 	public static readonly List<string> Posted = new List<string>();
-	public static void PostMessage(ServiceType type, string text) { Posted.Add(type + ": " + text); }
+	public static void PostMessage(ServiceType type, string text) { Posted.Add(type + ": " + text); UnityEngine.Debug.Log("PostMessage " + type + " " + text); }
 }
 
 // iOS の通知バッジ消去の代役
