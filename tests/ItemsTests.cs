@@ -90,7 +90,7 @@ public class ItemsTests : ServerTest
 		Command("send " + Status + " QuestionUseItemOKButton");
 		EngineHost.Run(0.5f);
 		Assert.Equal(System.Math.Min(100, love + 5), Server.Heroine(p, "cha_hal").Impression);
-		Assert.Equal(0, p.Items["itm_p002"]);
+		Assert.Equal(0, p.Items["itm_c001"]);
 		Assert.Empty(Names("Scene_Items/uigrid"));
 		int requests = server.RequestLog.Count;
 		Hide(Status + "/IsUseIItemWindow");

@@ -121,6 +121,26 @@ public class TouchModeTests : ServerTest
 		Assert.Equal("Scene_Items", Application.loadedLevelName);
 	}
 
+	// 持っているプレゼントは会ったヒロインのものが並び、贈ると (アイテム画面で使うのと同じく) サーバーで好感度が上がってアイテムから無くなる
+	[Fact]
+	public void PresentHeldIsListedAndGivenToHeroineMet() {
+		OpenTouchMode();
+		Player p = server.FindPlayer("100001");
+		Command("send Scene_TouchMode OnClicAmuletItmeUsed");
+		Assert.Equal("1個", Label("Scene_TouchMode/ObjItem (3)/StockCount"));
+		Command("send Scene_TouchMode OnClic_itm_c001");
+		EngineHost.Run(0.5f);
+		Assert.Equal("アイテム使用", SystemWindowTitle());
+		Command("send " + Window + " TouchYes");
+		EngineHost.Run(0.5f);
+		Command("send " + Window + " TouchOK");
+		EngineHost.Run(8f);
+		Assert.Equal(90, p.Heroines["cha_hal"].Impression);
+		Assert.Equal(0, p.Items["itm_c001"]);
+		Assert.Equal(90, Number("Scene_TouchMode/ObjLovePoint"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	[Fact]
 	public void TouchDetailShowsCollectedReactionsAndRateAndSwitchesView() {
 		Player p = server.FindPlayer("100001");

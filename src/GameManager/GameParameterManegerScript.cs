@@ -432,6 +432,8 @@ namespace GameManager
 				param.ScenarioEndFlg = Field(character, "clear_flag") == "1";
 				param.IsOpenScenario21Flg = Field(character, "scenario21_flag") == "1";
 				param.IsOpenMemoryCGFlg = Field(character, "memory_cg_flag") == "1";
+				//好感度ポイント (タッチモードでプレゼントを贈ったあとに読む)
+				param.LovePoint = CalcManagerScript.GetIntFromString(Field(character, "impression"));
 				//ショップ: アイドルピースの数
 				param.Piece = CalcManagerScript.GetIntFromString(Field(character, "piece"));
 				//回想のタッチモード: 開いているか・達成率
