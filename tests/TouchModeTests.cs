@@ -126,6 +126,7 @@ public class TouchModeTests : ServerTest
 	public void PresentHeldIsListedAndGivenToHeroineMet() {
 		OpenTouchMode();
 		Player p = server.FindPlayer("100001");
+		long total = p.Heroines["cha_hal"].ImpressionTotal;
 		Command("send Scene_TouchMode OnClicAmuletItmeUsed");
 		Assert.Equal("1個", Label("Scene_TouchMode/ObjItem (3)/StockCount"));
 		Command("send Scene_TouchMode OnClic_itm_c001");
@@ -136,6 +137,7 @@ public class TouchModeTests : ServerTest
 		Command("send " + Window + " TouchOK");
 		EngineHost.Run(8f);
 		Assert.Equal(90, p.Heroines["cha_hal"].Impression);
+		Assert.Equal(total + 5, p.Heroines["cha_hal"].ImpressionTotal);
 		Assert.Equal(0, p.Items["itm_c001"]);
 		Assert.Equal(90, Number("Scene_TouchMode/ObjLovePoint"));
 		Assert.Empty(EngineHost.Exceptions);

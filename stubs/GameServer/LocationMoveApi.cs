@@ -130,7 +130,9 @@ namespace GameServer
 			}
 			else if (item.Category == "21" && HeroineKeys.Contains(item.Params1)) {
 				HeroineState h = Heroine(p, item.Params1);
-				h.Impression = Math.Min(100, h.Impression + int.Parse(item.Params2));
+				int up = Math.Min(100, h.Impression + int.Parse(item.Params2)) - h.Impression;
+				h.Impression += up;
+				h.ImpressionTotal += up;
 			}
 			return AddRequested(Ok(), req, p);
 		}
