@@ -79,6 +79,7 @@ public static class Scenes
 	static readonly (string scene, Type manager, string[] paths)[] closedWindows = {
 		("Scene_Title", null, new[] { "inputInvitationIDWindow/inputInvitationIDResultSuccess", "inputInvitationIDWindow/inputInvitationIDResultFailed" }),
 		("Scene_MinigameResult", null, new[] { "newRecord" }),
+		("Scene_Shop", typeof(GameManager.BillingManagerScript), new[] { "billingWindow/bg" }),	// コイン購入のウィンドウ
 		("Scene_Minigame", null, new[] { "MinigameDebugManager/debugObject" }),
 		("Scene_ContinuousLogin", null, new[] { "LoginCompAnime" }),
 		("Scene_Option", null, new[] { "scenarioSetting/CompleteWindowDownload", "scenarioSetting/NotWindowDownloadForNotWIFI" }),

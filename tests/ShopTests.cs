@@ -95,10 +95,10 @@ public class ShopTests : ServerTest
 	[Fact]
 	public void CoinStoreListsProductsAndTermsAndPurchaseStaysUnpaid() {
 		Player p = OpenShop();
-		Assert.NotNull(BillingManagerScript.instance);
+		Assert.False(Active(Billing + "/bg"));
 		Command("send " + Window + " CoinChargeButton");
 		EngineHost.Run(0.5f);
-		Assert.True(BillingManagerScript.instance.GetComponentInChildren<BillingWindowScript>().IsOpen);
+		Assert.True(Active(Billing + "/bg"));
 		Assert.Equal(new[] { "50コイン", "250コイン", "1000コイン" }, Names(Billing + "/uigrid"));
 		Assert.Equal("￥480", Label(Billing + "/uigrid/1/labelPrice"));
 		Command("send " + Billing + " RuleButton");
@@ -144,7 +144,7 @@ public class ShopTests : ServerTest
 		Command("send " + Window + " OKButtonForCoinQuestionCoinChargeWindow");
 		EngineHost.Run(0.5f);
 		Assert.False(Active(Window + "/QuestionCoinChargeWindow"));
-		Assert.True(BillingManagerScript.instance.GetComponentInChildren<BillingWindowScript>().IsOpen);
+		Assert.True(Active(Billing + "/bg"));
 	}
 
 	// 買える数に達した商品は押せない (買ったあとも)。本編シナリオは買うと無料の販売しない商品になる。サーバーも上限を断る
