@@ -188,6 +188,27 @@ public class CheerleadingClubTests : ServerTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// 新しいプレイヤーもヒロインたちの制服を持っていて、オプションのコスプレ設定で遙香の制服を選べる
+	[Fact]
+	public void NewPlayerChoosesUniformInCostumePlaySetting() {
+		OpenTitle();
+		Command("send Scene_Title StartButton");
+		EngineHost.Run(1f);
+		Command("send Scene_Title AgreeButton");
+		EngineHost.Run(1f);
+		Command("send Scene_Title OnOKQuestionWindowFirstDownLoad");
+		EngineHost.Run(8f);
+		Command("send SceneManagerScript ChangeNextScene Scene_Option");
+		EngineHost.Run(2f);
+		string tab = "Scene_Option/costumePlaySetting";
+		Command("send Scene_Option/toggleCostumePlaySetting OnClick");
+		Command("send " + tab + " HarukaButtonForUniform");
+		EngineHost.Run(0.5f);
+		Command("send " + tab + " OKButtonForChangeCostumeWindow");
+		Assert.Equal("遙香の制服", Label(tab + "/LabelHarukaButtonForUniform"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// 着ている衣装はログインでサーバーから知ってタブに出る。美夢の私服だけ変えて更新しても、ほかのヒロインの衣装 (クライアントの知らないものも) は残る
 	[Fact]
 	public void WornCostumesComeWithLoginAndUpdateKeepsOthers() {

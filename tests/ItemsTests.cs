@@ -41,7 +41,7 @@ public class ItemsTests : ServerTest
 		Assert.Equal(new[] { "手作りクッキー" }, Names("Scene_Items/uigrid"));
 		Command("send Scene_Items KosupureButton");
 		EngineHost.Run(0.5f);
-		Assert.Equal(6, Names("Scene_Items/uigrid").Length);
+		Assert.Equal(9, Names("Scene_Items/uigrid").Length);
 		Command("send Scene_Items ScenarioCGButton");
 		EngineHost.Run(0.5f);
 		Assert.Empty(Names("Scene_Items/uigrid"));
