@@ -191,13 +191,8 @@ public class CheerleadingClubTests : ServerTest
 	// 新しいプレイヤーもヒロインたちの制服を持っていて、オプションのコスプレ設定で遙香の制服を選べる
 	[Fact]
 	public void NewPlayerChoosesUniformInCostumePlaySetting() {
-		OpenTitle();
-		Command("send Scene_Title StartButton");
-		EngineHost.Run(1f);
-		Command("send Scene_Title AgreeButton");
-		EngineHost.Run(1f);
-		Command("send Scene_Title OnOKQuestionWindowFirstDownLoad");
-		EngineHost.Run(8f);
+		RegisterNewPlayer();
+		EngineHost.Run(5f);
 		Command("send SceneManagerScript ChangeNextScene Scene_Option");
 		EngineHost.Run(2f);
 		string tab = "Scene_Option/costumePlaySetting";

@@ -78,13 +78,7 @@ public class ScenarioModeTests : ServerTest
 
 	[Fact]
 	public void NewPlayersTutorialScenarioLeadsToMyRoomTutorial() {
-		OpenTitle();
-		Command("send Scene_Title StartButton");
-		EngineHost.Run(1f);
-		Command("send Scene_Title AgreeButton");
-		EngineHost.Run(1f);
-		Command("send Scene_Title OnOKQuestionWindowFirstDownLoad");
-		EngineHost.Run(3f);
+		RegisterNewPlayer();
 		Assert.Equal("Scene_ScenarioMode", Application.loadedLevelName);
 		Assert.Equal("w_op", Engine.Played.Last());
 		Player p = server.FindPlayer(GameParameterManegerScript.instance.UserId);

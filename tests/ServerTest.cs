@@ -25,6 +25,17 @@ public abstract class ServerTest : GameTest
 		Assert.Equal("Scene_Title", Application.loadedLevelName);
 	}
 
+	// タイトルで新しいプレイヤーを登録し、規約に同意して基本データをダウンロードする (チュートリアルのシナリオへ進む)
+	protected void RegisterNewPlayer() {
+		OpenTitle();
+		Command("send Scene_Title StartButton");
+		EngineHost.Run(1f);
+		Command("send Scene_Title AgreeButton");
+		EngineHost.Run(1f);
+		Command("send Scene_Title OnOKQuestionWindowFirstDownLoad");
+		EngineHost.Run(3f);
+	}
+
 	// タイトルでログインし終えたのと同じ状態にする: 保存したプレイヤーID、見たチュートリアル、ログイン日数
 	protected void LogIn(string playerId = "100001", bool tutorialSeen = true) {
 		PlayerPrefs.SetString("UserId", playerId);
