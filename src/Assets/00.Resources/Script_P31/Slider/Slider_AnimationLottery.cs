@@ -127,6 +127,7 @@ public class AnimationLottery : MonoBehaviour
             //ジェスチャー判定のべスト
             if (inputMgr.CheckBegin())
             {
+                startPos = inputMgr.GetPos();
             }
 
             //ジェスチャー判定のムーブ
