@@ -96,6 +96,7 @@ namespace GameManager
                 this.UseDescription = StrItemText.str;
                 this.Num = CalcManagerScript.GetIntFromString(strNum.str);
 
+                this.UniqueFlag = CalcManagerScript.GetIntFromString(StrUniqueFlag.str) > 0;
                 if(StrFlag != null) {
                 }
 
