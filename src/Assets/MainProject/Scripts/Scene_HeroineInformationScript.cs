@@ -281,7 +281,7 @@ void Start()
 		foreach( GameObject loveParam in sliderloveGauge )
 		{
 			LoveParamScript scriptLoveParam = loveParam.GetComponent<LoveParamScript>();
-			if( scriptLoveParam.gameObject.Equals( obj.transform.parent ) )
+			if( scriptLoveParam.transform.Equals( obj.transform.parent ) )
 			{
 				scriptLoveParam.prevTouchLoveLevel = scriptLoveParam.loveLevel;
 				break;
