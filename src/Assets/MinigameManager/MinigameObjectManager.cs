@@ -489,6 +489,7 @@ public class MinigameObjectManager : SingletonMonoBehaviourScript<MinigameObject
 		for ( int i = 0 ; i < moveEraseObjectList.Count ; i++ ) {
 			if ( !moveEraseObjectList[i].obj.activeSelf ) {
 				moveEraseObjectList[i].obj.SetActive ( true );
+				moveEraseObjectList[i].obj.transform.position = startPos;
 
 				Hashtable param = new Hashtable();
 				param.Add("x", favoriteMovePoint.transform.position.x);
