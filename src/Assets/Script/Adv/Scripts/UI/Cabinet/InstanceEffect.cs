@@ -167,7 +167,7 @@ public class InstanceEffect : MonoBehaviour
             if (obj == null)
             {
                 //新たに生成して
-                obj = NGUITools.AddChild(this.gameObject, effect);
+                obj = NGUITools.AddChild(parent, effect);
 
                 if (isLocal == false)
                 {
