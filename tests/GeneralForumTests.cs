@@ -188,6 +188,30 @@ public class GeneralForumTests : ServerTest
 		Assert.Equal(new[] { "はじめまして。美優ちゃん推しです。" }, Posts());
 	}
 
+	// i 番目のスレッドの最初の書き込みをブックマークして一覧に戻る
+	static void Bookmark(int i) {
+		OpenThread(i);
+		Command("send Scene_GeneralForum OnClickButtonPopUpMenuBookmark");
+		EngineHost.Run(1f);
+		TapPostButton(0, "ButtonBookmark");
+		Command("send Scene_GeneralForum Scene_GeralForumAllBbsThreadDetailScript.OnClickButtonAllBbsTop");
+		EngineHost.Run(0.5f);
+	}
+
+	// ブックマークはスレッドごとに区切って保存され、最初のスレッドをまたブックマークするとそれが最後に付く
+	[Fact]
+	public void BookmarkingTheFirstThreadAgainKeepsTheOthersApart() {
+		const string Key = Scene_GeralForumAllBbsThreadDetailScript.KEY_BOOK_MARK_THREAD_ID;
+		OpenForum();
+		Bookmark(0);
+		Bookmark(1);
+		Bookmark(2);
+		string[] ids = PlayerPrefs.GetString(Key).Split(',');
+		Assert.Equal(3, ids.Length);
+		Bookmark(0);
+		Assert.Equal(new[] { ids[1], ids[2], ids[0] }, PlayerPrefs.GetString(Key).Split(','));
+	}
+
 	// ハンドルネームの無いプレイヤーは書き込む前に聞かれる。空は断られ、決めた名前はサーバーに残り書き込みに出る
 	[Fact]
 	public void PlayerWithoutHandleNameSetsOneBeforeWriting() {

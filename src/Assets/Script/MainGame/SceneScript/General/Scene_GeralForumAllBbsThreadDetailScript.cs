@@ -1864,7 +1864,7 @@ public class Scene_GeralForumAllBbsThreadDetailScript : MonoBehaviour
 			{
 				if (indexExitsParam != index)
 				{
-					if ((index != beginIndexCall) && (indexExitsParam != beginIndexCall))
+					if (strAddBookMarkThreadId != string.Empty)
 					{
 						strAddBookMarkThreadId += BOOK_MARK_PARAM_COL_SEPARATOR;
 					}
