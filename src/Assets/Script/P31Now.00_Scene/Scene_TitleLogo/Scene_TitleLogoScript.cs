@@ -84,6 +84,7 @@ public class Scene_TitleLogoScript : BaseClass.Scene_BaseScript<Scene_TitleLogoS
 	public void EndFadeOutEldaTra(){
 		
 		if( fadeoutState == false ){
+			if( tweenAlphaWork != tweenAlphaLogoEldaTra ) return;
 			StopCoroutine( routineWorck );
 			routineWorck = FadeOut( tweenAlphaWork );
 			StartCoroutine( routineWorck );
