@@ -125,7 +125,7 @@ public class Scene_TouchDetaiManagerScript : MonoBehaviour
 	public void SetGetLinePos(){
 		float sa = -38.5f;
 		for(int ii=0;ii<RateLines.Length;ii++){
-			RateLines[ii].transform.localPosition.Set (0, ii*sa, 0);
+			RateLines[ii].transform.localPosition = new Vector3(0, ii*sa, 0);
 		}
 	}
 
