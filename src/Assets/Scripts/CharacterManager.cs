@@ -799,7 +799,7 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 								//Scaleの値判定
 								if(ScaleFlag)
 								{
-									CharaList[i].CharaObj.GetComponent<LAppModelProxy>().SetScale( 1 );
+									CharaList[i].CharaObj.GetComponent<LAppModelProxy>().SetScale( scale );
 								}
 								bFlag = true ;
 								break ;
@@ -1108,7 +1108,7 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 		Hashtable limit = new Hashtable();	//posy用
 
 		//ハッシュデータセット
-		for (int i = 0;  i <=  tweenData.HashObjects.Count / 2; i += 2)
+		for (int i = 0;  i + 1 <  tweenData.HashObjects.Count; i += 2)
 		{
 			hash.Add(tweenData.HashObjects[i] , tweenData.HashObjects[i+1]);
 		}
@@ -1192,11 +1192,12 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 					iTween.Stop(RenderPlane);
 					iTween.MoveTo(RenderPlane,hash);
 					iTween.MoveTo(obj, limit);
+					if(oEndLayer != null)
 					obj.GetComponent<LAppModelProxy>().SetOnlyPositionY(oEndLayer.LayerData.Center.y+CharaPositionOrigin.y);
 					bResult = true;
 				}
 			}
-			else
+			else if(oEndLayer != null)
 			{
 				SetRenderPlanePostionX(iSlavePlaneNo,oEndLayer.LayerData.Center.x);
 				obj.GetComponent<LAppModelProxy>().SetPositionY( oEndLayer.LayerData.Center.y+CharaPositionOrigin.y );
@@ -1243,7 +1244,7 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 		Hashtable hash = new Hashtable();
 
 		//ハッシュデータセット
-		for (int i = 0;  i <=  tweenData.HashObjects.Count / 2; i += 2)
+		for (int i = 0;  i + 1 <  tweenData.HashObjects.Count; i += 2)
 		{
 			hash.Add(tweenData.HashObjects[i] , tweenData.HashObjects[i+1]);
 		}
@@ -1500,7 +1501,7 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 		for( int j = 0 ; j < CharaList.Length ; ++j )
 		{
 			//未使用データに対してセットする
-			if(CharaList[j].IsUsed == false )
+			if(CharaList[j].IsUsed == false && j == no )
 			{
 				CharaList[j] = chara;
 				CharaList[j].IsUsed = true;
@@ -2428,7 +2429,7 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 			return false;
 		}
 		//生存キャラ数を超える場合
-		if(target >= CharaCount || target < 0)
+		if(target >= CharaList.Length || target < 0)
 		{
 			return false;
 		}
