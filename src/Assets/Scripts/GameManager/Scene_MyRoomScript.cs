@@ -1572,6 +1572,8 @@ public class Scene_MyRoomScript : Scene_BaseScript<Scene_MyRoomScript>
         {
             this.CheckResultTutorialStateFirstMyrRoom(json);
         }
+
+        this.isTutorialCheck = false;
     }
 
     private void CheckResultTutorialStateFirstMyrRoom(JSONObject json)
