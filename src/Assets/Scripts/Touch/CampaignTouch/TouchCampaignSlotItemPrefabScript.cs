@@ -165,6 +165,7 @@ public class TouchCampaignSlotItemPrefabScript : MonoBehaviour
 
 			case SlotItemMode.None:	// モードなし
 			default:
+				EndPosition = this.gameObject.transform.localPosition;
 				break;
 		}
 
