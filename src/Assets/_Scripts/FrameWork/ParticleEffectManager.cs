@@ -703,11 +703,17 @@ namespace GameManager
 
 			// ループ
 			for(int i = 0; i < LoopEffectList.Count; i++){
+				if(CheckEmptyEffect(LoopEffectList[i])){
+					continue;
+				}
 				tmpParticleCount += LoopEffectList[i].particleSystem.particleCount;
 			}
 
 			// OneShot
 			for(int i = 0; i < OneShotEffectList.Count; i++){
+				if(CheckEmptyEffect(OneShotEffectList[i])){
+					continue;
+				}
 				tmpParticleCount += OneShotEffectList[i].particleSystem.particleCount;;
 			}
 
@@ -732,11 +738,11 @@ namespace GameManager
 
 			// ループ
 			for(int i = 0; i < LoopEffectList.Count; i++){
-				LoopEffectList[i].particleSystem.playbackSpeed = PlayBackSpeed;
+				SetEffectPlayBackSpeed(LoopEffectList[i], PlayBackSpeed);
 			}
 			// ワンショット
 			for(int i = 0; i < OneShotEffectList.Count; i++){
-				OneShotEffectList[i].particleSystem.playbackSpeed = PlayBackSpeed;
+				SetEffectPlayBackSpeed(OneShotEffectList[i], PlayBackSpeed);
 			}
 
 		}
@@ -756,6 +762,7 @@ namespace GameManager
 					HalfWidth = HalfLandscapeScreenWidth + ADJUST_LARGE_POS;
 					HalfHeight = HalfLandscapeScreenHeight + ADJUST_SMALL_POS;
 					break;
+				case ScreenOrientation.Portrait:
 				case ScreenOrientation.PortraitUpsideDown:
 					HalfWidth = HalfLandscapeScreenHeight + ADJUST_SMALL_POS;
 					HalfHeight = HalfLandscapeScreenWidth + ADJUST_LARGE_POS;
