@@ -233,7 +233,9 @@ public class Scene_EventTouchModeCostumePlayRankingScript : MonoBehaviour {
 			
 			foreach(GameObject objCostumeRankingInfo in listCostumeRankingInfo)
 			{
-				NGUITools.AddChild(gridCostumeRanking, objCostumeRankingInfo);
+				objCostumeRankingInfo.transform.parent = gridCostumeRanking.transform;
+				objCostumeRankingInfo.transform.localScale = Vector3.one;
+				objCostumeRankingInfo.layer = gridCostumeRanking.layer;
 			}
 			
 			gridCostumeRanking.GetComponent<UIGrid>().onCustomSort = SortRankingScore;
