@@ -33,9 +33,9 @@ public class TouchDetailIcon : MonoBehaviour
                 oComp.SetActive(true);
                 oHarts[0].SetActive(true);
                 oHarts[1].SetActive(true);
-                oHarts[2].SetActive(false);
-                oNulls[0].SetActive(true);
-                oNulls[1].SetActive(true);
+                oHarts[2].SetActive(true);
+                oNulls[0].SetActive(false);
+                oNulls[1].SetActive(false);
                 oNulls[2].SetActive(false);
             }
             else if (harts == 2)

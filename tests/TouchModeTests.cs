@@ -155,6 +155,8 @@ public class TouchModeTests : ServerTest
 		Assert.Contains("adv/start_touchstatus.php EN_000", server.RequestLog);
 		// 遙香のタブ (友達) に頭は3つ (コンプリート)、顔は1つ。達成率は 4 / 145
 		Assert.True(Active("Scene_TouchDetail/oUI_HEAD/oComp"));
+		Assert.True(Active("Scene_TouchDetail/oUI_HEAD/oHarts (2)"));
+		Assert.False(Active("Scene_TouchDetail/oUI_HEAD/oNulls (0)"));
 		Assert.True(Active("Scene_TouchDetail/oUI_FACE/oHarts (0)"));
 		Assert.False(Active("Scene_TouchDetail/oUI_FACE/oHarts (1)"));
 		Assert.Equal(2, Number("Scene_TouchDetail/RatePercent"));
