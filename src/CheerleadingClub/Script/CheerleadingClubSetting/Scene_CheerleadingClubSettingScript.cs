@@ -469,6 +469,9 @@ public class Scene_CheerleadingClubSettingScript : Scene_BaseScript<Scene_Cheerl
 			}
 		}
 		
+		if (arrayIndex >= arrayButtonCostumeName.Count) {
+			return;
+		}
 		btn.GetComponent<CostumeInfoScript>().CostumeKind = arrayCostumeButtonKind[arrayIndex];
 		UISprite costumeImage = btn.transform.FindChild ("Summary").GetComponent<UISprite>();
 		costumeImage.spriteName = arrayButtonCostumeAtrasId [arrayIndex];;
