@@ -1084,9 +1084,12 @@ public class Scene_TradeCostumePlayScript : Scene_BaseScript<Scene_TradeCostumeP
 
             texExchangeItem.mainTexture = tradeFragmentItemInfo.Texture2dItem;
 
-            texExchangeItem.width = tradeFragmentItemInfo.Texture2dItem.width;
+            if (tradeFragmentItemInfo.Texture2dItem != null)
+            {
+                texExchangeItem.width = tradeFragmentItemInfo.Texture2dItem.width;
 
-            texExchangeItem.height = tradeFragmentItemInfo.Texture2dItem.height;
+                texExchangeItem.height = tradeFragmentItemInfo.Texture2dItem.height;
+            }
 
             uiLableFragmentExchangeCount.text = string.Format(FORMAT_NECESSARY_EXCHANGE_FRAGMENT_COUNT, exchangeFragmentCountCharacter, tradeFragmentItemInfo.FragmentPrice); ;
 
@@ -1110,9 +1113,12 @@ public class Scene_TradeCostumePlayScript : Scene_BaseScript<Scene_TradeCostumeP
 
             texNotExchangeItem.mainTexture = tradeFragmentItemInfo.Texture2dItem;
 
-            texNotExchangeItem.width = tradeFragmentItemInfo.Texture2dItem.width;
+            if (tradeFragmentItemInfo.Texture2dItem != null)
+            {
+                texNotExchangeItem.width = tradeFragmentItemInfo.Texture2dItem.width;
 
-            texNotExchangeItem.height = tradeFragmentItemInfo.Texture2dItem.height;
+                texNotExchangeItem.height = tradeFragmentItemInfo.Texture2dItem.height;
+            }
         }
 
         Utage.SoundManager.GetInstance().PlaySE(defineManagerScript.SEResourcePath[(int)SceneManagerScript.SceneSeType.SE_DECIDE], 1);
