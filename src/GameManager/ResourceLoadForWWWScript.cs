@@ -36,7 +36,8 @@ namespace GameManager
 				return false;
 			}
 			isAccess = true;
-			StartCoroutine(CoLoad("file://" + Path.Combine(Application.streamingAssetsPath, path.TrimStart('/'))));
+			string fullPath = Path.Combine(Application.streamingAssetsPath, path.TrimStart('/'));
+			StartCoroutine(CoLoad(fullPath.Contains("://") ? fullPath : "file://" + fullPath));
 			return true;
 		}
 
