@@ -626,6 +626,7 @@ public class UserRanking : MonoBehaviour
             selectTabNumber = cpSyntheticTabNumber;
         }
 
+        taskPlayerId = (sortRankingKind == SortRankingKind.MyRank) ? GameParameterManegerScript.instance.UserId : PLAYER_ID_TOP_PLAYER;
         rankingTypeID = type;
     }
 
