@@ -31,7 +31,8 @@ public class RollListForNGUIScript : MonoBehaviour
 	//項目をすべて消す
 	public void ResetListItem() {
 		OnSound = false;
-		foreach (Transform child in RollList.transform) {
+		for (int i = RollList.transform.childCount - 1; i >= 0; i--) {
+			Transform child = RollList.transform.GetChild(i);
 			child.parent = null;
 			Destroy(child.gameObject);
 		}
