@@ -70,7 +70,6 @@ namespace TouchParam
                 data.iCountMax   = (int)(json.GetField("touch_count").n);
             }
 
-            data.KeyLog    = new TouchLog[ data.iCountMax + 4 ];
             data.iCount    = 0;
             data.iCountNow = 0;
 
@@ -124,6 +123,8 @@ namespace TouchParam
 
                 data.iCountMax = json_c_touch_root_data.Count;
             }
+
+            data.KeyLog    = new TouchLog[ data.iCountMax + 4 ];
 
             JSONObject json_reactionkey_list = json.GetField("reactionkey_list");
             data.reactionkey_list = new string[json_reactionkey_list.Count];
@@ -320,7 +321,7 @@ namespace TouchParam
             Hashtable param  = null;
             param = new Hashtable();
             param.Add( "touch_end",    "1" );
-            param.Add( "touch_key",    data.sCharaKye );
+            param.Add( "touch_key",    data.sTouchKey );
 
             JSONObject Josnlist = new JSONObject( JSONObject.Type.ARRAY );
 
