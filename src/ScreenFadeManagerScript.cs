@@ -93,6 +93,7 @@ namespace GameManager
         /// </summary>
         /// <param name="alpha">Alpha.</param>
 		public void FadeSet(float alpha){
+			StopAllCoroutines();
 			fadeState = FadeState.None;
 			this.fadeAlpha = alpha;
 			this.fadeSprite.alpha =  this.fadeAlpha;
