@@ -3,6 +3,7 @@
 /// スクリーンショットをがきます
 /// </summary>
 using UnityEngine;
+using System.IO;
 
 public class ScreenShotManagerScript : SingletonMonoBehaviourScript<ScreenShotManagerScript> {
 
@@ -21,6 +22,12 @@ public class ScreenShotManagerScript : SingletonMonoBehaviourScript<ScreenShotMa
     //スクリーンショット取得
 	public void GetScreenShot(string fileName)
     {
-		Application.CaptureScreenshot(Application.dataPath + SCREEN_SHOT_PATH + fileName + ".png");
+		string dir = Application.persistentDataPath + SCREEN_SHOT_PATH;
+		Directory.CreateDirectory(dir);
+#if UNITY_ANDROID || UNITY_IOS
+		Application.CaptureScreenshot(SCREEN_SHOT_PATH.TrimStart('/') + fileName + ".png");
+#else
+		Application.CaptureScreenshot(dir + fileName + ".png");
+#endif
 	}
 }
