@@ -311,6 +311,10 @@ namespace MinigameManager
                     isError = true;
                 }
             }
+            else
+            {
+                isError = true;
+            }
 
             if (!isError)
             {
@@ -640,6 +644,7 @@ namespace MinigameManager
                 }
 
                 SceneManagerScript.instance.ChangeBeforeScene();
+                yield break;
             }
 
 
