@@ -710,6 +710,10 @@ public class Scene_MyRoomPresentBoxScript : MonoBehaviour {
             //受領済み・未受領タブの初期化
             InitToggleTabReceipt();
 
+            //表示中の一覧生成処理を止めてから新しい一覧を生成する
+            StopCoroutine("SetPresentHistoryRecipt");
+            StopCoroutine("SetPresentHistoryNotRecipt");
+
             if (receiptState == ReciptState.Receipt)
             {
                 StartCoroutine("SetPresentHistoryRecipt", json);
