@@ -68,6 +68,7 @@ public class ObjectWobbling : MonoBehaviour {
             if (tween.enabled)
             {
                 tween.enabled = false;
+                isPause = true;
             }
 
             return;
