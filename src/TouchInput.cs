@@ -12,6 +12,7 @@ public class TouchInput : MonoBehaviour {
     private float fParam = 0.5f;
 
 	void Start () {
+        original = Quaternion.Inverse(transform.rotation) * transform.position;
 	}
 	
 	void Update () {
