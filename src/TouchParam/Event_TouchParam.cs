@@ -369,7 +369,7 @@ namespace TouchParam
 
             param.Add( "touch_end", "1" );
 
-            param.Add( "touch_key", data.sCharaKye );
+            param.Add( "touch_key", data.sTouchKey );
             
             // タッチログ
             JSONObject Josnlist = new JSONObject(JSONObject.Type.ARRAY);
