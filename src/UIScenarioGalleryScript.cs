@@ -306,6 +306,8 @@ public class UIScenarioGalleryScript : MonoBehaviour
 		Transform parent = tabuigrid.transform;
 		List<string> keys = new List<string>(dicScenarioTagAndKey.Keys);
 		bool creflg = true;
+		string selkey = null;
+		ScenarioGalleryStoryTabScript selscript = null;
 		for (int i = 0; i < keys.Count; ++i)
 		{
 			
@@ -321,18 +323,23 @@ public class UIScenarioGalleryScript : MonoBehaviour
 				ScenarioGalleryStoryTabScript itemscript = go.GetComponent<ScenarioGalleryStoryTabScript>();
 				itemscript.CreateView(keys [i],this);
 				if(creflg){
-					ChangeTab(keys [i], itemscript);
+					selkey = keys [i];
+					selscript = itemscript;
 					creflg=false;
 				}else{
 					if (mode == GameManager.SceneMemoryScenarioMode.Campaign) {
 						if (GameManager.GameParameterManegerScript.instance.CampaignKeyParametersList.Count > 0) {
 							if (GameManager.GameParameterManegerScript.instance.CampaignKeyParametersList [0].CampaignKey.Equals (dicScenarioTagAndKey [keys [i]])) {
-								ChangeTab (keys [i], itemscript);
+								selkey = keys [i];
+								selscript = itemscript;
 							}
 						}
 					}	
 				}
 			}
+		}
+		if (selscript != null) {
+			ChangeTab (selkey, selscript);
 		}
 		resettab = true;
 	}
