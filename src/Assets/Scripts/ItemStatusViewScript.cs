@@ -80,7 +80,6 @@ public class ItemStatusViewScript : MonoBehaviour
 
 	/// <summary>
 	/// 使用アイテム名.
-	/// ###211 追加.
 	/// </summary>
 	[SerializeField]
 	private UILabel OKUseItemLabel = null;
@@ -182,42 +181,36 @@ public class ItemStatusViewScript : MonoBehaviour
 
 	/// <summary>
 	/// 使用アイテム名.
-	/// ###191 追加.
 	/// </summary>
 	[SerializeField]
 	private UILabel UseItemLabel = null;
 
 	/// <summary>
 	/// [アイテム名]を使用しますか? ダイアログテキスト.
-	/// ###191 追加.
 	/// </summary>
 	[SerializeField]
 	private UILabel QuestionUseItemLabel = null;
 
 	/// <summary>
 	/// アイテム名.
-	/// ###191 追加.
 	/// </summary>
 	[SerializeField]
 	private UILabel UseItemLabelForUsedItem = null;
 
 	/// <summary>
 	/// [アイテム名]を使用しますか? ダイアログテキスト.
-	/// ###191 追加.
 	/// </summary>
 	[SerializeField]
 	private UILabel QuestionUseItemLabelForUsedItem = null;
 
 	/// <summary>
 	/// アイテム名.
-	/// ###191 追加.
 	/// </summary>
 	[SerializeField]
 	private UILabel BuyItemLabel = null;
 
 	/// <summary>
 	/// リアルマネー価格:金額表示オブジェクト.
-	/// ###227 追加.
 	/// </summary>
 	[SerializeField]
 	private UILabel BillingCoinNameLabel = null;
@@ -275,7 +268,7 @@ public class ItemStatusViewScript : MonoBehaviour
 			long itemPrice = coinPrice * BuyItemNum;
 			UseCoinValue.ValueForLong = itemPrice;
 
-			//###600 リアルマネー判別.
+			//リアルマネー判別.
 			YenPriceView_ValueViewForNoraml.ValueForLong = ListItemPrefab.ItemParameter.YenPrice;
 			//リアルマネー判別.
 			if(isCoin)
@@ -286,7 +279,6 @@ public class ItemStatusViewScript : MonoBehaviour
 				BuyNumList.gameObject.SetActive(false);
 				PriceView.SetActive(false);
 				YenPriceView.SetActive(true);
-				//###227 追加.
 				BillingCoinNameLabel.gameObject.SetActive(true);
 			}
 			else
@@ -319,7 +311,6 @@ public class ItemStatusViewScript : MonoBehaviour
 
 				PriceView.SetActive(true);
 				YenPriceView.SetActive(false);
-				//###227 追加.
 				BillingCoinNameLabel.gameObject.SetActive(false);
 
 				//アイテム金額にゲームでのコイン所持数が足りない場合.
@@ -338,7 +329,6 @@ public class ItemStatusViewScript : MonoBehaviour
 			ItemNameLabel.text = ListItemPrefab.ItemParameter.ItemName;
 			ExampleLabelForUseItemView.text = ListItemPrefab.ItemParameter.ItemDescription;
 
-			//###219.
 			if( ListItemPrefab.ItemParameter.CategoryId != Items_CategoryId.CostumePieces)
 			{
 				OnBGForUseItemView.SetActive(true);
@@ -421,7 +411,7 @@ public class ItemStatusViewScript : MonoBehaviour
 	
 	/// <summary>
 	/// アイテムアイコン画像.
-	/// ###220 修正.ResourceLoadForWWW使用.
+	/// ResourceLoadForWWW使用.
 	/// </summary>
 	/// <returns>否定.</returns>
 	private IEnumerator CreateItemIcon()
@@ -482,7 +472,6 @@ public class ItemStatusViewScript : MonoBehaviour
 	/// </summary>
 	public void BuyItem()
 	{
-		//###219.
 		if (UseCoinValue.ValueForLong > GameManager.GameParameterManegerScript.instance.PlayerParameters.Coin || ListItem == null)
 		{
 			Utage.SoundManager.GetInstance().PlaySE(defineManagerScript.SEResourcePath[1],1);
@@ -535,7 +524,7 @@ public class ItemStatusViewScript : MonoBehaviour
 	private IEnumerator BuyItemSequence()
 	{
 		// HTTP問い合わせ.
-		// #191 共通部分はAPI通信クラスへ移動
+		// 共通部分はAPI通信クラスへ移動
 		Hashtable param = new Hashtable();
 		param.Add("shopitem_id", ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.ShopId);
 		param.Add("num",GameManager.CalcManagerScript.GetLongFromString(BuyNumList.value).ToString());
@@ -560,13 +549,12 @@ public class ItemStatusViewScript : MonoBehaviour
 			JSONObject playerstatus_data = json.GetField("playerstatus_data");
 			isError = false;
 
-			// #201 共通部分及びレスポンス処理部分への変更.
+			// 共通部分及びレスポンス処理部分への変更.
 			if (GameManager.GameParameterManegerScript.instance.SetPlayerStatusDataFromJson(playerstatus_data, false) == true)
 			{
 			}
 
-			// #191 アイテム追加に伴い、アイテムリスト表示を再描画する.#284 修正.UniqueFlagがtrueのものだけリスト再描画.
-			//　issue#484 継続アイテム購入後アイテムリスト更新しないバグ.
+			// アイテム追加に伴い、アイテムリスト表示を再描画する.UniqueFlagがtrueのものだけリスト再描画.
 			if(ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.UniqueFlag)
 			{
 				StartCoroutine(scene_ItemsScript.CreateView());
@@ -651,7 +639,7 @@ public class ItemStatusViewScript : MonoBehaviour
 	private IEnumerator UseItemSequence()
 	{
 		// HTTP問い合わせ.
-		// #191 入力情報作成
+		// 入力情報作成
 		System.Collections.Hashtable param = new System.Collections.Hashtable();
 		param.Add("item_key",ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.ItemId);
 		if(ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.TargetCharacter != Items_TargetCharacterId.None)
@@ -671,7 +659,7 @@ public class ItemStatusViewScript : MonoBehaviour
 			yield return 0;
 		}
 
-		// #191 処理自体は共通化したが、処理後の挙動が異なる為ここに残す
+		// 処理自体は共通化したが、処理後の挙動が異なる為ここに残す
 		// JSON解析
 		JSONObject json = HttpAccessApiManagerScript.instance.GetDataToJson();
 		bool isError = true;
@@ -688,7 +676,7 @@ public class ItemStatusViewScript : MonoBehaviour
 
 			OKUseItemwindow.SetActive(true);
 
-			//issue#309 追加.使用アイテムカテゴリに寄って確認ダイアログの違うメッセージの入力切り変え.
+			//使用アイテムカテゴリに寄って確認ダイアログの違うメッセージの入力切り変え.
 			switch (ListItem.GetComponent<ItemListItemPrefabScript>().ItemParameter.CategoryId)
 			{
 				case Items_CategoryId.EncounterRate:
@@ -731,7 +719,7 @@ public class ItemStatusViewScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// #475 追加.購入ボタン押下時.
+	/// 購入ボタン押下時.
 	/// </summary>
 	public void BuyCoin()
 	{
