@@ -68,7 +68,7 @@ public class Scene_TouchEffect : MonoBehaviour
 	{
 		Effects[(int)no].SetActive(false);
 	}
-	public bool IsEnd(TOUCH_EFFECT no)
+	public bool IsPlaying(TOUCH_EFFECT no)
 	{
 		return Effects [(int)no].GetComponent<UISpriteAnimation>().isPlaying;
 	}

@@ -1625,7 +1625,7 @@ public class Event_TouchMode : BaseClass.Scene_BaseScript<Event_TouchMode>
 			if( data.type == 0) {
 				SoundManager.GetInstance ().PlaySE (GameManager.defineManagerScript.SEResourcePath [22], 1);
 				EffectMan.Play (Scene_TouchEffect.TOUCH_EFFECT.VOICE_DROP);
-				while (EffectMan.IsEnd(Scene_TouchEffect.TOUCH_EFFECT.VOICE_DROP)) {
+				while (EffectMan.IsPlaying(Scene_TouchEffect.TOUCH_EFFECT.VOICE_DROP)) {
 					yield return 0;
 				}
 				yield return new WaitForSeconds (0.5f);
@@ -2222,7 +2222,7 @@ public class Event_TouchMode : BaseClass.Scene_BaseScript<Event_TouchMode>
 
 		EffectMan.Play (Scene_TouchEffect.TOUCH_EFFECT.LEVELUP);
 		SoundManager.GetInstance ().PlaySE (GameManager.defineManagerScript.SEResourcePath [15], 1);
-		while (EffectMan.IsEnd (Scene_TouchEffect.TOUCH_EFFECT.LEVELUP)) {
+		while (EffectMan.IsPlaying (Scene_TouchEffect.TOUCH_EFFECT.LEVELUP)) {
 			yield return 0;
 		}
 

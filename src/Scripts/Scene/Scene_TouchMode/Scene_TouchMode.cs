@@ -1077,7 +1077,7 @@ public class Scene_TouchMode : BaseClass.Scene_BaseScript<Scene_TouchMode>
 			{
                 Utage.SoundManager.GetInstance().PlaySE(GameManager.defineManagerScript.SEResourcePath[ 22 ],1);
                 EffectMan.Play( Scene_TouchEffect.TOUCH_EFFECT.VOICE_DROP );
-				while( EffectMan.IsEnd( Scene_TouchEffect.TOUCH_EFFECT.VOICE_DROP ) )
+				while( EffectMan.IsPlaying( Scene_TouchEffect.TOUCH_EFFECT.VOICE_DROP ) )
 				{
 					yield return (int)0;
 				}
@@ -2011,7 +2011,7 @@ public class Scene_TouchMode : BaseClass.Scene_BaseScript<Scene_TouchMode>
 
 		EffectMan.Play( Scene_TouchEffect.TOUCH_EFFECT.LEVELUP );
 		Utage.SoundManager.GetInstance().PlaySE(GameManager.defineManagerScript.SEResourcePath[15],1);
-		while( EffectMan.IsEnd(Scene_TouchEffect.TOUCH_EFFECT.LEVELUP) )
+		while( EffectMan.IsPlaying(Scene_TouchEffect.TOUCH_EFFECT.LEVELUP) )
 		{
 			yield return (int)0;
 		}
