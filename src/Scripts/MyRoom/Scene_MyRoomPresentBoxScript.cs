@@ -700,7 +700,7 @@ public class Scene_MyRoomPresentBoxScript : MonoBehaviour {
     /// <param name="receiptState"></param>
     private void ShowPresentBoxWindow(JSONObject json,ReciptState receiptState)
     {
-        if (json.GetField("API_STATE").str == ((GameManager.ErrorCode)GameManager.ErrorCode.OK).ToString())
+        if (json.GetField("API_STATE").str == GameManager.ErrorCode.OK.ToString())
         {
             this.windowPresentBox.SetActive(true);
 
@@ -731,7 +731,7 @@ public class Scene_MyRoomPresentBoxScript : MonoBehaviour {
     private void CheckResultPresentRecipt(JSONObject json)
     {
         //調査する
-        if (json.GetField("API_STATE").str == ((GameManager.ErrorCode)GameManager.ErrorCode.OK).ToString())
+        if (json.GetField("API_STATE").str == GameManager.ErrorCode.OK.ToString())
         {
             this.windowPresentHistory.SetActive(false);
             this.windowPresentResultRecipt.SetActive(true);
