@@ -1578,7 +1578,7 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 		}
 
 		//個別保存領域にキーが衝突するとき。
-		int test = 0;
+		int unusedNo = 0;
 		for(int i=0; i < CHARACTER_MAX ;++i)
 		{
 			bool isUse = true;
@@ -1593,12 +1593,12 @@ public class CharacterManager : SingletonMonoBehaviourScript<CharacterManager>
 			//利用可能な情報だったら
 			if(isUse)
 			{
-				test = i ;
+				unusedNo = i ;
 				break;
 			}
 		}
 
-		return Load_L2D( test , charaid , type );
+		return Load_L2D( unusedNo , charaid , type );
 	}
 
 	private bool Delete_L2D( int no )
