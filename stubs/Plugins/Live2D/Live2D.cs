@@ -25,12 +25,6 @@ namespace live2d
 	}
 }
 
-// using Live2D; で開かれるだけの名前空間 (中のものは呼ばれない)
-namespace Live2D
-{
-	internal static class Namespace { }
-}
-
 public static class LAppDefine
 {
 	public const int PRIORITY_FORCE = 3;
