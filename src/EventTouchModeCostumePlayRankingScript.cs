@@ -74,7 +74,7 @@ public class Scene_EventTouchModeCostumePlayRankingScript : MonoBehaviour {
 		Utage.SoundManager.GetInstance().PlaySE(defineManagerScript.SEResourcePath[0],1);
 	}
 	public void OnClickButtonScoreRanking(){
-		gameObject.SendMessage("EnableContentsAllLovePointRanking", jsonCampaignPlayerInfo);
+		gameObject.SendMessage("EnableContentsScoreRanking", jsonCampaignPlayerInfo);
 		contentsTouchModeCostumePlayRanking.SetActive(false);
 		Utage.SoundManager.GetInstance().PlaySE(defineManagerScript.SEResourcePath[0],1);
 	}

@@ -148,6 +148,9 @@ public class CampaignEventTests : ServerTest
 		Assert.Equal("1", haruka.Rank);
 		Assert.Equal(haruka.Point.ToString(), haruka.transform.Find("Point").GetComponent<UILabel>().text);
 		Assert.Equal("[f0009a]12時 30分[-]", Label("Scene_EventTop/uiLabelRankingUpdateTime"));
+		// スコアランキングのボタンは総合ラブポイントのランキングを開かない
+		Command("send Scene_EventTop OnClickButtonScoreRanking");
+		Assert.DoesNotContain(logs, l => l.Contains("EnableContentsAllLovePointRanking"));
 	}
 
 	[Fact]
